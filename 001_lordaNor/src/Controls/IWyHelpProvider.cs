@@ -1,0 +1,7 @@
+namespace lordaNor.Controls
+{
+    public interface IWyHelpProvider
+    {
+        string Topic { get; }
+    }
+}

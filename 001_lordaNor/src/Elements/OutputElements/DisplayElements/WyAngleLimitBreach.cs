@@ -1,0 +1,9 @@
+namespace lordaNor.Elements.OutputElements.DisplayElements
+{
+    internal enum WyAngleLimitBreach
+    {
+        WithinLimit,
+        UpperLimitBreached,
+        LowerLimitBreached,
+    }
+}

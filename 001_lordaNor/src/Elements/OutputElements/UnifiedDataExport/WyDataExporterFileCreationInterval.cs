@@ -1,0 +1,10 @@
+namespace lordaNor.Elements.OutputElements.UnifiedDataExport
+{
+    internal enum WyDataExporterFileCreationInterval
+    {
+        Never,
+        Hourly,
+        Daily,
+        Weekly,
+    }
+}

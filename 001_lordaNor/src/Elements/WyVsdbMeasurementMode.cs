@@ -1,0 +1,8 @@
+namespace lordaNor.Elements
+{
+    internal enum WyVsdbMeasurementMode
+    {
+        Constant,
+        Continuous,
+    }
+}

@@ -1,0 +1,10 @@
+using lordaNor.Elements.SamplerElements;
+
+namespace lordaNor.Forms.Chart
+{
+    internal interface IWyChartHost
+    {
+        WyProgram Program { get; }
+        WySamplerElementBase SamplerElement { get; }
+    }
+}

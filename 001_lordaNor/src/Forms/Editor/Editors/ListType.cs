@@ -1,0 +1,10 @@
+namespace lordaNor.Forms.Editor.Editors
+{
+    internal enum ListType
+    {
+        InputElements,
+        InputElementsFromSampler,
+        SamplerElements,
+        SensorElements,
+    }
+}

@@ -1,0 +1,14 @@
+namespace Calsaria.Support
+{
+    /// <summary>
+    /// How the serial port is achieved.
+    /// </summary>
+    public enum SerialPortType
+    {
+        Unknown,
+        BuiltIn,
+        USB,
+        Bluetooth,
+        Disencouradged
+    } 
+}
