@@ -166,9 +166,9 @@ namespace lordaNor
     class VersionCommandLineArgument : CommandLineArgument
     {
         public VersionCommandLineArgument()
-            : base("-version",
+            : base("-version | -v",
                 "Shows the program version",
-                @"-version")
+                @"-v(ersion)?")
         {
         }
     }

@@ -18,7 +18,7 @@ namespace lordaNor.Controls
 {
 	internal partial class WyGraphControl : UserControl
 	{
-		private readonly Graph _graph;
+		private Graph _graph;
 		private WyProgram _program;
 		private static readonly Microsoft.Msagl.Drawing.Color BackgroundColorDisabled = Microsoft.Msagl.Drawing.Color.LightGray;
 		private static readonly Microsoft.Msagl.Drawing.Color BackgroundColorWarning = Microsoft.Msagl.Drawing.Color.OrangeRed;
@@ -99,8 +99,7 @@ namespace lordaNor.Controls
 		{
 
 		    if (Program == null) return;
-			_graph.NodeMap.Clear();
-			_graph.Edges.Clear();
+			_graph = new Graph();
 		    _graph.Label.Text = Program.ProgramName;
 		    _graph.Attr.LayerDirection = LayerDirection.TB;
 		    _graph.Attr.OptimizeLabelPositions = true;

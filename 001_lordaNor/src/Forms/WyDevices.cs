@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using lordaNor.CrystalReports;
 using lordaNor.WyBus;
 using lordaNor.Resources;
 using Calsaria.WyBus;
@@ -181,7 +180,7 @@ namespace lordaNor.Forms
 
             if (icon == null)
             {
-                icon = ResourcesHelper.GetSensorIcon();
+                icon = (Bitmap)ResourcesHelper.GetSensorIcon();
                 cell.ImageLayout = DataGridViewImageCellLayout.Normal;
             }
             else

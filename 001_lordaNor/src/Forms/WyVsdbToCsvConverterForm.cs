@@ -67,7 +67,7 @@ namespace lordaNor.Forms
                 }
                 catch (Exception ex)
                 {
-                    WyBus.WyDal.LogWarning(nameof(WySerialPortEditor), "Unhandled Exception: {0}", ex.ToString());
+                    WyBus.WyDal.LogWarning(nameof(WyVsdbToCsvConverterForm), "Unhandled Exception: {0}", ex.ToString());
                 }
             }
         }
@@ -88,7 +88,7 @@ namespace lordaNor.Forms
                         inputs.Add((WyVsdbInputElement)input);
                     }
 
-                    OutputElements.UnifiedDataExport.WyDataExportVsdbToCsvConverter.Convert(_database, sfd.FileName, (WyDynamAngleFormatPreset)cbAngleFormat.SelectedItem, inputs);
+                    Elements.OutputElements.UnifiedDataExport.WyDataExportVsdbToCsvConverter.Convert(_database, sfd.FileName, (WyDynamAngleFormatPreset)cbAngleFormat.SelectedItem, inputs);
 
                     MessageBox.Show(string.Format("VSDB file {0} converted to {1}", _dataBasseFileName, sfd.FileName), "VSDB converter");
                     this.Close();

@@ -2,6 +2,8 @@ using Calsaria.Support.Properties;
 
 namespace Calsaria.Support.Controls
 {
+    using Resources = Calsaria.Support.Properties.Resources;
+
     partial class CollapsiblePanel
     {
         /// <summary> 

@@ -13,6 +13,8 @@ using Calsaria.Support.Properties;
 
 namespace Calsaria.Support.Controls
 {
+    using Resources = Calsaria.Support.Properties.Resources;
+
     [Designer(typeof(CollapsiblePanelDesigner))]
     public partial class CollapsiblePanel : UserControl
     {

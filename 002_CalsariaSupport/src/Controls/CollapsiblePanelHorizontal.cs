@@ -11,6 +11,8 @@ using Calsaria.Support.Units;
 
 namespace Calsaria.Support.Controls
 {
+    using Resources = Calsaria.Support.Properties.Resources;
+
     [Designer(typeof(CollapsiblePanelDesigner))]
     public class CollapsiblePanelHorizontal : UserControl
     {

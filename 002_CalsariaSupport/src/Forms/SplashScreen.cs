@@ -11,6 +11,8 @@ using Calsaria.Support.Properties;
 
 namespace Calsaria.Support.Forms
 {
+    using Resources = Calsaria.Support.Properties.Resources;
+
 
     public class SplashScreen : System.Windows.Forms.Form
     {

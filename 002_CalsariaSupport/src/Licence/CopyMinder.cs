@@ -6,6 +6,8 @@ using Calsaria.Support.Properties;
 
 namespace Calsaria.Support.Licence
 {
+    using Resources = Calsaria.Support.Properties.Resources;
+
     public class CopyMinder : LicenceBase
     {
         private readonly CopyMinderWrapper _copyMinderWrapper;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
@@ -1073,6 +1074,21 @@ namespace Calsaria.Support.Maths
         }
 
         #region Archivierung
+
+        /// <summary>
+        /// Deep copy of the figure: lines, points and areas are new objects, so changing the copy
+        /// leaves this figure as it is.
+        /// </summary>
+        public CInterfaceFigure CopyObject()
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Serialize(stream, this);
+                stream.Position = 0;
+                return (CInterfaceFigure)formatter.Deserialize(stream);
+            }
+        }
 
         public void WriteXml()
         {

@@ -7,7 +7,7 @@ namespace Calsaria.Support.Maths
 	/// </summary>
 	public static class MathExtension
 	{
-		public static DateTime Max(DateTime a, DateTime b)
+		public static DateTime Max(this DateTime a, DateTime b)
 		{
 			if (a.Ticks > b.Ticks)
 				return a;
@@ -15,7 +15,7 @@ namespace Calsaria.Support.Maths
 				return b;
 		}
 
-		public static DateTime Min(DateTime a, DateTime b)
+		public static DateTime Min(this DateTime a, DateTime b)
 		{
 			if (a.Ticks < b.Ticks)
 				return a;
@@ -23,7 +23,7 @@ namespace Calsaria.Support.Maths
 				return b;
 		}
 
-		public static TimeSpan Max(TimeSpan a, TimeSpan b)
+		public static TimeSpan Max(this TimeSpan a, TimeSpan b)
 		{
 			if (a.Ticks > b.Ticks)
 				return a;
@@ -31,7 +31,7 @@ namespace Calsaria.Support.Maths
 				return b;
 		}
 
-		public static TimeSpan Min(TimeSpan a, TimeSpan b)
+		public static TimeSpan Min(this TimeSpan a, TimeSpan b)
 		{
 			if (a.Ticks < b.Ticks)
 				return a;

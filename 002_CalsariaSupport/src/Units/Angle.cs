@@ -116,6 +116,10 @@ namespace Calsaria.Support.Units {
 			return ToString(value, _angleUnit, _unitFormatSettings, false, _stepSize, _alwaysShowSign, appendPostfix);
 		}
 
+		public static string ToString(double value, AngleUnit displayUnit) {
+			return ToString(value, displayUnit, null, false, 1, false, true);
+		}
+
 		public static string ToString(double value, AnglePreset preset, bool appendPostfix) {
 			return ToString(value, preset.AngleUnit, new UnitFormatSettings(preset.LeadingDigits, preset.TrailingDigits), false, preset.StepSize, preset.AlwaysShowSign, appendPostfix);
 		}

@@ -45,13 +45,13 @@ namespace Calsaria.Support.Units
         MicroInch,
 
         [LengthUnitTypeAttribute(LengthUnitType.Imperial), LengthUnitAttribute(12 * 0.0254, "ft", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:ft|foot|feet)[]]?", "Length_Foot")]
-        Foot,
+        Feet,
 
         [LengthUnitTypeAttribute(LengthUnitType.Imperial), LengthUnitAttribute(3.0 * 12 * 0.0254, "yd", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:yd|yard[s]?)[]]?", "Length_Yard")]
         Yard,
 
         [LengthUnitTypeAttribute(LengthUnitType.Imperial), LengthUnitAttribute(1760 * 3.0 * 12 * 0.0254, "mi", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:mi(?:le[s]?))[]]?", "Length_Mile")]
-        Mile,
+        Miles,
 
         [LengthUnitTypeAttribute(LengthUnitType.Imperial | LengthUnitType.Obsolete), LengthUnitAttribute(3.0 * 1760 * 3.0 * 12 * 0.0254, "league", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:league[s]?)[]]?", "Length_League")]
         League,
@@ -71,7 +71,7 @@ namespace Calsaria.Support.Units
         [LengthUnitTypeAttribute(LengthUnitType.Constants), LengthUnitAttribute(1.495978707e+11, "au", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:au|astronomic(?:al)?\s*unit[s]?)[]]?", "Length_AstronomicalUnit")]
         AstronomicalUnit,
 
-        [LengthUnitTypeAttribute(LengthUnitType.Constants), LengthUnitAttribute(9.4607304725808e+15, "ly", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:ly|light\s*year[s]?)[]]?", "Length_LightYear")]
+        [LengthUnitTypeAttribute(LengthUnitType.Constants), LengthUnitAttribute(9.4607304725808e+15, "ly", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:ly|light\s*year[s]?)[]]?", "Length_Lightyear")]
         LightYear,
 
         [LengthUnitTypeAttribute(LengthUnitType.Constants), LengthUnitAttribute(30856776000000000, "pc", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:pc|parsec[s]?)[]]?", "Length_Parsec")]
@@ -84,7 +84,16 @@ namespace Calsaria.Support.Units
         /// Planck length
         /// </summary>
         [LengthUnitTypeAttribute(LengthUnitType.Constants), LengthUnitAttribute(1.61619997e-35, "ℓP", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:planck(?:\s*length[s]?)?)[]]?", "Length_PlanckLength")]
-        PlanckLength
+        PlanckLength,
+
+        [LengthUnitTypeAttribute(LengthUnitType.Imperial), LengthUnitAttribute(66 * 12 * 0.0254 / 100.0, "li", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:li|link[s]?)[]]?", "Length_Link")]
+        Links,
+
+        [LengthUnitTypeAttribute(LengthUnitType.Imperial), LengthUnitAttribute(66 * 12 * 0.0254, "ch", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:ch|chain[s]?)[]]?", "Length_Chain")]
+        Chain,
+
+        [LengthUnitTypeAttribute(LengthUnitType.Imperial), LengthUnitAttribute(660 * 12 * 0.0254, "fur", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:fur|furlong[s]?)[]]?", "Length_Furlong")]
+        Furlongs
     }
 
     /// <summary>

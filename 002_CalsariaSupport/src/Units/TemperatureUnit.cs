@@ -17,7 +17,7 @@ namespace Calsaria.Support.Units
         Celsius  = 1, 
 
         [TemperatureUnitAttribute("°F", @"[°]?F(arenheit)?", "Temperature_Farenheit")]
-        Farenheit =2, 
+        Fahrenheit =2, 
          
         [TemperatureUnitAttribute("°R", @"[°]?R(ankine)?", "Temperature_Rankine")]
         Rankine = 3 

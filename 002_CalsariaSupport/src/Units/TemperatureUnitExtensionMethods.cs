@@ -38,7 +38,7 @@ namespace Calsaria.Support.Units
                     return value;
                 case TemperatureUnit.Celsius:
                     return value + 273.15;
-                case TemperatureUnit.Farenheit:
+                case TemperatureUnit.Fahrenheit:
                     return (value + 459.67) * 5.0 / 9.0;
                 case TemperatureUnit.Rankine:
                     return value * 5.0 / 9.0;
@@ -55,7 +55,7 @@ namespace Calsaria.Support.Units
                     return temperatureKelvin;
                 case TemperatureUnit.Celsius:
                     return temperatureKelvin - 273.15;
-                case TemperatureUnit.Farenheit:
+                case TemperatureUnit.Fahrenheit:
                     return temperatureKelvin * 9.0 / 5.0 - 459.67;
                 case TemperatureUnit.Rankine:
                     return temperatureKelvin * 9.0 / 5.0;
@@ -89,7 +89,7 @@ namespace Calsaria.Support.Units
                 case "PR": //Puerto Rico, 
                 case "GU": //Guam, 
                 case "VI": //United States Virgin Islands
-                    return TemperatureUnit.Farenheit;
+                    return TemperatureUnit.Fahrenheit;
                 //Celsius countries
                 default:
                     return TemperatureUnit.Celsius;

@@ -160,8 +160,8 @@ namespace Calsaria.Support.Units
             TimeUnit timeUnitsForce,
             int leadingDigits,
             int trailingDigits,
-            bool forceExactValue,
-            bool forceTrailingDigits)
+            bool forceExactValue = false,
+            bool forceTrailingDigits = false)
         {
             var result = new StringBuilder();
 

@@ -165,7 +165,7 @@ namespace Calsaria.Support.Units
     [EditorBrowsable(EditorBrowsableState.Never)]
     public static class UnitExtensionMethods
     {
-        public static UnitAttribute GetUnitAttribute(System.Enum unit)
+        public static UnitAttribute GetUnitAttribute(this System.Enum unit)
         {
             if (Attribute.GetCustomAttribute(unit.GetType().GetField(unit.ToString()), typeof(UnitAttribute)) is UnitAttribute unitAttribute)
             {

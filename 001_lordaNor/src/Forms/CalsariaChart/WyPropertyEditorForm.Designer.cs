@@ -1,6 +1,5 @@
 using lordaNor.Elements;
 using lordaNor.Forms.Editor.Attributes;
-using WyBusAPI;
 using Calsaria.Support;
 using Calsaria.Support.Units;
 using System;

@@ -5,7 +5,6 @@ using Calsaria.Support;
 using WeifenLuo.WinFormsUI.Docking;
 using System.ComponentModel;
 
-using lordaNor.BasicTypes;
 using lordaNor.Elements;
 using lordaNor.Elements.OutputElements;
 using lordaNor.Elements.InputElements;
@@ -71,6 +70,7 @@ namespace lordaNor.Forms.Editor
 			this._program = program;
 
 			InitializeComponent();
+			dockPanel.Theme = new WyDockPanelTheme();
 
 			_graphDock = new GraphDock(this);
 			_propertyDock = new PropertyDock(this);
@@ -564,19 +564,19 @@ namespace lordaNor.Forms.Editor
 
 			_contextMenu = new WyEditorContextMenu(_program, _editorWindow);
 			_programTreeNode = new WyEditorTreeNode(_program);
-			_sensorsTreeNode = new WyElementTreeNode<WySensorAngle>(_program, Strings.TreeNode_Sensors, (int)WyDynamResources.Bitmeps.Sensor);
-            _sensorsTemperatureTreeNode = new WyElementTreeNode<WySensorTemperature>(_program, Strings.TreeNode_SensorsTemperature, (int)WyDynamResources.Bitmeps.SensorTemperature);
-            _constantsTreeNode = new WyElementTreeNode<WyConstant>(_program, Strings.TreeNode_Constants, (int)WyDynamResources.Bitmeps.Constant);
-			_valueReadersTreeNode = new WyElementTreeNode<WyValueImporter>(_program, Strings.TreeNode_ValueReaders, (int)WyDynamResources.Bitmeps.ValueReader);
-			_samplerTreeNode = new WyElementTreeNode<WyStartStopSampler>(_program, Strings.TreeNode_Samplers, (int)WyDynamResources.Bitmeps.Sampler);
-			_subtractionElementsTreeNode = new WyElementTreeNode<WySubtraction>(_program, Strings.TreeNode_Subtraction, (int)WyDynamResources.Bitmeps.Subtraction);
-			_additionElementsTreeNode = new WyElementTreeNode<WyAddition>(_program, Strings.TreeNode_Addition, (int)WyDynamResources.Bitmeps.Addition);
-			_movingAverageElementsTreeNode = new WyElementTreeNode<WyMovingAverage>(_program, Strings.TreeNode_MovingAverage, (int)WyDynamResources.Bitmeps.MovingAverage);
-			_chartsTreeNode = new WyElementTreeNode<WyChart>(_program, Strings.TreeNode_Chart, (int)WyDynamResources.Bitmeps.Chart);
-			_customWindowsTreeNode = new WyElementTreeNode<WyCustomWindow>(_program, Strings.TreeNode_CustomWindow, (int)WyDynamResources.Bitmeps.CustomWindow);
-			_listReportsTreeNode = new WyElementTreeNode<WyListReport>(_program, Strings.TreeNode_ListReport, (int)WyDynamResources.Bitmeps.Report);
-			_customReportsTreeNode = new WyElementTreeNode<WyCustomReport>(_program, Strings.TreeNode_CustomReport, (int)WyDynamResources.Bitmeps.ReportData);
-			_dataExportersTreeNode = new WyElementTreeNode<WyDataExporter>(_program, "Data Exporter", (int)WyDynamResources.Bitmeps.WebUpload);
+			_sensorsTreeNode = new WyElementTreeNode<WySensorAngle>(_program, Strings.TreeNode_Sensors, WyEditorTreeNode.IdxSensor);
+            _sensorsTemperatureTreeNode = new WyElementTreeNode<WySensorTemperature>(_program, Strings.TreeNode_SensorsTemperature, WyEditorTreeNode.IdxSensorTemperature);
+            _constantsTreeNode = new WyElementTreeNode<WyConstant>(_program, Strings.TreeNode_Constants, WyEditorTreeNode.IdxConstant);
+			_valueReadersTreeNode = new WyElementTreeNode<WyValueImporter>(_program, Strings.TreeNode_ValueReaders, WyEditorTreeNode.IdxValueReader);
+			_samplerTreeNode = new WyElementTreeNode<WyStartStopSampler>(_program, Strings.TreeNode_Samplers, WyEditorTreeNode.IdxSampler);
+			_subtractionElementsTreeNode = new WyElementTreeNode<WySubtraction>(_program, Strings.TreeNode_Subtraction, WyEditorTreeNode.IdxSubtraction);
+			_additionElementsTreeNode = new WyElementTreeNode<WyAddition>(_program, Strings.TreeNode_Addition, WyEditorTreeNode.IdxAddition);
+			_movingAverageElementsTreeNode = new WyElementTreeNode<WyMovingAverage>(_program, Strings.TreeNode_MovingAverage, WyEditorTreeNode.IdxMovAvg);
+			_chartsTreeNode = new WyElementTreeNode<WyChart>(_program, Strings.TreeNode_Chart, WyEditorTreeNode.IdxChart);
+			_customWindowsTreeNode = new WyElementTreeNode<WyCustomWindow>(_program, Strings.TreeNode_CustomWindow, WyEditorTreeNode.IdxCustomWindow);
+			_listReportsTreeNode = new WyElementTreeNode<WyListReport>(_program, Strings.TreeNode_ListReport, WyEditorTreeNode.IdxListReport);
+			_customReportsTreeNode = new WyElementTreeNode<WyCustomReport>(_program, Strings.TreeNode_CustomReport, WyEditorTreeNode.IdxCustomReport);
+			_dataExportersTreeNode = new WyElementTreeNode<WyDataExporter>(_program, "Data Exporter", WyEditorTreeNode.IdxCsv);
 
 			treeView.ImageList = WyEditorTreeNode.ImageList;
 			treeView.DrawMode = TreeViewDrawMode.OwnerDrawText;

@@ -6,7 +6,7 @@ using lordaNor.Elements.OutputElements.DisplayElements;
 
 namespace lordaNor.Forms.Editor
 {
-    class WySelectImageHolderForm : lordaNor.Forms.Editor.WyFormBase
+    class WySelectImageHolderForm : WyFormBase
     {
         private lordaNor.Elements.OutputElements.DisplayElements.WyImage.ImageHolder _imageHolder;
         private System.Windows.Forms.ListBox lbInternalImage;

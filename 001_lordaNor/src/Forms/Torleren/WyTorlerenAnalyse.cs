@@ -1,11 +1,6 @@
 using System;
 using System.Windows.Forms;
 using lordaNor.Controls;
-using lordaNor_Forms.Base;
-using lordaNor_Support;
-using lordaNor_Support.FemReportData;
-using lordaNor_Support.ReportData;
-using lordaNor_Support.SettingsManager;
 using ZedGraph;
 using WyAngle = Calsaria.Support.Units.Angle;
 using AngleUnitExtensionMethods = Calsaria.Support.Units.AngleUnitExtensionMethods;

@@ -9,7 +9,6 @@ using System.Drawing.Drawing2D;
 using ZedGraph;
 using Calsaria.Support.Maths;
 using Calsaria.Support.Units;
-using Calsaria.Support.ExceptionHandling;
 using lordaNor.Controls;
 using lordaNor.Elements;
 using lordaNor.WyBus;

@@ -89,11 +89,11 @@ namespace lordaNor.Forms.Torleren
             {
                 if (chkExportRawData.Checked)
                 {
-					fs.Write(Resources.TorleRenMaster_enRaw, 0, Resources.TorleRenMaster_enRaw.Length);
+					fs.Write(Properties.Resources.TorleRenMaster_enRaw, 0, Properties.Resources.TorleRenMaster_enRaw.Length);
 				}
                 else
                 {
-					fs.Write(Resources.TorleRenTemplate, 0, Resources.TorleRenTemplate.Length);
+					fs.Write(Properties.Resources.TorleRenTemplate, 0, Properties.Resources.TorleRenTemplate.Length);
 				}
                 fs.Close();
             };

@@ -8,7 +8,6 @@ using System.Drawing;
 using lordaNor.Forms.Editor.Attributes;
 
 using lordaNor.Resources;
-using WyIcons = lordaNor.Resources.ElementIcons;
 using lordaNor.Elements;
 using lordaNor.Elements.InputElements;
 using lordaNor.Elements.OutputElements;

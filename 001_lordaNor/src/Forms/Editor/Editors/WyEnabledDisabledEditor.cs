@@ -8,7 +8,6 @@ using System.Globalization;
 using lordaNor.Elements;
 using lordaNor.Forms.Editor.Attributes;
 
-using lordaNor.ValueObjects;
 using lordaNor.Resources;
 using lordaNor.Elements.SamplerElements;
 

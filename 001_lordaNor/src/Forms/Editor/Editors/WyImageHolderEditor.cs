@@ -9,7 +9,7 @@ using System;
 using System.Drawing.Design;
 using System.Windows.Forms.Design;
 using System.ComponentModel;
-using lordaNor.Elements.OutputElements.DisplayElements.WyImage;
+using static lordaNor.Elements.OutputElements.DisplayElements.WyImage;
 
 namespace lordaNor.Forms.Editor.Editors
 {
@@ -68,7 +68,7 @@ namespace lordaNor.Forms.Editor.Editors
           // reported however the dialog was closed.
           value = imageHolderForm.ImageHolder;
 
-          Forms.EditorWindow.NotifiyProgramChanged(context.Instance as Elements.IWyDynamElement);
+          EditorWindow.NotifiyProgramChanged(context.Instance as Elements.IWyDynamElement);
         }
       }
       return value;

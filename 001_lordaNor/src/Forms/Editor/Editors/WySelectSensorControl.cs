@@ -8,13 +8,9 @@ using lordaNor.Controls;
 using lordaNor.Elements.OutputElements;
 using lordaNor.Elements;
 using lordaNor.Forms.Editor.Attributes;
-using lordaNor.ValueObjects;
 using lordaNor.Elements.SamplerElements;
 
-using DynamIcons = lordaNor.Resources.ElementIcons;
-using WyCommands = lordaNor.Resources.Command;
 using WyStrings = lordaNor.Resources.Strings;
-using WyColors = lordaNor.Resources.Colors;
 
 
 namespace lordaNor.Forms.Editor.Editors

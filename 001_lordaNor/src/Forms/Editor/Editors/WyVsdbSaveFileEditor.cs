@@ -24,7 +24,7 @@ namespace lordaNor.Forms.Editor.Editors
     {
       // The expanded path string goes to the base editor, and the returned string is converted
       // back to WyFilePath; a null value is passed on as null.
-      return (Elements.WyFilePath)(string)base.EditValue(context, provider, value == null ? null : ((Elements.WyFilePath)value).ExpandedFilePath);
+      return (WyFilePath)(string)base.EditValue(context, provider, value == null ? null : ((WyFilePath)value).ExpandedFilePath);
     }
   }
 }
