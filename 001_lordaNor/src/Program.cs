@@ -27,6 +27,8 @@ namespace lordaNor
         [STAThread]
         static void Main(string[] args)
         {
+            AppDomain.CurrentDomain.UnhandledException += UnhandledExceptionHandler;
+
             // Stored before any setting is read, so it holds the culture the process started with.
             DefaultCulture = Application.CurrentCulture;
 

@@ -29,10 +29,10 @@ namespace lordaNor
 			new WyDynamAngleFormatPreset(AngleUnit.MicroRadian, 1, 1, 0, false, "### μRad", Angle.Parse("90°"), Angle.Parse("90°"), AngleFormatPresetMicroRadian),
 			new WyDynamAngleFormatPreset(AngleUnit.MilliRadian, 1, 1, 3, false, "#.### mRad", Angle.Parse("90°"), Angle.Parse("90°"), AngleFormatPresetMilliRadian),
 			new WyDynamAngleFormatPreset(AngleUnit.Degree, 1, 1, 4, false, "#.####° deg", Angle.Parse("90°"), Angle.Parse("90°"), AngleFormatPresetDegree),
-			new WyDynamAngleFormatPreset(AngleUnit.DMS, 1, 1, 0, false, "#°##'##\" deg", Angle.Parse("90°"), Angle.Parse("90°"), AngleFormatPresetDegreeDMS),
-			new WyDynamAngleFormatPreset(AngleUnit.MilliMeter, 1, 1, 3, false, "#.### mm/m", Angle.Parse("85°"), Angle.Parse("85°"), AngleFormatPresetMillimeter),
-			new WyDynamAngleFormatPreset(AngleUnit.MicroMeter, 1, 1, 0, false, "### μm/m", Angle.Parse("85°"), Angle.Parse("85°"), AngleFormatPresetMicroMeter),
-			new WyDynamAngleFormatPreset(AngleUnit.Arcsec, 1, 1, 1, false, "###.#\" deg", Angle.Parse("90°"), Angle.Parse("90°"), AngleFormatPresetArcsec),
+			new WyDynamAngleFormatPreset(AngleUnit.Degree_dms, 1, 1, 0, false, "#°##'##\" deg", Angle.Parse("90°"), Angle.Parse("90°"), AngleFormatPresetDegreeDMS),
+			new WyDynamAngleFormatPreset(AngleUnit.MilliMeterPerMeter, 1, 1, 3, false, "#.### mm/m", Angle.Parse("85°"), Angle.Parse("85°"), AngleFormatPresetMillimeter),
+			new WyDynamAngleFormatPreset(AngleUnit.MicroMeterPerMeter, 1, 1, 0, false, "### μm/m", Angle.Parse("85°"), Angle.Parse("85°"), AngleFormatPresetMicroMeter),
+			new WyDynamAngleFormatPreset(AngleUnit.Degree_seconds, 1, 1, 1, false, "###.#\" deg", Angle.Parse("90°"), Angle.Parse("90°"), AngleFormatPresetArcsec),
 		};
 
 		public static WyDynamAngleFormatPreset DefaultAngleFormat => AngleFormatPresets[0];

@@ -9,7 +9,7 @@ namespace lordaNor
 	using lordaNor.Forms.Editor.Editors;
 
 	[Editor(typeof(WyDisplayUnitSelectionEditor), typeof(UITypeEditor))]
-	[WyDisplayName(nameof(Properties.Resources.Common_AngleFormat_Name))]
+	[WyDisplayName(nameof(Resources.EditorAttributes.Common_AngleFormat_Name))]
 	public class WyDynamAngleFormatPreset : AnglePreset
 	{
 		public int ID { get; private set; }

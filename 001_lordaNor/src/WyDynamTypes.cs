@@ -17,6 +17,24 @@ namespace lordaNor
         V1_5_0 = 6, // changed CSV export output
         V1_6_5 = 7, // changed angle formating to custom angle format
         V2_0_0 = 8, // reworked
+
+        // other names of the versions above, used by older parts of the code
+        Version5 = V1_3_0,
+        V006 = V1_5_0,
+        V7 = V1_6_5,
+        V008 = V2_0_0,
+        V1_0_X_MinorChanges = V1_1_0,
+        V1_2_X = V1_1_0,
+        V1_3_X = V1_1_1,
+        V1_4_X = V1_2_0,
+        V2_1_0 = V1_1_1,
+        V2_1_1 = V1_2_0,
+        V2_1_X = V1_3_0,
+        V2_2_0 = V1_3_0,
+        V2_2_X = V1_5_0,
+        V2_3_0 = V1_5_0,
+        V2_3_X = V1_6_5,
+        V2_4_X = V2_0_0,
     }
 
     /// <summary>

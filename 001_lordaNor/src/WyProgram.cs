@@ -17,12 +17,10 @@ using lordaNor.Elements.OutputElements.UnifiedDataExport;
 using lordaNor.Elements.SamplerElements;
 using lordaNor.Forms;
 using lordaNor.Forms.Editor.Attributes;
-using lordaNor.Languages;
 using lordaNor.Resources;
 using lordaNor.WyBus;
 using System.ComponentModel;
 using System.ComponentModel.Design;
-using WyBusClr;
 using Timer = System.Windows.Forms.Timer;
 using Calsaria.WyBus;
 
@@ -110,14 +108,14 @@ namespace lordaNor
 
         [WyEditable]
         [WyCategory("Category_Program")]
-        [WyDisplayName(nameof(Strings.Program_ProgramName_Name))]
-        [WyDescription(nameof(Strings.Program_ProgramName_Desc))]
+        [WyDisplayName(nameof(EditorAttributes.Program_ProgramName_Name))]
+        [WyDescription(nameof(EditorAttributes.Program_ProgramName_Desc))]
         public string ProgramName { get; set; } // name of the program, will be shown in title bar of the mainForm
 
         [WyEditable]
         [WyCategory("Category_Program")]
-        [WyDisplayName(nameof(Strings.Program_ProgramDescription_Name))]
-        [WyDescription(nameof(Strings.Program_ProgramDescription_Desc))]
+        [WyDisplayName(nameof(EditorAttributes.Program_ProgramDescription_Name))]
+        [WyDescription(nameof(EditorAttributes.Program_ProgramDescription_Desc))]
         [Editor(typeof(MultilineStringEditor), typeof(UITypeEditor))]
         public string ProgramDescription { get; set; }
 
@@ -1318,8 +1316,8 @@ namespace lordaNor
         /// </summary>
         [WyEditable]
         [WyCategory("Category_Program")]
-        [WyDisplayName(nameof(Strings.Common_AngleFormat_Name))]
-        [WyDescription(nameof(Strings.Program_AngleFormat_Desc))]
+        [WyDisplayName(nameof(EditorAttributes.Common_AngleFormat_Name))]
+        [WyDescription(nameof(EditorAttributes.Program_AngleFormat_Desc))]
         public WyDynamAngleFormatPreset AngleFormatPreset
         {
             get => _angleFormatPreset ?? Project.AngleFormatPreset;
@@ -1392,7 +1390,7 @@ namespace lordaNor
             else if (element is IWyDisplayElement)
             {
                 IWyDisplayElement displayElement = element as IWyDisplayElement;
-                return displayElement.DisplayElementParent.DisplayElements;
+                return displayElement.DisplayElementParent.DisplayElements as IList;
             }
             return null;
         }

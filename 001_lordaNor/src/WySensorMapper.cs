@@ -160,7 +160,7 @@ namespace lordaNor
 
 
 
-        public void LoadKnownSensors(XmlNode node, WyDal.TOnProgress onProgress)
+        public void LoadKnownSensors(XmlNode node, WyDal.TOnProgress onProgress = null)
         {
             _devices.Clear();
 

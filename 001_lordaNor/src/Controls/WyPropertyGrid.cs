@@ -94,6 +94,8 @@ namespace lordaNor.Controls
         protected override void OnLayout(LayoutEventArgs e)
         {
             base.OnLayout(e);
+            // Mono's PropertyGrid is built from other child controls than the ones placed here.
+            if (Type.GetType("Mono.Runtime") != null) return;
             int yOffset = this.ClientSize.Height;
             if (this.DescriptionControl.Visible)
             {

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
 using lordaNor.Resources;
-using Math = Calsaria.Support.Maths.Math;
 
 namespace lordaNor.Controls
 {
@@ -61,10 +60,10 @@ namespace lordaNor.Controls
         {
             switch (_selectedAngleFormatPreset.AngleUnit)
             {
-                case Calsaria.Support.Units.AngleUnit.Radians:
-                    return Math.PiHalf;
-                case Calsaria.Support.Units.AngleUnit.SexagesimalDegree:
-                case Calsaria.Support.Units.AngleUnit.DecimalDegree:
+                case Calsaria.Support.Units.AngleUnit.Radian:
+                    return Math.PI / 2;
+                case Calsaria.Support.Units.AngleUnit.Degree_dms:
+                case Calsaria.Support.Units.AngleUnit.Degree:
                     return 90;
                 default:
                     Debug.Assert(false);

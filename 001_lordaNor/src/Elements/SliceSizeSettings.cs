@@ -5,7 +5,6 @@ using System.Globalization;
 
 using lordaNor.Forms.Editor.Attributes;
 using lordaNor.Forms.Editor.Editors;
-using Calsaria.Support.Log;
 using Calsaria.Support.Units;
 
 namespace lordaNor.Elements
@@ -79,7 +78,7 @@ namespace lordaNor.Elements
             if (value is string)
             {
                 TimeSpan timeSpan = TimeSpan.Zero;
-                if (Time.TryParse(value as string, TimeUnit.Milliseconds, ref timeSpan))
+                if (Time.TryParse(value as string, TimeUnit.Millisecond, out timeSpan))
                 {
                     return new SliceSizeSettings { CustomSliceSize = true, SliceSize = timeSpan };
                 }

@@ -1,7 +1,9 @@
 /*
  * The docking theme of the application's dock panels. It takes the parts (panes, captions, tabs,
  * splitters, indicators) of the docking library's built-in theme and adds the colour palette and
- * skin that theme lacks, in the system colours.
+ * skin that theme lacks, in the system colours. The built-in auto-hide strip spans the whole dock
+ * panel and relies on a window region to let the docked windows show through; where regions of
+ * child windows are not supported (Mono) it hid the side panes, so it is kept behind them.
  */
 using System.Drawing;
 using WeifenLuo.WinFormsUI.Docking;
@@ -24,7 +26,7 @@ namespace lordaNor.Forms
             Extender.DockWindowFactory = builtIn.DockWindowFactory;
             Extender.DockPaneCaptionFactory = builtIn.DockPaneCaptionFactory;
             Extender.DockPaneStripFactory = builtIn.DockPaneStripFactory;
-            Extender.AutoHideStripFactory = builtIn.AutoHideStripFactory;
+            Extender.AutoHideStripFactory = new BehindDockWindowsAutoHideStripFactory(builtIn.AutoHideStripFactory);
             Extender.AutoHideWindowFactory = builtIn.AutoHideWindowFactory;
             Extender.PaneIndicatorFactory = builtIn.PaneIndicatorFactory;
             Extender.PanelIndicatorFactory = builtIn.PanelIndicatorFactory;
@@ -33,6 +35,29 @@ namespace lordaNor.Forms
 
             ColorPalette = new DockPanelColorPalette(new SystemColorsPalette());
             Skin = new DockPanelSkin();
+        }
+
+        private class BehindDockWindowsAutoHideStripFactory : DockPanelExtender.IAutoHideStripFactory
+        {
+            private readonly DockPanelExtender.IAutoHideStripFactory _builtIn;
+
+            public BehindDockWindowsAutoHideStripFactory(DockPanelExtender.IAutoHideStripFactory builtIn)
+            {
+                _builtIn = builtIn;
+            }
+
+            public AutoHideStripBase CreateAutoHideStrip(DockPanel panel)
+            {
+                AutoHideStripBase strip = _builtIn.CreateAutoHideStrip(panel);
+                panel.Layout += (sender, e) =>
+                {
+                    if (strip.Parent == panel && panel.Controls.GetChildIndex(strip) != panel.Controls.Count - 1)
+                    {
+                        strip.SendToBack();
+                    }
+                };
+                return strip;
+            }
         }
 
         private class SystemColorsPalette : IPaletteFactory

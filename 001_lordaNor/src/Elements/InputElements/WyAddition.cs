@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Xml;
 using Calsaria.Support.Maths;
-using Calsaria.Support.Xml;
 using lordaNor.Forms.Editor.Attributes;
   using lordaNor.Forms.Editor.Editors;
 using lordaNor.Forms.Editor.TypeConverter;

@@ -175,6 +175,24 @@ namespace lordaNor.Elements.InputElements
             
         }
 
+        public bool ConnectElements()
+        {
+            return _inputElement != null;
+        }
+
+        public void UpgradeFromDypVersion(System.Xml.XmlNode xmlNode, DynamProjectFileVersion dypVersion)
+        {
+        }
+
+        /// <summary>
+        /// A resampler is made by its sampler at start and is no part of the project file.
+        /// </summary>
+        public void SaveToXml(System.Xml.XmlTextWriter xmlTextWriter)
+        {
+        }
+
+        public string Topic => _inputElement.Topic;
+
 
         public override string ToString()
         {

@@ -161,6 +161,10 @@ namespace lordaNor.Elements.InputElements
 
         public abstract void SaveToXml(XmlTextWriter xmlTextWriter);
 
+        public virtual void UpgradeFromDypVersion(XmlNode xmlNode, DynamProjectFileVersion dypVersion)
+        {
+        }
+
         protected void SaveXmlAttributes(XmlTextWriter xmlTextWriter)
         {
             WyConst.WriteXmlAttribute(xmlTextWriter, XmlAttributeId, _elementId);

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Xml;
-using Calsaria.Support.Xml;
 using lordaNor.Forms.Editor.Attributes;
 using lordaNor.WyBus;
 using lordaNor.Forms.Editor.Editors;

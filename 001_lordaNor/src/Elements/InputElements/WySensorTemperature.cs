@@ -4,8 +4,6 @@ using System.Drawing.Design;
 using System.Xml;
 using lordaNor.Forms.Editor.Attributes;
 using lordaNor.Forms.Editor.Editors;
-using WyBUS;
-using WyBUS.Enumerations;
 using lordaNor.Resources;
 using lordaNor.WyBus;
 using Calsaria.Support.Maths;

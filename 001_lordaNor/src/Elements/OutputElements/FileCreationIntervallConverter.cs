@@ -3,16 +3,11 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Globalization;
 using Calsaria.Support.Units;
-using lordaNor.Bus;
 using lordaNor.Controls;
-using lordaNor.Data;
-using lordaNor.EventArgs;
 using lordaNor.Forms.Editor;
 using lordaNor.Forms.Editor.Attributes;
 using lordaNor.Forms.Editor.Editors;
-using lordaNor.Forms.Misc;
 using lordaNor.Resources;
-using lordaNor.Utilities;
 using lordaNor.WyBus;
 
 namespace lordaNor.Elements.OutputElements;

@@ -7,8 +7,6 @@ using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;
 using WeifenLuo.WinFormsUI.Docking;
-using Calsaria.Support.Helpers;
-using Calsaria.Support.Localisation;
 using lordaNor.Elements;
 using lordaNor.Elements.InputElements;
 using lordaNor.Elements.SamplerElements;

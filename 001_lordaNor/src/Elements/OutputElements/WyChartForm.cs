@@ -136,6 +136,7 @@ namespace lordaNor.Elements.OutputElements
             dockPaneStripToolWindowGradient1.InactiveTabGradient = tabGradient7;
             dockPaneStripSkin1.ToolWindowGradient = dockPaneStripToolWindowGradient1;
             dockPanelSkin1.DockPaneStripSkin = dockPaneStripSkin1;
+            this.dockPanel1.Theme = new WyDockPanelTheme();
             this.dockPanel1.TabIndex = 0;
             // 
             // WyChartForm

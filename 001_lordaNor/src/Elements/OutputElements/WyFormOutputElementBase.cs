@@ -126,25 +126,25 @@ namespace lordaNor.Elements.OutputElements
 
 		[WyEditable]
 		[WyPropertyOrder(10)]
-		[WyCategory(nameof(Strings.Category_General))]
-		[WyDisplayName(nameof(Strings.Common_ElementName_Name))]
-		[WyDescription(nameof(Strings.Common_ElementName_Desc))]
+		[WyCategory(nameof(EditorAttributes.Category_General))]
+		[WyDisplayName(nameof(EditorAttributes.Common_ElementName_Name))]
+		[WyDescription(nameof(EditorAttributes.Common_ElementName_Desc))]
 		public string ElementName { get; set; }
 		
 		[WyEditable]
 		[WyPropertyOrder(20)]
-		[WyCategory(nameof(Strings.Category_OutputElement))]
-		[WyDisplayName(nameof(Strings.OutputElement_IsEnabled_Name))]
-		[WyDescription(nameof(Strings.OutputElement_IsEnabled_Desc))]
+		[WyCategory(nameof(EditorAttributes.Category_OutputElement))]
+		[WyDisplayName(nameof(EditorAttributes.OutputElement_IsEnabled_Name))]
+		[WyDescription(nameof(EditorAttributes.OutputElement_IsEnabled_Desc))]
 		[TypeConverter(typeof(WyEnabledDisabledEditor.TypeConverter))]
 		[Editor(typeof(WyEnabledDisabledEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		public bool IsEnabled { get; set; }
 
 		[WyEditable]
 		[WyPropertyOrder(30)]
-		[WyCategory(nameof(Strings.Category_OutputElement))]
-		[WyDisplayName(nameof(Strings.OutputElement_Sampler_Name))]
-		[WyDescription(nameof(Strings.OutputElement_Sampler_Desc))]
+		[WyCategory(nameof(EditorAttributes.Category_OutputElement))]
+		[WyDisplayName(nameof(EditorAttributes.OutputElement_Sampler_Name))]
+		[WyDescription(nameof(EditorAttributes.OutputElement_Sampler_Desc))]
 		public virtual WySamplerElementBase SamplerElement { get; set; }
 
 		public string AssignedResource { get; set; }
@@ -272,9 +272,9 @@ namespace lordaNor.Elements.OutputElements
 
 		/// <inheritdoc />
 		[WyEditable]
-		[WyCategory(nameof(Strings.Category_OutputElement))]
-		[WyDisplayName(nameof(Strings.OutputElement_InputElements_Name))]
-		[WyDescription(nameof(Strings.OutputElement_InputElements_Desc))]
+		[WyCategory(nameof(EditorAttributes.Category_OutputElement))]
+		[WyDisplayName(nameof(EditorAttributes.OutputElement_InputElements_Name))]
+		[WyDescription(nameof(EditorAttributes.OutputElement_InputElements_Desc))]
 		[ListType(ListType.InputElementsFromSampler)]
 		[Editor(typeof(WyDynamItemCollectionEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		[TypeConverter(typeof(WyDynamItemCollectionTypeConverter))]

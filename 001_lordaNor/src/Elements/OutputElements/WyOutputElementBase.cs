@@ -4,13 +4,13 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Runtime.CompilerServices;
 using System.Xml;
-using lordaNor.Bus;
 using lordaNor.Controls;
 using lordaNor.Elements.InputElements;
 using lordaNor.Elements.SamplerElements;
 using lordaNor.Forms.Editor;
 using lordaNor.Forms.Editor.Attributes;
 using lordaNor.Forms.Editor.Editors;
+using lordaNor.Forms.Editor.TypeConverter;
 using lordaNor.Resources;
 
 namespace lordaNor.Elements.OutputElements

@@ -13,10 +13,9 @@ using lordaNor.Elements.OutputElements;
 using lordaNor.Forms.Chart;
 using lordaNor.Forms.Editor.Attributes;
 using lordaNor.Forms.Editor.Editors;
+using lordaNor.Forms.Editor.TypeConverter;
 using lordaNor.Resources;
 using lordaNor.WyBus;
-using WyBus;
-using CalsariaSupportCLR.Threading;
 using ZedGraph;
 using Math = System.Math;
 
@@ -417,6 +416,10 @@ namespace lordaNor.Elements.SamplerElements
         }
 
         public virtual void UpdateReadOnlyProperties()
+        {
+        }
+
+        public virtual void UpgradeFromDypVersion( XmlNode xmlNode, DynamProjectFileVersion dypVersion )
         {
         }
 

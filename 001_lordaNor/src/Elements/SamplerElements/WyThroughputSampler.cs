@@ -7,8 +7,6 @@ using lordaNor.Elements.InputElements;
 using lordaNor.Forms.Editor.Attributes;
 using lordaNor.Resources;
 using lordaNor.WyBus;
-using WyBus;
-using CalsariaSupportCLR.Threading;
 
 #endregion
 

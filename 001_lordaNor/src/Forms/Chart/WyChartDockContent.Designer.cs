@@ -131,7 +131,7 @@ namespace lordaNor.Forms.Chart
             this.ttbWindowTime.Padding = new System.Windows.Forms.Padding(3, 0, 3, 0);
             this.ttbWindowTime.Ticks = ((long)(0));
             this.ttbWindowTime.TimeSpan = System.TimeSpan.Parse("00:00:00");
-            this.ttbWindowTime.TimeUnit = Calsaria.Support.Units.TimeUnit.Seconds;
+            this.ttbWindowTime.TimeUnit = Calsaria.Support.Units.TimeUnit.Second;
             this.ttbWindowTime.Value = "0s";
             this.ttbWindowTime.ValueChanged += new System.EventHandler(this.ttbWindowTime_ValueChanged);
             // 

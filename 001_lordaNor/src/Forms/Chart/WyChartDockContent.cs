@@ -3,10 +3,7 @@ using System.Windows.Forms;
 using System.Xml;
 using WeifenLuo.WinFormsUI.Docking;
 using lordaNor.Elements.SamplerElements;
-using DynamLib;
 using lordaNor.Resources;
-using lordaNor.DynamSCR;
-using lordaNor.Exceptions;
 using lordaNor.Properties;
 
 namespace lordaNor.Forms.Chart
@@ -235,7 +232,7 @@ namespace lordaNor.Forms.Chart
 
         private void btnSplit_CheckedChanged(object sender, EventArgs e)
         {
-            _graphControl.SplitMode = (this.btnSplit.Checked) ? WyZedGraphControl.SplitModeType.Split : WyZedGraphControl.SplitModeType.NoSplit;
+            _graphControl.SplitMode = (this.btnSplit.Checked) ? WyZedGraphControl.SplitModeType.Split : WyZedGraphControl.SplitModeType.Combined;
             cbSplitColumns.Visible = btnSplit.Checked;
         }
 

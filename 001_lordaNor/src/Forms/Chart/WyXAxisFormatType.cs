@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Drawing.Design;
 using lordaNor.Resources;
-using lordaNor.Resources.Controls;
 
 namespace lordaNor.Forms.Chart
 {

@@ -53,7 +53,7 @@ namespace lordaNor.Forms.Chart
         private const string XmlAttributeScrollWindowLength = "ScrollWindowLength";
         private const string XmlAttributeScaleYInScrollMode = "ScaleYInScrollMode";
         private const string _XmlNodeName = "ChartControl";
-        private const TimeUnit FormatSecondsTimeUnit = TimeUnit.FractionOfSeconds;
+        private const TimeUnit FormatSecondsTimeUnit = TimeUnit.Second;
         private static readonly double[,] _DefaultXAxisScaling = new double[,]
             {
                 { 604800, 86400 }, //  7 days,  1 day 
@@ -874,8 +874,7 @@ namespace lordaNor.Forms.Chart
                             {
                                 var linePane = new GraphPane();
                                 SetupGraphPane(linePane);
-                                if (lineItem.InputElement.ValueType == WyValueType.Length ||
-                                    lineItem.InputElement.ValueType == WyValueType.Temperature)
+                                if (lineItem.InputElement.ValueType == WyValueType.Temperature)
                                 {
                                     var sensor = lineItem.InputElement as WySensor;
                                     if (sensor != null)
@@ -1070,7 +1069,7 @@ namespace lordaNor.Forms.Chart
 
         private string FormatSeconds(double xValue)
         {
-            return Time.ToString((long)(xValue*1e7), FormatSecondsTimeUnit, TimeUnit.NoChange, 1, 2);
+            return Time.ToString((long)(xValue*1e7), FormatSecondsTimeUnit, (TimeUnit)Time.TimeUnit_None, 1, 2);
         }
 
         private DateTime _xAxisScaleLastDate;
@@ -1146,7 +1145,7 @@ namespace lordaNor.Forms.Chart
 
         #region angle axis
         private double _yAxisMajorStep = Double.NaN;
-        private UnitFormatSettings _yAxisUnitFormatSettings = new UnitFormatSettings(displaySpaceBeforeUnit: false);
+        private UnitFormatSettings _yAxisUnitFormatSettings = new UnitFormatSettings(1, 2);
 
         public WyDynamAngleFormatPreset AngleFormatPreset
         {
@@ -1180,7 +1179,7 @@ namespace lordaNor.Forms.Chart
                     _yAxisUnitFormatSettings.TrailingDigits++;
                 }
             }
-            return Angle.ToString(val, AngleFormatPreset.AngleUnit, _yAxisUnitFormatSettings, displayPlusSign: false, minimumCharacters: 1, isScaleLabel: false);
+            return Angle.ToString(val, AngleFormatPreset.AngleUnit, _yAxisUnitFormatSettings, false, 1, false, true);
         }
 
         private String Y2AxisOnScaleFormatEvent(GraphPane pane, Axis axis, double val, int index)
@@ -1204,8 +1203,8 @@ namespace lordaNor.Forms.Chart
                 }
             }
             var value = curve.IsY2Axis ? 
-                WyDynamSettings.DefaultTemperatureFormat.ToString(point.Y, isScaleLabel: true) : 
-                Angle.ToString(point.Y, AngleFormatPreset, isScaleLabel: true);
+                WyDynamSettings.DefaultTemperatureFormat.ToString(point.Y, true) : 
+                Angle.ToString(point.Y, AngleFormatPreset, true);
             var time = string.Empty;
             switch (XAxisFormat)
             {

@@ -73,7 +73,7 @@ namespace lordaNor.Forms.Torleren
     public string Pitch { get { return Angle.ToString(_pitch, _anglePreset, true); } }
     public string Amplitude { get { return Angle.ToString(_maximaAmplitude, _anglePreset, true); } }
     public string SineOffset { get { return Angle.ToString(_sineOffset, _anglePreset, true); } }
-    public string Yaw { get { return Angle.ToString(_maximaPhase, AngleUnit.Degree, new UnitFormatSettings(1, 2), false, 1, blank3rd: true); } }
+    public string Yaw { get { return Angle.ToString(_maximaPhase, AngleUnit.Degree, new UnitFormatSettings(1, 2), false, 1, false, true); } }
     public byte[] PolarGraph { get; private set; }
     public byte[] SineGraph { get; private set; }
     public byte[] PitchRollImage { get; private set; }
@@ -456,7 +456,7 @@ namespace lordaNor.Forms.Torleren
 
       wr.WriteLine(String.Format("Position (phi){0} Result (alpha, offset corrected)",sep));
       wr.WriteLine(String.Format("DEG{0}{1}", sep, _anglePreset.Name));
-      string maxPhi = Angle.ToString(_maximaPhase, AngleUnit.Degree, new UnitFormatSettings(1, 2), false, 1, blank3rd: false);
+      string maxPhi = Angle.ToString(_maximaPhase, AngleUnit.Degree, new UnitFormatSettings(1, 2), false, 1, false, false);
       string maxAlpha = Angle.ToString(_maximaAmplitude, _anglePreset, false);
       wr.WriteLine(String.Format("{1}{0}{2}", sep, maxPhi, maxAlpha));
       wr.WriteLine("");

@@ -7,16 +7,13 @@ using System.Windows.Forms;
 using System.Xml;
 using lordaNor.Controls;
 using lordaNor.Elements.InputElements;
-using lordaNor.Elements.OutputElements.DisplayElements.Gauges;
 using lordaNor.Elements.SamplerElements;
 using lordaNor.Forms.Editor;
 using lordaNor.Forms.Editor.Attributes;
 using lordaNor.Forms.Editor.Editors;
 using lordaNor.Forms.Editor.TypeConverter;
-using lordaNor.Forms.Start.ProjectInfo;
 using lordaNor.Properties;
 using lordaNor.Resources;
-using lordaNor.WyDalBusiness;
 using Calsaria.Support;
 using Calsaria.Support.Units;
 

@@ -9,11 +9,11 @@ using Calsaria.Support.Resources;
 using lordaNor.Forms;
 using lordaNor.Forms.Editor.Attributes;
 using lordaNor.Resources;
+using lordaNor.WyBus;
 using Calsaria.Support.Controls;
 using Calsaria.Support.Extensions;
 using Calsaria.Support.Maths;
 using Calsaria.Support.Units;
-using Calsaria.Support.Xml;
 
 namespace lordaNor.Elements.OutputElements.DisplayElements
 {

@@ -12,7 +12,6 @@ namespace lordaNor.Elements.OutputElements.DisplayElements
     using System.Xml;
     using Forms.Editor.Attributes;
     using Forms.Editor.Editors;
-    using Forms.Editor.PropertyGrid;
     using InputElements;
     using WyBus;
 

@@ -14,7 +14,7 @@ using lordaNor.Forms;
 using lordaNor.Forms.Editor.Attributes;
 using lordaNor.Forms.Editor.Editors;
 using lordaNor.Resources;
-using static lordaNor.WyBus;
+using lordaNor.WyBus;
 
 #endregion
 
@@ -37,15 +37,15 @@ namespace lordaNor.Elements.OutputElements.Printing
 		// public properties:
 
 		[WyEditable]
-		[WyCategory(nameof(Strings.Category_CustomPage))]
-		[WyDisplayName(nameof(Strings.CustomPage_Title_Name))]
-		[WyDescription(nameof(Strings.CustomPage_Title_Desc))]
+		[WyCategory(nameof(EditorAttributes.Category_CustomPage))]
+		[WyDisplayName(nameof(EditorAttributes.CustomPage_Title_Name))]
+		[WyDescription(nameof(EditorAttributes.CustomPage_Title_Desc))]
 		public string Title { get; set; }
 
 		[WyEditable]
-		[WyCategory(nameof(Strings.Category_CustomPage))]
-		[WyDisplayName(nameof(Strings.CustomPage_PrintEnabled_Name))]
-		[WyDescription(nameof(Strings.CustomPage_PrintEnabled_Desc))]
+		[WyCategory(nameof(EditorAttributes.Category_CustomPage))]
+		[WyDisplayName(nameof(EditorAttributes.CustomPage_PrintEnabled_Name))]
+		[WyDescription(nameof(EditorAttributes.CustomPage_PrintEnabled_Desc))]
 		public bool PrintEnabled
 		{
 			get { return _printEnabled; }
@@ -122,9 +122,9 @@ namespace lordaNor.Elements.OutputElements.Printing
 		public WyProgram Program { get; private set; }
 	
 		[WyEditable]
-		[WyCategory(nameof(Strings.Category_CustomPage))]
-		[WyDisplayName(nameof(Strings.CustomPage_CustomItems_Name))]
-		[WyDescription(nameof(Strings.CustomPage_CustomItems_Desc))]
+		[WyCategory(nameof(EditorAttributes.Category_CustomPage))]
+		[WyDisplayName(nameof(EditorAttributes.CustomPage_CustomItems_Name))]
+		[WyDescription(nameof(EditorAttributes.CustomPage_CustomItems_Desc))]
 		[Editor( typeof( WyCustomPageEditor ), typeof( UITypeEditor ) )]
 		public LinkedList<IWyDisplayElement> DisplayElements { get; set; }
 

@@ -9,7 +9,7 @@ using lordaNor.Forms.Editor.Attributes;
 using lordaNor.Forms.Editor.Editors;
 using lordaNor.Forms.Editor.TypeConverter;
 using lordaNor.Resources;
-using static lordaNor.WyBus;
+using lordaNor.WyBus;
 
 namespace lordaNor.Elements.OutputElements.Printing
 {
@@ -28,9 +28,9 @@ namespace lordaNor.Elements.OutputElements.Printing
 
 		[WyEditable]
 		[WyPropertyOrder( 200 )]
-		[WyCategory(nameof(Strings.Category_CustomReport))]
-		[WyDisplayName(nameof(Strings.CustomReport_CustomPages_Name))]
-		[WyDescription(nameof(Strings.CustomReport_CustomPages_Desc))]
+		[WyCategory(nameof(EditorAttributes.Category_CustomReport))]
+		[WyDisplayName(nameof(EditorAttributes.CustomReport_CustomPages_Name))]
+		[WyDescription(nameof(EditorAttributes.CustomReport_CustomPages_Desc))]
 		[Editor( typeof( WyCustomPagesListEditor ), typeof( UITypeEditor ) )]
 		[TypeConverter( typeof( WyCustomPageCollectionTypeConverter ) )]
 		public LinkedList<WyCustomPage> CustomPages

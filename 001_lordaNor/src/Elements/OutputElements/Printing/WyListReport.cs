@@ -7,7 +7,7 @@ using lordaNor.Elements.OutputElements.DisplayElements;
 using lordaNor.Forms;
 using lordaNor.Forms.Editor.Attributes;
 using lordaNor.Resources;
-using static lordaNor.WyBus;
+using lordaNor.WyBus;
 
 namespace lordaNor.Elements.OutputElements.Printing
 {
@@ -39,9 +39,9 @@ namespace lordaNor.Elements.OutputElements.Printing
 
 		[WyEditable]
 		[WyPropertyOrder( 300 )]
-		[WyCategory(nameof(Strings.Category_Report))]
-		[WyDisplayName(nameof(Strings.ReportBase_ReportLogo_Name))]
-		[WyDescription(nameof(Strings.ReportBase_ReportLogo_Desc))]
+		[WyCategory(nameof(EditorAttributes.Category_Report))]
+		[WyDisplayName(nameof(EditorAttributes.ReportBase_ReportLogo_Name))]
+		[WyDescription(nameof(EditorAttributes.ReportBase_ReportLogo_Desc))]
 		public WyImage.ImageHolder ReportLogo
 		{
 			get { return _reportLogo; }
@@ -173,9 +173,9 @@ namespace lordaNor.Elements.OutputElements.Printing
 
 		[WyEditable]
 		[WyPropertyOrder( 310 )]
-		[WyCategory(nameof(Strings.Category_Report))]
-		[WyDisplayName(nameof(Strings.Common_AngleFormat_Name))]
-		[WyDescription(nameof(Strings.Label_AngleFormat_Desc))]
+		[WyCategory(nameof(EditorAttributes.Category_Report))]
+		[WyDisplayName(nameof(EditorAttributes.Common_AngleFormat_Name))]
+		[WyDescription(nameof(EditorAttributes.Label_AngleFormat_Desc))]
 		public WyDynamAngleFormatPreset AngleFormatPreset
 		{
 			get { return _angleFormatPreset ?? Program.AngleFormatPreset; }

@@ -7,14 +7,13 @@ using System.Windows.Forms;
 using Calsaria.Support.Units;
 using lordaNor.Elements.InputElements;
 using System.Linq;
-using lordaNor.Elements.OutputElements.DisplayElements.WyImage;
+using static lordaNor.Elements.OutputElements.DisplayElements.WyImage;
 using System.IO;
 using lordaNor.Elements.SamplerElements;
 using lordaNor.Controls;
 using lordaNor.Forms;
 using lordaNor.Forms.Editor.Attributes;
 using lordaNor.Forms.Editor.Editors;
-using static lordaNor.Elements.OutputElements.UnifiedDataExport.WyClipBoardDataFormatter;
 using lordaNor.Resources;
 
 namespace lordaNor.Elements.OutputElements.Printing
@@ -284,6 +283,7 @@ namespace lordaNor.Elements.OutputElements.Printing
         public abstract bool DependsOn(IWyDynamElement dynamElement);
         public abstract void SaveToXml(XmlTextWriter xmlTextWriter);
         public abstract string Topic { get; }
+        public virtual void UpgradeFromDypVersion(XmlNode xmlNode, DynamProjectFileVersion dypVersion) { }
         public DateTime StartTime => this._program.StartTime;
         public virtual bool ConnectElements()
         {

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using lordaNor.Forms.Editor.Editors;
 using lordaNor.Resources;
-using lordaNor.Resources.OutputElements;
 
 namespace lordaNor.Elements.OutputElements.UnifiedDataExport
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
-using Calsaria.Support.Threading;
 using System.Data.SQLite;
 using lordaNor.Elements.InputElements;
 using Calsaria.Support.Units;

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Text;
 using Calsaria.Support.Units;
-using Calsaria.Support.Vector3D;
-using Calsaria.Support.Angle;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace lordaNor.Elements.OutputElements.UnifiedDataExport

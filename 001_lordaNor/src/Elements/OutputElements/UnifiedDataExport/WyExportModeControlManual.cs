@@ -10,7 +10,7 @@ using System;
 using System.ComponentModel;
 using System.Text;
 using System.Windows.Forms;
-using lordaNor.WyBus.WyDal;
+using static lordaNor.WyBus.WyDal;
 
 namespace lordaNor.Elements.OutputElements.UnifiedDataExport
 {

@@ -1,6 +1,5 @@
 using System;
 
-using lordaNor.Documents;
 using lordaNor.Forms.Editor.Attributes;
 
 namespace lordaNor.Forms.Editor.Attributes
