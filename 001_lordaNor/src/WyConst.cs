@@ -126,7 +126,9 @@ namespace lordaNor
                 case float f: return f.ToString("R", CultureInfo.InvariantCulture);
                 case TimeSpan timeSpan: return timeSpan.Ticks.ToString(CultureInfo.InvariantCulture);
                 case DateTime dateTime: return dateTime.ToString("o", CultureInfo.InvariantCulture);
-                case Font font: return new FontConverter().ConvertToInvariantString(font);
+                case Font font:
+                    return font.Name + ", " + font.SizeInPoints.ToString("R", CultureInfo.InvariantCulture) + "pt"
+                        + (font.Style == FontStyle.Regular ? string.Empty : ", style=" + font.Style);
                 case Color color:
                     return color.A == 255 ? ColorTranslator.ToHtml(color) : "#" + color.ToArgb().ToString("X8");
                 case Enum e: return e.ToString();
@@ -166,7 +168,7 @@ namespace lordaNor
                 }
                 else if (type == typeof(Font))
                 {
-                    value = new FontConverter().ConvertFromInvariantString(text);
+                    value = ParseFont(text);
                 }
                 else if (type == typeof(Color))
                 {
@@ -191,6 +193,24 @@ namespace lordaNor
             {
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Reads a font written as "name, size[pt][, style=styles]" (e.g. "Microsoft Sans Serif, 16pt").
+        /// </summary>
+        private static Font ParseFont(string text)
+        {
+            string[] parts = text.Split(',');
+            if (parts.Length < 2) return null;
+            string size = parts[1].Trim();
+            if (size.EndsWith("pt", StringComparison.OrdinalIgnoreCase)) size = size.Substring(0, size.Length - 2);
+            var style = FontStyle.Regular;
+            string styles = string.Join(",", parts.Skip(2)).Trim();
+            if (styles.StartsWith("style=", StringComparison.OrdinalIgnoreCase))
+            {
+                style = (FontStyle)Enum.Parse(typeof(FontStyle), styles.Substring("style=".Length), true);
+            }
+            return new Font(parts[0].Trim(), float.Parse(size, NumberStyles.Float, CultureInfo.InvariantCulture), style, GraphicsUnit.Point);
         }
 
         #endregion
