@@ -44,10 +44,41 @@ namespace lordaNor
         public static string DynamProjectsFolder =>
             Path.Combine(Calsaria.Support.Path.CalsariaLocalApplicationDataFolder, "lordaNor Projects");
 
+        /// <summary>
+        /// Shows the about box of galveTix (a WPF window). Where WPF is missing (Mono) the method
+        /// naming the about box can't be compiled, and a message box with name and version is shown.
+        /// </summary>
         public static void ShowAboutDialog()
         {
-            MessageBox.Show(ApplicationName + Environment.NewLine + string.Format(Strings.AboutDialog_Version, ApplicationVersion),
-                ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            try
+            {
+                ShowGalveTixAboutDialog();
+            }
+            catch (Exception e) when (e is FileNotFoundException || e is TypeLoadException)
+            {
+                MessageBox.Show(ApplicationName + Environment.NewLine + string.Format(Strings.AboutDialog_Version, ApplicationVersion),
+                    ApplicationName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
+        }
+
+        /// <summary>
+        /// The about box's logging level is the bus trace setting WyDal reads at start.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void ShowGalveTixAboutDialog()
+        {
+            var wyBusFncObject = new galveTix.WyBusFncObject
+            {
+                _SetTrace = trace =>
+                {
+                    Properties.Settings.Default.is_wybus_trace_on = trace;
+                    Properties.Settings.Default.Save();
+                }
+            };
+            string companyName = System.Diagnostics.FileVersionInfo.GetVersionInfo(typeof(WyConst).Assembly.Location).CompanyName;
+            new galveTix.UCalsariaABOUT(wyBusFncObject, ApplicationName, ApplicationVersion, companyName,
+                typeof(Calsaria.WyBus.WyBus).Assembly.GetName().Version.ToString(),
+                Properties.Settings.Default.is_wybus_trace_on, CultureInfo.CurrentUICulture).ShowDialog();
         }
 
         #endregion
@@ -93,7 +124,8 @@ namespace lordaNor
             }
             else if (defaultValue is string defaultText)
             {
-                if (!TryParseValue(defaultText, typeof(T), out object parsedDefault))
+                // an empty default of a class (e.g. the report title font "") stands for null
+                if (!TryParseValue(defaultText, typeof(T), out object parsedDefault) && (defaultText.Length > 0 || typeof(T).IsValueType))
                 {
                     throw new FormatException($"Default value \"{defaultText}\" of attribute {attributeName} is no {typeof(T).Name}");
                 }

@@ -66,6 +66,10 @@ namespace lordaNor
 
 			// All other values will keep their default values
 			PreferedCultureInfo = CultureInfo.CurrentCulture;
+
+			// the temperature format every temperature is shown in (Temperature.DefaultTemperatureFormat)
+			_defaultTemperatureFormat = new Temperature { LeadingDigits = 1, TrailingDigits = 2, AppendPostfix = false };
+			Temperature.DefaultTemperatureFormat = _defaultTemperatureFormat;
 		}
 
         static WyDynamSettings()
@@ -103,6 +107,8 @@ namespace lordaNor
 					WyConst.ParseXmlAttribute<WyTimeZone>(out _timeZone, xmlRoot, _XmlAttributeTimeZone, WyTimeZone.Localtime);
 					WyConst.ParseXmlAttribute(out _searchRangeFrom, xmlRoot, _XmlAttributeSearchRangeFrom, 1);
 					WyConst.ParseXmlAttribute(out _searchRangeTo, xmlRoot, _XmlAttributeSearchRangeTo, 20);
+					WyConst.ParseXmlAttribute(out TemperatureUnit temperatureUnit, xmlRoot, _XmlAttributeTemperatureUnit, _defaultTemperatureFormat.TemperatureUnit);
+					_defaultTemperatureFormat.TemperatureUnit = temperatureUnit;
 
 					int counter = 0;
 					foreach (XmlNode recentProject in recentProjects)
@@ -110,8 +116,6 @@ namespace lordaNor
 						if (!recentProject.InnerText.Equals("null")) RecentProjects[counter++] = recentProject.InnerText;
 						else RecentProjects[counter++] = null;
 					}
-					
-					_defaultTemperatureFormat = new Temperature { LeadingDigits = 1, TrailingDigits = 2, AppendPostfix = false };
 				}
 				catch
 				{
@@ -139,6 +143,7 @@ namespace lordaNor
 			WyConst.WriteXmlAttribute(xmlTextWriter, _XmlAttributeTimeZone, _timeZone);
 			WyConst.WriteXmlAttribute(xmlTextWriter, _XmlAttributeSearchRangeFrom, _searchRangeFrom);
 			WyConst.WriteXmlAttribute(xmlTextWriter, _XmlAttributeSearchRangeTo, _searchRangeTo);
+			WyConst.WriteXmlAttribute(xmlTextWriter, _XmlAttributeTemperatureUnit, _defaultTemperatureFormat.TemperatureUnit);
 
 			for (int i = 0; i < _HistorySize; i++)
 			{
@@ -196,6 +201,7 @@ namespace lordaNor
 		private const string _XmlAttributeTimeZone = "timeZone";
 		private const string _XmlAttributeSearchRangeFrom = "searchRangeFrom";
 		private const string _XmlAttributeSearchRangeTo = "searchRangeTo";
+		private const string _XmlAttributeTemperatureUnit = "temperatureUnit";
 
 		private static CultureInfo _preferredCultureInfo;
 		private static bool _isMasterOfTheKnownUniverse;

@@ -637,7 +637,7 @@ namespace lordaNor
             _parentForm = parentForm; // will be used from the asynchronous delegates and functions
             _elementRequestsStop = false;
 
-            if (ProgramState != WyProgramState.Stopped)
+            if (ProgramState != WyProgramState.Terminated)
             {
                 return false;
             }
@@ -1218,7 +1218,8 @@ namespace lordaNor
 
             foreach (WySamplerElementBase i in SamplerElements)
             {
-                i.LockLastValue();
+                if (i.IsEnabled)
+                    i.LockLastValue();
             }
 
             // Execute output operations
@@ -1383,7 +1384,7 @@ namespace lordaNor
             {
                 return SamplerElements;
             }
-            else if (element is IWyOutputElement)
+            else if (element is IWyOutputElement && !(element is IWyDisplayElement))
             {
                 return OutputElements;
             }

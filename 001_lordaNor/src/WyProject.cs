@@ -62,7 +62,7 @@ namespace lordaNor {
         /// </summary>
         public string Password { get; set; }
 
-        public bool ShowTorlerenAnalyseButton { get; private set; }
+        public bool ShowTorlerenAnalyseButton { get; set; }
 
         public string SelectedAngleFormatPostfix {
             get { return AngleFormatPreset.AngleUnit.GetPostfix (); }

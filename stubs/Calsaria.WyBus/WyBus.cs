@@ -11,25 +11,27 @@
  * Each section that has a Url= is one sensor:
  *
  *   [Inclinometer1]
- *   Url=tcp://10.0.0.21/ch1       the device's URL, unique (the project stores it and adds the device by it)
+ *   Url=sim://incl1/ch1          the device's URL, unique (the project stores it and adds the device by it)
  *   Name=Incl 1                   the device name sensors are assigned by (default: the Url)
  *   Type=angle                    angle | temperature
  *   Values=0.0012;0.0015;0.0011   values reported in turn, cycling; invariant culture, separated by ";".
  *                                 Angles in radian, temperatures in degree Celsius.
  *   Temperatures=21.5;21.6        optional, an angle sensor's temperatures (a temperature sensor reports Values)
- *   TypeName=NS-25/E2             optional, the device type shown (default: the Type word)
+ *   TypeName=Inclinometer         optional, the device type shown (default: the Type word)
  *   Channel=acc                   optional, an acceleration channel
  *   HasAbsoluteOffset=true        optional (default false): the device stores an absolute zero offset
  *   AbsoluteOffset=0.001          optional (default 0): that offset in radian; reported angles are Values minus it
  *   RelativeOffset=0              optional (default 0): the relative zero offset the device reports
  *   Address=5                     optional bus address: a device scan finds the device only when one of its
  *                                 ranges holds it; without Address= every scan finds it
- *   Display=tcp://10.0.0.20       optional: the sensor hangs on this display device (found, added and
+ *   Display=sim://display1        optional: the sensor hangs on this display device (found, added and
  *   DisplayName=Display 1           stored as a whole by that URL); DisplayName optional
  *   KeyPressIntervalMs=5000       optional: while the device is found, its trigger key is pressed every so often
  *   Icon=incl.png                 optional picture of the device (path relative to the ini file)
  *
- * Behaviour: AddDevice(url) and a scan (ListDevicesAsync, with progress) find the ini's devices.
+ * Behaviour: AddDevice(url) and a scan (ListDevicesAsync, with progress) find the ini's devices. Each of
+ * them first reads the ini file again if it was changed since it was read (devices plugged in or out): the
+ * bus then drops the devices it had found.
  * StartSampling takes the next angle of each sampled sensor at every interval, stamped with the
  * sample time (UTC) and a per-device sequence number; GetSampledAnglesNewest hands out what was
  * sampled since the last call. ReadTemperatureAsync delivers the next temperature through
@@ -60,6 +62,8 @@ namespace Calsaria.WyBus {
         private readonly object _locker = new object();
         private readonly object _logLocker = new object();
         private readonly string _logFile;
+        private readonly string _iniFile;
+        private string _iniText;
         private readonly long _maxLogFileBytes;
         private readonly int _maxBufferedValues;
         private readonly string _application;
@@ -94,7 +98,8 @@ namespace Calsaria.WyBus {
             _application = application ?? "";
             _fileLogLevel = fileLogLevel;
             _consoleLogLevel = consoleLogLevel;
-            LoadIni(LocalPath(iniFile));
+            _iniFile = LocalPath(iniFile);
+            LoadIni();
         }
 
         #region events
@@ -155,6 +160,7 @@ namespace Calsaria.WyBus {
 
         /// <summary>Adds the device with that URL (a sensor's or a display device's).</summary>
         public void AddDevice(string url) {
+            ReloadIniIfChanged();
             WyBusDevice device = _knownDevices.FirstOrDefault(d => UrlEquals(d.URL, url))
                                  ?? _knownDevices.FirstOrDefault(d => d.MeasuringDevices.Any(m => UrlEquals(m.URL, url)));
             if (device == null) {
@@ -188,6 +194,7 @@ namespace Calsaria.WyBus {
         private void Scan(Action<List<WyBusDevice>> onFinished, ScanRange[] scanRanges) {
             try {
                 LogInfo("Device scan started");
+                ReloadIniIfChanged();
                 foreach (var device in _knownDevices.Where(d => d.MeasuringDevices.Any(m => m.Address == null))) {
                     Connect(device);
                 }
@@ -360,14 +367,47 @@ namespace Calsaria.WyBus {
 
         #region ini file
 
-        private void LoadIni(string iniFile) {
-            if (string.IsNullOrEmpty(iniFile) || !File.Exists(iniFile)) {
+        /// <summary>The ini file's text, or null when there is none.</summary>
+        private string ReadIniText() {
+            try {
+                return string.IsNullOrEmpty(_iniFile) || !File.Exists(_iniFile) ? null : File.ReadAllText(_iniFile);
+            } catch (IOException) {
+                return null;
+            } catch (UnauthorizedAccessException) {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// A device search looks at the bus as it is now: when the ini file was changed since it was read
+        /// (devices plugged in or out), the bus drops what it had found and reads the file again.
+        /// </summary>
+        private void ReloadIniIfChanged() {
+            if (ReadIniText() == _iniText) {
+                return;
+            }
+            lock (_locker) {
+                foreach (var timer in _keyTimers.Values) {
+                    timer.Dispose();
+                }
+                _keyTimers.Clear();
+                _connectedDevices.Clear();
+                _knownDevices.Clear();
+            }
+            LogInfo("{0} changed: the devices are read again", _iniFile);
+            LoadIni();
+        }
+
+        private void LoadIni() {
+            string iniFile = _iniFile;
+            _iniText = ReadIniText();
+            if (_iniText == null) {
                 LogInfo("No device file {0}: the bus has no devices", iniFile);
                 return;
             }
             string folder = Path.GetDirectoryName(Path.GetFullPath(iniFile));
             var displays = new Dictionary<string, WyBusDevice>(StringComparer.OrdinalIgnoreCase);
-            foreach (var section in ReadSections(iniFile)) {
+            foreach (var section in ReadSections(_iniText)) {
                 string url = Get(section.Value, "Url");
                 if (string.IsNullOrEmpty(url)) {
                     continue;
@@ -416,10 +456,10 @@ namespace Calsaria.WyBus {
             LogInfo("{0} device(s) read from {1}", _knownDevices.Sum(d => d.MeasuringDevices.Count), iniFile);
         }
 
-        private static List<KeyValuePair<string, Dictionary<string, string>>> ReadSections(string iniFile) {
+        private static List<KeyValuePair<string, Dictionary<string, string>>> ReadSections(string iniText) {
             var sections = new List<KeyValuePair<string, Dictionary<string, string>>>();
             Dictionary<string, string> current = null;
-            foreach (string rawLine in File.ReadAllLines(iniFile)) {
+            foreach (string rawLine in iniText.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None)) {
                 string line = rawLine.Trim();
                 if (line.Length == 0 || line.StartsWith(";") || line.StartsWith("#")) {
                     continue;

@@ -4,7 +4,7 @@
  *
  * The real runtime lays out a report from the designed .rpt file embedded under FullResourceName.
  * That file is the renderer's own format and is not written here, so the report definition holds no
- * sections and no objects: ReportObjects[name] finds nothing (null). What the stand-in renders is the
+ * sections and no objects: ReportObjects[name] gives a free object of a plain size. What the stand-in renders is the
  * data it was given: ExportToDisk writes a PDF (drawn with PDFsharp) and PrintToPrinter prints the
  * same pages through System.Drawing.Printing. The pages list the text objects of the definition and
  * every public property of every row of the data source (ReportRenderer.cs).
@@ -42,8 +42,12 @@ namespace CrystalDecisions.CrystalReports.Engine {
     public class ReportObjects : IEnumerable<ReportObject> {
         private readonly List<ReportObject> _objects = new List<ReportObject>();
 
-        /// <summary>The object of that name, or null.</summary>
-        public ReportObject this[string name] => _objects.FirstOrDefault(o => string.Equals(o.Name, name, StringComparison.OrdinalIgnoreCase));
+        /// <summary>
+        /// The object of that name. A name the definition lacks (it has no .rpt) gives a free object, not part of
+        /// the report, in a box of 1 x 1/2 inch, so that a picture the caller sizes to it has a size.
+        /// </summary>
+        public ReportObject this[string name] => _objects.FirstOrDefault(o => string.Equals(o.Name, name, StringComparison.OrdinalIgnoreCase))
+                                                 ?? new ReportObject(name) { Width = 1440, Height = 720 };
 
         internal void Add(ReportObject reportObject) {
             _objects.Add(reportObject);

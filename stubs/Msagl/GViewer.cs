@@ -265,11 +265,29 @@ namespace Microsoft.Msagl.GraphViewerGdi {
             }
         }
 
+        /// <summary>
+        /// The centre asked for, kept where the view stays on the graph as scrolling would: a graph
+        /// smaller than the window stays in its middle.
+        /// </summary>
+        private PointF ViewCenter {
+            get {
+                float scale = ViewScale;
+                float halfWidth = ClientSize.Width / 2f / scale, halfHeight = ClientSize.Height / 2f / scale;
+                return new PointF(Clamp(_center.X, _extent.Left + halfWidth, _extent.Right - halfWidth),
+                                  Clamp(_center.Y, _extent.Top + halfHeight, _extent.Bottom - halfHeight));
+            }
+        }
+
+        private static float Clamp(float value, float min, float max) {
+            return min > max ? (min + max) / 2 : Math.Max(min, Math.Min(max, value));
+        }
+
         private Matrix ViewTransform() {
             var matrix = new Matrix();
             matrix.Translate(ClientSize.Width / 2f, ClientSize.Height / 2f);
             matrix.Scale(ViewScale, ViewScale);
-            matrix.Translate(-_center.X, -_center.Y);
+            PointF center = ViewCenter;
+            matrix.Translate(-center.X, -center.Y);
             return matrix;
         }
 
@@ -451,7 +469,8 @@ namespace Microsoft.Msagl.GraphViewerGdi {
         protected override void OnMouseMove(MouseEventArgs e) {
             if (PanButtonPressed && e.Button == MouseButtons.Left) {
                 float scale = ViewScale;
-                _center = new PointF(_center.X - (e.X - _lastMouse.X) / scale, _center.Y - (e.Y - _lastMouse.Y) / scale);
+                PointF center = ViewCenter;
+                _center = new PointF(center.X - (e.X - _lastMouse.X) / scale, center.Y - (e.Y - _lastMouse.Y) / scale);
                 Invalidate();
             } else {
                 SelectedObject = NodeAt(e.Location);

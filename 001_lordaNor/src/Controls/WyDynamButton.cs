@@ -109,7 +109,13 @@ namespace lordaNor.Controls
             MainForm.Enabled = false;
 
             WyLicence licence = new WyLicence(WyDal.Instance.GetWyBusInstance());
-            if (!licence.UserHasLicence(WyLicenceFlag.LordaNor) || MainForm.Start(Program, true))
+            if (!licence.UserHasLicence(WyLicenceFlag.LordaNor))
+            {
+                MainForm.Enabled = true;
+                MessageBox.Show(MainForm, Resources.Strings.Licence_Status_NoLicence, Resources.Strings.Licence_Info,
+                                MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+            else if (MainForm.Start(Program, true))
                 MainForm.Enabled = true;
         }
 

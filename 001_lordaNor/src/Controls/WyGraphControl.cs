@@ -149,7 +149,7 @@ namespace lordaNor.Controls
                 var el_add = element as WyAddition;
                 if (el_add != null)
                 {
-                    SetNodeLabel(source_node, string.Format(Resources.Strings.Graph_Subtraction, el_add.MultiplicationFactor), el_add.ElementName);
+                    SetNodeLabel(source_node, string.Format(Resources.Strings.Graph_Addition, el_add.MultiplicationFactor), el_add.ElementName);
                     if (el_add.ElementPlusA != null)
                     {
                         Edge edge = _graph.AddEdge(el_add.ElementPlusA.ElementId.ToString(CultureInfo.InvariantCulture), source);

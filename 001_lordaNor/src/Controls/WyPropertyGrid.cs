@@ -78,6 +78,8 @@ namespace lordaNor.Controls
 
         private void SetupBrowsableAttributes(bool properties, bool executables)
         {
+            // Mono keeps a new value only once the grid holds one: reading it first makes one.
+            _ = this.BrowsableAttributes;
             System.Collections.Generic.List<Attribute> l = new System.Collections.Generic.List<Attribute>();
             l.Add(WyEditableAttribute.Yes);
             if (executables)

@@ -595,8 +595,7 @@ namespace lordaNor.Elements
         {
             using(SQLiteConnection sqliteConnection = GetDisposableConnection())
             {
-                GetScalar(sqliteConnection,"SELECT [cMeasurementMode] FROM [tMeasurementConfiguration] WHERE [id]={0};", measurementId);
-                return WyVsdbMeasurementMode.Constant;
+                return GetScalarEnum(sqliteConnection, WyVsdbMeasurementMode.Constant, "SELECT [cMeasurementMode] FROM [tMeasurementConfiguration] WHERE [id]={0};", measurementId);
             }
         }
 
@@ -607,7 +606,7 @@ namespace lordaNor.Elements
 
         public string GetInputElementName(long measurementId, long inputElementId)
         {
-             return GetScalar("SELECT [cInputElementName] FROM [tInputElements] WHERE [id]={0} AND [cMeasurementId]={1};", inputElementId, measurementId) as string;
+             return GetScalar("SELECT [cName] FROM [tInputElements] WHERE [id]={0} AND [cMeasurementId]={1};", inputElementId, measurementId) as string;
         }
 
         public double GetConstantAngleData(long inputElementId, long valueNameId)
@@ -896,6 +895,7 @@ namespace lordaNor.Elements
         #region ##############  static methods ###############
         public static WyVsdbDatabase CreateNewDatabase(string filePath)
         {
+            filePath = ToNativePath(filePath);
             if (File.Exists(filePath))
             {
                 throw new System.IO.IOException("File already exists");
@@ -915,12 +915,22 @@ namespace lordaNor.Elements
         /// <returns></returns>
         public static WyVsdbDatabase CreateDatabaseForReading(string filePath)
         {
+            filePath = ToNativePath(filePath);
             if (false == File.Exists(filePath))
             {                
                 info("The database file '{0}' does not exist",filePath);
                 return null;
             }
             return new WyVsdbDatabase(filePath, true);
+        }
+
+        /// <summary>
+        /// SQLite opens the path as it is given, so paths built with '\\' get the separator of the
+        /// platform (the file system calls of the framework accept both).
+        /// </summary>
+        private static string ToNativePath(string filePath)
+        {
+            return filePath?.Replace('\\', Path.DirectorySeparatorChar);
         }
         #endregion
 

@@ -148,7 +148,7 @@ namespace lordaNor.Elements
             {
                 throw new ArgumentNullException("XmlNode may not be null");
             }
-            _database = null;
+            _database = WyVsdbDatabase.CreateDatabaseForReading(filePath);
             XmlNode node = xmlNode;
             if (dypVersion < DynamProjectFileVersion.V006)
             {

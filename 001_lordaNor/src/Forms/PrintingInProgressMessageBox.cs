@@ -48,7 +48,6 @@ namespace lordaNor.Forms
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Printing";
-            this.TopMost = true;
             this.ResumeLayout(false);
         }
     }

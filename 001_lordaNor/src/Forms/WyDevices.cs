@@ -394,6 +394,14 @@ namespace lordaNor.Forms
                     var cell = (DataGridViewComboBoxCell)row.Cells["device"];
                     string value = cell.Value as string;
 
+                    // Mono's grid combo box hands back the text shown, not the ValueMember
+                    var shown = (cell.DataSource as List<DeviceComboBoxItem>)?.Find(x => x.Text == value);
+                    if (shown != null)
+                    {
+                        value = shown.DeviceName;
+                        cell.Value = value;
+                    }
+
                     if (value == "")
                     {
                         sensor.ReleaseDevice();
@@ -539,6 +547,11 @@ namespace lordaNor.Forms
                 DeviceName = device.Name;
                 Device = device;
                 Text = String.Format("{0} ({1})", device.Name, device.DeviceTypeName);
+            }
+
+            public override string ToString()
+            {
+                return Text;
             }
         }
     }

@@ -1,12 +1,13 @@
 /*
- * Edits the application settings: language, time zone of shown times and the address range of
- * the device search. OK stores them and returns OK; the caller then restarts the main window, so
+ * Edits the application settings: language, time zone of shown times, the default temperature
+ * unit and the address range of the device search. OK stores them and returns OK; the caller then restarts the main window, so
  * the language applies to every screen.
  */
 using System;
 using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
+using Calsaria.Support.Units;
 using lordaNor.Resources;
 
 namespace lordaNor.Forms
@@ -20,6 +21,8 @@ namespace lordaNor.Forms
         private ComboBox cbLanguage;
         private Label lblTimeZone;
         private ComboBox cbTimeZone;
+        private Label lblTemperatureUnit;
+        private ComboBox cbTemperatureUnit;
         private Label lblSearchRange;
         private FlowLayoutPanel panelSearchRange;
         private NumericUpDown nudSearchRangeFrom;
@@ -45,7 +48,7 @@ namespace lordaNor.Forms
 
             // the culture the process started with, then every language the application has
             // resources for
-            cbLanguage.Items.Add(new LanguageItem(Program.DefaultCulture, Strings.Settings_Language_Default));
+            cbLanguage.Items.Add(new LanguageItem(Program.DefaultCulture ?? CultureInfo.CurrentCulture, Strings.Settings_Language_Default));
             cbLanguage.Items.Add(new LanguageItem(CultureInfo.GetCultureInfo("en"), null));
             foreach (string directory in Directory.GetDirectories(AppDomain.CurrentDomain.BaseDirectory))
             {
@@ -72,6 +75,13 @@ namespace lordaNor.Forms
                     cbTimeZone.SelectedIndex = index;
             }
 
+            foreach (TemperatureUnit temperatureUnit in Enum.GetValues(typeof(TemperatureUnit)))
+            {
+                int index = cbTemperatureUnit.Items.Add(temperatureUnit);
+                if (temperatureUnit == WyDynamSettings.DefaultTemperatureFormat.TemperatureUnit)
+                    cbTemperatureUnit.SelectedIndex = index;
+            }
+
             nudSearchRangeFrom.Value = WyDynamSettings.SearchRangeFrom;
             nudSearchRangeTo.Value = WyDynamSettings.SearchRangeTo;
         }
@@ -80,6 +90,7 @@ namespace lordaNor.Forms
         {
             WyDynamSettings.PreferedCultureInfo = ((LanguageItem)cbLanguage.SelectedItem).Culture;
             WyDynamSettings.TimeZone = ((WyTimeZoneListHelper)cbTimeZone.SelectedItem).TimeZone;
+            WyDynamSettings.DefaultTemperatureFormat.TemperatureUnit = (TemperatureUnit)cbTemperatureUnit.SelectedItem;
             WyDynamSettings.SearchRangeFrom = (byte)nudSearchRangeFrom.Value;
             WyDynamSettings.SearchRangeTo = (byte)nudSearchRangeTo.Value;
             WyDynamSettings.Save();
@@ -112,6 +123,8 @@ namespace lordaNor.Forms
             this.cbLanguage = new System.Windows.Forms.ComboBox();
             this.lblTimeZone = new System.Windows.Forms.Label();
             this.cbTimeZone = new System.Windows.Forms.ComboBox();
+            this.lblTemperatureUnit = new System.Windows.Forms.Label();
+            this.cbTemperatureUnit = new System.Windows.Forms.ComboBox();
             this.lblSearchRange = new System.Windows.Forms.Label();
             this.panelSearchRange = new System.Windows.Forms.FlowLayoutPanel();
             this.nudSearchRangeFrom = new System.Windows.Forms.NumericUpDown();
@@ -136,12 +149,14 @@ namespace lordaNor.Forms
             this.tableLayoutPanel.Controls.Add(this.cbLanguage, 1, 0);
             this.tableLayoutPanel.Controls.Add(this.lblTimeZone, 0, 1);
             this.tableLayoutPanel.Controls.Add(this.cbTimeZone, 1, 1);
-            this.tableLayoutPanel.Controls.Add(this.lblSearchRange, 0, 2);
-            this.tableLayoutPanel.Controls.Add(this.panelSearchRange, 1, 2);
+            this.tableLayoutPanel.Controls.Add(this.lblTemperatureUnit, 0, 2);
+            this.tableLayoutPanel.Controls.Add(this.cbTemperatureUnit, 1, 2);
+            this.tableLayoutPanel.Controls.Add(this.lblSearchRange, 0, 3);
+            this.tableLayoutPanel.Controls.Add(this.panelSearchRange, 1, 3);
             this.tableLayoutPanel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tableLayoutPanel.Name = "tableLayoutPanel";
             this.tableLayoutPanel.Padding = new System.Windows.Forms.Padding(6);
-            this.tableLayoutPanel.RowCount = 3;
+            this.tableLayoutPanel.RowCount = 4;
             // 
             // lblLanguage
             // 
@@ -171,6 +186,20 @@ namespace lordaNor.Forms
             this.cbTimeZone.Name = "cbTimeZone";
             this.cbTimeZone.TabIndex = 1;
             // 
+            // lblTemperatureUnit
+            // 
+            this.lblTemperatureUnit.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.lblTemperatureUnit.AutoSize = true;
+            this.lblTemperatureUnit.Name = "lblTemperatureUnit";
+            this.lblTemperatureUnit.Text = "Temperature unit:";
+            // 
+            // cbTemperatureUnit
+            // 
+            this.cbTemperatureUnit.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.cbTemperatureUnit.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cbTemperatureUnit.Name = "cbTemperatureUnit";
+            this.cbTemperatureUnit.TabIndex = 2;
+            // 
             // lblSearchRange
             // 
             this.lblSearchRange.Anchor = System.Windows.Forms.AnchorStyles.Left;
@@ -192,7 +221,7 @@ namespace lordaNor.Forms
             this.nudSearchRangeFrom.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
             this.nudSearchRangeFrom.Name = "nudSearchRangeFrom";
             this.nudSearchRangeFrom.Size = new System.Drawing.Size(60, 20);
-            this.nudSearchRangeFrom.TabIndex = 2;
+            this.nudSearchRangeFrom.TabIndex = 3;
             this.nudSearchRangeFrom.Value = new decimal(new int[] { 1, 0, 0, 0 });
             // 
             // lblSearchRangeTo
@@ -208,7 +237,7 @@ namespace lordaNor.Forms
             this.nudSearchRangeTo.Minimum = new decimal(new int[] { 1, 0, 0, 0 });
             this.nudSearchRangeTo.Name = "nudSearchRangeTo";
             this.nudSearchRangeTo.Size = new System.Drawing.Size(60, 20);
-            this.nudSearchRangeTo.TabIndex = 3;
+            this.nudSearchRangeTo.TabIndex = 4;
             this.nudSearchRangeTo.Value = new decimal(new int[] { 1, 0, 0, 0 });
             // 
             // panelButtons
@@ -224,7 +253,7 @@ namespace lordaNor.Forms
             // 
             this.btnOk.Name = "btnOk";
             this.btnOk.Size = new System.Drawing.Size(75, 23);
-            this.btnOk.TabIndex = 4;
+            this.btnOk.TabIndex = 5;
             this.btnOk.Text = "OK";
             this.btnOk.UseVisualStyleBackColor = true;
             this.btnOk.Click += new System.EventHandler(this.btnOk_Click);
@@ -234,7 +263,7 @@ namespace lordaNor.Forms
             this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnCancel.Name = "btnCancel";
             this.btnCancel.Size = new System.Drawing.Size(75, 23);
-            this.btnCancel.TabIndex = 5;
+            this.btnCancel.TabIndex = 6;
             this.btnCancel.Text = "Cancel";
             this.btnCancel.UseVisualStyleBackColor = true;
             // 
@@ -243,7 +272,7 @@ namespace lordaNor.Forms
             this.AcceptButton = this.btnOk;
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
             this.CancelButton = this.btnCancel;
-            this.ClientSize = new System.Drawing.Size(380, 150);
+            this.ClientSize = new System.Drawing.Size(380, 180);
             this.Controls.Add(this.tableLayoutPanel);
             this.Controls.Add(this.panelButtons);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;

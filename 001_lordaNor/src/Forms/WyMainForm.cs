@@ -144,7 +144,8 @@ namespace lordaNor.Forms {
                 ShowStoredValues(this, _startupDatabaseFiles);
             }
 
-            if (Autostart >= 1 && Autostart <= WyProject.ActiveProject.Programs.Count) {
+            if (Autostart >= 1 && Autostart <= WyProject.ActiveProject.Programs.Count
+                && new WyLicence(WyDal.Instance.GetWyBusInstance()).UserHasLicence(WyLicenceFlag.LordaNor)) {
                 Start(WyProject.ActiveProject.Programs[Autostart - 1], true);
             }
         }
@@ -267,6 +268,7 @@ namespace lordaNor.Forms {
             if (dialog.ShowDialog() == DialogResult.OK) {
                 WyProject.ActiveProject.Save(dialog.FileName);
                 WyDynamSettings.AddProjectToHistory(WyProject.ActiveProject.FilePath);
+                RefreshForm();
             }
         }
 
@@ -358,6 +360,9 @@ namespace lordaNor.Forms {
             var totalStartTime = DateTime.MaxValue;
             foreach (var databaseFile in databaseFiles) {
                 var database = WyVsdbDatabase.CreateDatabaseForReading(databaseFile);
+                if (database == null) { // the file does not exist (logged)
+                    continue;
+                }
                 foreach (var config in database.GetMeasurementConfigurations()) {
                     totalStartTime = totalStartTime.Min(config.StartTime);
 
@@ -526,6 +531,24 @@ namespace lordaNor.Forms {
             var f = new WyProjectSettings(WyProject.ActiveProject);
             f.ShowDialog();
 
+            ReloadForm();
+        }
+
+        private void radianToolStripMenuItem_Click(object sender, EventArgs e) {
+            SetDisplayUnit(WyAngleFormat.AngleFormatPresetRadian);
+        }
+
+        private void degreeToolStripMenuItem_Click(object sender, EventArgs e) {
+            SetDisplayUnit(WyAngleFormat.AngleFormatPresetDegree);
+        }
+
+        private void mmMToolStripMenuItem_Click(object sender, EventArgs e) {
+            SetDisplayUnit(WyAngleFormat.AngleFormatPresetMillimeter);
+        }
+
+        private void SetDisplayUnit(int angleFormatPresetId) {
+            WyProject.ActiveProject.AngleFormatPreset = WyAngleFormat.FindAngleFormatPresetByID(angleFormatPresetId);
+            WyProject.ActiveProject.SetProjectChanged();
             RefreshForm();
         }
 
@@ -625,7 +648,7 @@ namespace lordaNor.Forms {
 
         private void _SetStatusIconError() {
             statusIcon.Image = ResourcesHelper.GetStatusIconError();
-            WriteStatusLabel(Strings.StatusLabel_Ready);
+            WriteStatusLabel(Strings.StatusLabel_HaltedError);
         }
 
         private static void L(string s) {
@@ -997,18 +1020,21 @@ namespace lordaNor.Forms {
             radianToolStripMenuItem.Image = Properties.Resources.actionSelectDisplayUnitRadian;
             radianToolStripMenuItem.Name = "radianToolStripMenuItem";
             resources.ApplyResources(radianToolStripMenuItem, "radianToolStripMenuItem");
+            radianToolStripMenuItem.Click += radianToolStripMenuItem_Click;
             //
             // degreeToolStripMenuItem
             //
             degreeToolStripMenuItem.Image = Properties.Resources.actionSelectDisplayUnitDegree;
             degreeToolStripMenuItem.Name = "degreeToolStripMenuItem";
             resources.ApplyResources(degreeToolStripMenuItem, "degreeToolStripMenuItem");
+            degreeToolStripMenuItem.Click += degreeToolStripMenuItem_Click;
             //
             // mmMToolStripMenuItem
             //
             mmMToolStripMenuItem.Image = Properties.Resources.actionSelectDisplayUnitMillimeter;
             mmMToolStripMenuItem.Name = "mmMToolStripMenuItem";
             resources.ApplyResources(mmMToolStripMenuItem, "mmMToolStripMenuItem");
+            mmMToolStripMenuItem.Click += mmMToolStripMenuItem_Click;
             //
             // projectCloneProgramToolStripMenuItem
             //
@@ -1137,6 +1163,7 @@ namespace lordaNor.Forms {
             pictureBox1.Image = Properties.Resources.backgroundLogo;
             pictureBox1.Name = "pictureBox1";
             pictureBox1.TabStop = false;
+            pictureBox1.DoubleClick += calsariaLogo_DoubleClick;
             //
             // lblApplicationName
             //

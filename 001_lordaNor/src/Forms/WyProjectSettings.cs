@@ -1,6 +1,7 @@
 /*
- * Edits the settings of a project: its description and the angle format its values are shown
- * in. The name is the project file's name and is shown only. OK marks the project as changed.
+ * Edits the settings of a project: its description, whether the main window shows the TorleRen
+ * analyse pane and the angle format its values are shown in. The name is the project file's name
+ * and is shown only. OK marks the project as changed.
  */
 using System;
 using System.Windows.Forms;
@@ -18,6 +19,7 @@ namespace lordaNor.Forms
         private TextBox tbDescription;
         private Label lblAngleFormat;
         private ComboBox cbAngleFormat;
+        private CheckBox cbShowTorlerenAnalyseButton;
         private FlowLayoutPanel panelButtons;
         private Button btnOk;
         private Button btnCancel;
@@ -34,6 +36,7 @@ namespace lordaNor.Forms
 
             tbName.Text = _project.Name;
             tbDescription.Text = _project.Description;
+            cbShowTorlerenAnalyseButton.Checked = _project.ShowTorlerenAnalyseButton;
             foreach (var preset in WyAngleFormat.AngleFormatPresets)
             {
                 cbAngleFormat.Items.Add(preset);
@@ -44,6 +47,7 @@ namespace lordaNor.Forms
         private void btnOk_Click(object sender, EventArgs e)
         {
             _project.Description = tbDescription.Text;
+            _project.ShowTorlerenAnalyseButton = cbShowTorlerenAnalyseButton.Checked;
             if (cbAngleFormat.SelectedItem is WyDynamAngleFormatPreset preset)
             {
                 _project.AngleFormatPreset = preset;
@@ -62,6 +66,7 @@ namespace lordaNor.Forms
             this.tbDescription = new System.Windows.Forms.TextBox();
             this.lblAngleFormat = new System.Windows.Forms.Label();
             this.cbAngleFormat = new System.Windows.Forms.ComboBox();
+            this.cbShowTorlerenAnalyseButton = new System.Windows.Forms.CheckBox();
             this.panelButtons = new System.Windows.Forms.FlowLayoutPanel();
             this.btnOk = new System.Windows.Forms.Button();
             this.btnCancel = new System.Windows.Forms.Button();
@@ -80,12 +85,14 @@ namespace lordaNor.Forms
             this.tableLayoutPanel.Controls.Add(this.tbDescription, 1, 1);
             this.tableLayoutPanel.Controls.Add(this.lblAngleFormat, 0, 2);
             this.tableLayoutPanel.Controls.Add(this.cbAngleFormat, 1, 2);
+            this.tableLayoutPanel.Controls.Add(this.cbShowTorlerenAnalyseButton, 1, 3);
             this.tableLayoutPanel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tableLayoutPanel.Name = "tableLayoutPanel";
             this.tableLayoutPanel.Padding = new System.Windows.Forms.Padding(6);
-            this.tableLayoutPanel.RowCount = 3;
+            this.tableLayoutPanel.RowCount = 4;
             this.tableLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
             this.tableLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
             this.tableLayoutPanel.RowStyles.Add(new System.Windows.Forms.RowStyle());
             // 
             // lblName
@@ -130,6 +137,14 @@ namespace lordaNor.Forms
             this.cbAngleFormat.Name = "cbAngleFormat";
             this.cbAngleFormat.TabIndex = 1;
             // 
+            // cbShowTorlerenAnalyseButton
+            // 
+            this.cbShowTorlerenAnalyseButton.AutoSize = true;
+            this.cbShowTorlerenAnalyseButton.Name = "cbShowTorlerenAnalyseButton";
+            this.cbShowTorlerenAnalyseButton.TabIndex = 2;
+            this.cbShowTorlerenAnalyseButton.Text = "Show the TorleRen analyse pane in the main window";
+            this.cbShowTorlerenAnalyseButton.UseVisualStyleBackColor = true;
+            // 
             // panelButtons
             // 
             this.panelButtons.AutoSize = true;
@@ -143,7 +158,7 @@ namespace lordaNor.Forms
             // 
             this.btnOk.Name = "btnOk";
             this.btnOk.Size = new System.Drawing.Size(75, 23);
-            this.btnOk.TabIndex = 2;
+            this.btnOk.TabIndex = 3;
             this.btnOk.Text = "OK";
             this.btnOk.UseVisualStyleBackColor = true;
             this.btnOk.Click += new System.EventHandler(this.btnOk_Click);
@@ -153,7 +168,7 @@ namespace lordaNor.Forms
             this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnCancel.Name = "btnCancel";
             this.btnCancel.Size = new System.Drawing.Size(75, 23);
-            this.btnCancel.TabIndex = 3;
+            this.btnCancel.TabIndex = 4;
             this.btnCancel.Text = "Cancel";
             this.btnCancel.UseVisualStyleBackColor = true;
             // 

@@ -509,6 +509,12 @@ namespace lordaNor.Resources {
             }
         }
         
+        internal static string Graph_Addition {
+            get {
+                return ResourceManager.GetString("Graph_Addition", resourceCulture);
+            }
+        }
+        
         internal static string Graph_Bar {
             get {
                 return ResourceManager.GetString("Graph_Bar", resourceCulture);

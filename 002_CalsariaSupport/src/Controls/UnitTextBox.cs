@@ -305,10 +305,22 @@ namespace Calsaria.Support.Controls
             base.OnTextChanged(e);
         }
 
+        private bool _settingTextOnInvalidate;
+
         protected override void OnInvalidated(InvalidateEventArgs e)
         {
             base.OnInvalidated(e);
-            Text = _unit.ToString();
+            // Mono's TextBox invalidates itself while its text is set, which would come back here
+            if (_settingTextOnInvalidate) return;
+            _settingTextOnInvalidate = true;
+            try
+            {
+                Text = _unit.ToString();
+            }
+            finally
+            {
+                _settingTextOnInvalidate = false;
+            }
             _textChanged = false;
         }
 

@@ -84,8 +84,17 @@ namespace Calsaria.Support.Licence
             bool debug = false
         ) : base(licenceDllPath, applicationName)
         {
-            // The debug flag selects which native library file is loaded from the directory.
-            _dinkeyDongleProWrapper = new DinkeyDongleProWrapper(licenceDllPath, debug);
+            // The debug flag selects which native library file is loaded from the directory. Without
+            // that library no dongle can be reached: the wrapper stays null and every check reports
+            // NO_DONGLES_DETECTED.
+            try
+            {
+                _dinkeyDongleProWrapper = new DinkeyDongleProWrapper(licenceDllPath, debug);
+            }
+            catch (Exception ex) when (ex is System.IO.FileNotFoundException || ex is DllNotFoundException)
+            {
+                _dinkeyDongleProWrapper = null;
+            }
             _dris = new DRIS();
             _sdsn = sdsn;
             _productCode = productCode;
@@ -297,7 +306,7 @@ namespace Calsaria.Support.Licence
             _dris.dongle_number = 0;
             // The structure is passed by pointer and marked In/Out, so the library's output fields
             // are copied back into _dris.
-            int retcode = _dinkeyDongleProWrapper.ProtCheck(_dris, null);
+            int retcode = CallProtCheck();
             // The cache window starts only after a real native call; the first call always runs,
             // because the last check time starts at DateTime.MinValue.
             _protCheckSkipHelper.ResetTimeout();
@@ -372,7 +381,7 @@ namespace Calsaria.Support.Licence
 
             // The same native entry point is used; the function field set above selects algorithm
             // execution rather than a protection check.
-            int retcode = _dinkeyDongleProWrapper.ProtCheck(_dris, null);
+            int retcode = CallProtCheck();
             _protCheckSkipHelper.ResetTimeout();
             if (retcode != (int)ErrorCodes.NO_ERROR)
                 return _protCheckSkipHelper.ErrorCode((ErrorCodes)retcode);
@@ -396,6 +405,16 @@ namespace Calsaria.Support.Licence
                 return _protCheckSkipHelper.ErrorCode(ErrorCodes.ALGORITHM_RESULT_INVALID);
 
             return _protCheckSkipHelper.ErrorCode(ErrorCodes.NO_ERROR);
+        }
+
+        /// <summary>
+        /// Calls the native library; without it there is no dongle.
+        /// </summary>
+        private int CallProtCheck()
+        {
+            return _dinkeyDongleProWrapper?.ProtCheck == null
+                ? (int)ErrorCodes.NO_DONGLES_DETECTED
+                : _dinkeyDongleProWrapper.ProtCheck(_dris, null);
         }
 
         /// <summary>

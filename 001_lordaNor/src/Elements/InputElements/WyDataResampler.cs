@@ -219,7 +219,7 @@ namespace lordaNor.Elements.InputElements
 
         public object Clone()
         {
-            return null;
+            return new WyDataResampler(Program, _inputElement, _sampleSize, _gapTolerancePercent);
         }
 
         #endregion

@@ -20,7 +20,7 @@ namespace lordaNor.Elements.InputElements
         private const string DefaultSensorId = "-1";
 
         // members
-        private readonly long _sensorId;
+        private readonly string _sensorId;
 
         private DateTime _lastCycleTime;
         private DateTime _lastReceivedValueTime;
@@ -39,7 +39,7 @@ namespace lordaNor.Elements.InputElements
         public WySensorTemperature(WyProgram program)
             : base(program)
         {
-            _sensorId = long.Parse(DefaultSensorId);
+            _sensorId = DefaultSensorId;
         }
 
         public WySensorTemperature(WySensorTemperature original)
@@ -66,7 +66,10 @@ namespace lordaNor.Elements.InputElements
             {
                 WySensorTemperature sensor = new WySensorTemperature(program, sensorNode, dypVersion);
                 elements.Add(sensor);
-                program.SensorMapper.AddSensor(sensor.ElementName);
+                if (sensor.ElementName != null)
+                {
+                    program.SensorMapper.AddSensor(sensor.ElementName);
+                }
             }
 
             return elements;

@@ -29,7 +29,7 @@ namespace lordaNor.Elements.InputElements
     [WyCategory("Category_ValueImporter")]
     [WyDisplayName("Common_FilePath_Name")]
     [WyDescription("ValueImporter_FilePath_Desc")]
-    [Editor(typeof(WyVsdbSaveFileEditor), typeof(UITypeEditor))]
+    [Editor(typeof(WyVsdbOpenFileEditor), typeof(UITypeEditor))]
     public WyFilePath FilePath
     {
       get { return _filePath; }
@@ -70,7 +70,9 @@ namespace lordaNor.Elements.InputElements
         if (_remoteInputElement != null && _remoteInputElement.IsValid)
         {
           _measurementConfiguration = _remoteInputElement.MeasurementConfiguration;
-          _firstTimeStamp = _measurementConfiguration.StartTime;
+          // a project may name a measurement the file does not hold (e.g. after an upgrade)
+          if (_measurementConfiguration != null)
+            _firstTimeStamp = _measurementConfiguration.StartTime;
           var inputElement = _remoteInputElement.InputElement;
           if (inputElement != null)
           {

@@ -367,6 +367,9 @@ namespace lordaNor.Elements.OutputElements
             _chartWindow = new WyChartDockContent(this, chartNode, dypVersion);
             _legendWindow = new WyChartLegendDockContent(_chartWindow.ZedGraph);
 
+            WyConst.ParseXmlAttribute(out WyXAxisFormatType xAxisFormat, chartNode, XmlAttributeXAxisFormat, DefaultXAxisFormat);
+            XAxisFormat = xAxisFormat;
+
             // update ReadOnly flags for grid color and scroll windows
             // (ReadOnly doesn't refresh right after assignment)
             SplitMode = SplitMode;

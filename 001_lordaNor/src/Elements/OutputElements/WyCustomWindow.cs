@@ -69,6 +69,7 @@ internal class WyCustomWindow : WyFormOutputElementBase, IWyDisplayElementParent
 		DisplayElements = new LinkedList<IWyDisplayElement>();
 		foreach (XmlNode childNode in customWindowNode.ChildNodes)
 		{
+			if (childNode.Name == XmlNodeInputElement) continue;
 			IWyDisplayElement wyDisplayElement = WyNumericDisplay.LoadFromXml(this, childNode, dypVersion) ?? WyBarGraphDisplay.LoadFromXml(this, childNode, dypVersion) ?? WyTextLabel.LoadFromXml(this, childNode, dypVersion) ?? WyImage.LoadFromXml(this, childNode, dypVersion);
 			if (wyDisplayElement != null)
 			{
@@ -158,9 +159,10 @@ internal class WyCustomWindow : WyFormOutputElementBase, IWyDisplayElementParent
 
 	public override bool ConnectElements()
 	{
+		_customWindowItemIds.Clear();
 		foreach (IWyDisplayElement displayElement in DisplayElements)
 		{
-			displayElement.ConnectElements();
+			if (displayElement.ConnectElements()) _customWindowItemIds.Add(displayElement.ElementId);
 		}
 		return _customWindowItemIds.Count == DisplayElements.Count;
 	}

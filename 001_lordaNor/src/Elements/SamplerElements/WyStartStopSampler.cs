@@ -107,11 +107,12 @@ namespace lordaNor.Elements.SamplerElements
         }
 
         /// <summary>
-        /// Passes DateTime.MinValue to every resampler; it needs Start to have built the dictionary
-        /// first.
+        /// Passes DateTime.MinValue to every resampler; a sampler that was not started has none.
         /// </summary>
         public override void PrepareFlush()
         {
+            if (_inputElementDataResampler == null) return;
+
             foreach (WyDataResampler dataResampler in _inputElementDataResampler.Values)
             {
                 dataResampler.PrepareFlush(DateTime.MinValue);
@@ -287,7 +288,7 @@ namespace lordaNor.Elements.SamplerElements
             
             // The cycle is counted from the configured start time if one is set, otherwise from
             // the program's start.
-            var referenceStartTime = _startStopTime.UsesStartTime ? _startStopTime.StartTime : Program.StartTime;
+            var referenceStartTime = _startStopTime.UsesStartTime ? _startStopTime.UtcStartTime : Program.StartTime;
 
             // Offset into the current cycle, e.g. interval 60 s, sample starting 135 s after the
             // reference: 135 mod 60 = 15 s.

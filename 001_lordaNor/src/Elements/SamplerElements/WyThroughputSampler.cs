@@ -14,6 +14,8 @@ namespace lordaNor.Elements.SamplerElements
 {
 	internal partial class WyThroughputSampler : WySamplerElementBase
 	{
+        private const string ElementTypeNameThroughputSampler = "Throughput Sampler";
+
         private Dictionary<IWyInputElement, WyDataResampler> _inputElementDataResampler;
         private Dictionary<IWyInputElement, WyDataListItem> _lastDataResamplerNode;
 
@@ -40,11 +42,15 @@ namespace lordaNor.Elements.SamplerElements
         {
             foreach ( var inputElement in InputElements )
             {
-                inputElement.PrepareFlush( _temporaryFiles[inputElement].Last.Validity.StartTime );
+                // nothing sampled yet: nothing of the input may be flushed
+                if ( _temporaryFiles[inputElement].Count > 0 )
+                {
+                    inputElement.PrepareFlush( _temporaryFiles[inputElement].Last.Validity.StartTime );
+                }
             }
         }
 
-        public override string ElementTypeName { get { return Strings.TypeName_StartStopSampler; } }
+        public override string ElementTypeName { get { return ElementTypeNameThroughputSampler; } }
 
         public override bool PrepareStart()
         {

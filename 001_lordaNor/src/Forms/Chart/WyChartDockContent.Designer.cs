@@ -94,6 +94,7 @@ namespace lordaNor.Forms.Chart
             this.btnPrint.Image = global::lordaNor.Properties.Resources.PrintHS;
             resources.ApplyResources(this.btnPrint, "btnPrint");
             this.btnPrint.Name = "btnPrint";
+            this.btnPrint.Click += new System.EventHandler(this.btnPrint_Click);
             // 
             // btnCopy
             // 
@@ -197,6 +198,8 @@ namespace lordaNor.Forms.Chart
             this.btnShowScale.Image = global::lordaNor.Properties.Resources.actionScale;
             resources.ApplyResources(this.btnShowScale, "btnShowScale");
             this.btnShowScale.Name = "btnShowScale";
+            this.btnShowScale.CheckOnClick = true;
+            this.btnShowScale.CheckedChanged += new System.EventHandler(this.btnShowScale_CheckedChanged);
             // 
             // btnSplit
             // 

@@ -108,8 +108,8 @@ namespace lordaNor.Forms.Chart
             }
 
 
-            // default x-axis format
-            this.ZedGraph.XAxisFormat = WyXAxisFormatType.TimeSinceStart;
+            // apply the x-axis format set before loading (TimeSinceStart unless set otherwise)
+            this.ZedGraph.XAxisFormat = this.ZedGraph.XAxisFormat;
             this.ZedGraph.ScaleModeChanged += new EventHandler(ZedGraph_ScaleModeChanged);
             this.ZedGraph.IsShowHScrollBar = true;
             this.ZedGraph.IsShowVScrollBar = true;
@@ -136,7 +136,7 @@ namespace lordaNor.Forms.Chart
             {
                 cbSplitColumns.Items.Add(new SplitColumnCount(i));
             }
-            cbSplitColumns.SelectedIndex = 0;
+            cbSplitColumns.SelectedIndex = Math.Min(_graphControl.ColumnCount, cbSplitColumns.Items.Count - 1);
 
             this.btnGridX.Checked = false;
             this.btnGridY.Checked = false;
@@ -306,6 +306,16 @@ namespace lordaNor.Forms.Chart
                 _graphControl.GetImage().Save(sfd.FileName);
             }
 
+        }
+
+        private void btnPrint_Click(object sender, EventArgs e)
+        {
+            _graphControl.DoPrint();
+        }
+
+        private void btnShowScale_CheckedChanged(object sender, EventArgs e)
+        {
+            _graphControl.ShowTopScale = this.btnShowScale.Checked;
         }
 
         private void btnCopy_Click(object sender, EventArgs e)

@@ -43,6 +43,7 @@ namespace lordaNor.Forms.Chart
         private int _maxPointsForFullFunctionality = 1000000;
         private bool _dataPointsChanged = false;
         private bool _autoRefresh = true;
+        private bool _showTopScale = false;
         private DateTime _startTime;
         #endregion // members
 
@@ -86,6 +87,25 @@ namespace lordaNor.Forms.Chart
             {
                 _gridMode = value;
                 GridModeChanged();
+            }
+        }
+
+        /// <summary>
+        /// Shows the time scale also above the panes
+        /// </summary>
+        [Category(GraphControlCategory)]
+        public bool ShowTopScale
+        {
+            get { return _showTopScale; }
+            set
+            {
+                _showTopScale = value;
+                foreach (var graphPane in MasterPane.PaneList)
+                {
+                    graphPane.X2Axis.IsVisible = value;
+                }
+
+                Invalidate();
             }
         }
 
@@ -451,6 +471,11 @@ namespace lordaNor.Forms.Chart
         {
             var result = true;
             _pointListProvider = samplerElement;
+            foreach (WyLineItem lineItem in _lines.Values)
+            {
+                lineItem.Connect(samplerElement);
+            }
+
             if (_loadedLineItems != null)
             {
                 foreach (var lineItem in _loadedLineItems)
@@ -550,6 +575,7 @@ namespace lordaNor.Forms.Chart
             graphPane.YAxis.Title.FontSpec.IsAntiAlias = true;
             graphPane.YAxis.IsVisible = false; // will be enabled when adding line
             graphPane.Y2Axis.IsVisible = false; // will be enabled when adding line
+            graphPane.X2Axis.IsVisible = _showTopScale;
             graphPane.XAxis.ScaleTitleEvent += XAxisOnScaleTitleEvent;
             graphPane.X2Axis.ScaleTitleEvent += X2AxisOnScaleTitleEvent;
             graphPane.YAxis.ScaleTitleEvent += YAxisOnScaleTitleEvent;
@@ -860,7 +886,7 @@ namespace lordaNor.Forms.Chart
                     {
                         if (_columnCount > 0)
                         {
-                            var rowCount = _lines.Count/_columnCount;
+                            var rowCount = (_lines.Count + _columnCount - 1)/_columnCount;
                             MasterPane.SetLayout(CreateGraphics(), rowCount, _columnCount);
                         }
                         else

@@ -114,6 +114,16 @@ namespace lordaNor.Forms.Editor
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
+			// Mono switches off every form whose window exists when a modal loop starts, the docks
+			// shown in the constructor too: switch them on again.
+			if (Type.GetType("Mono.Runtime") != null)
+			{
+				foreach (IDockContent content in dockPanel.Contents)
+				{
+					content.DockHandler.Form.Enabled = false;
+					content.DockHandler.Form.Enabled = true;
+				}
+			}
 			Text = string.Format(Strings.Editor_Title, _program.Project.Name, _program.ProgramName);
 			UpdateButtons();
 			UpdateElements();
@@ -723,6 +733,12 @@ namespace lordaNor.Forms.Editor
 		{
 			if ((e.Node as WyTreeNodeSeparator) != null)
 				WyTreeNodeSeparator.Draw(e);
+			else if ((e.State & TreeNodeStates.Selected) != 0 && Type.GetType("Mono.Runtime") != null)
+			{
+				// Mono's default drawing gives a selected node its highlight text colour only
+				e.Graphics.FillRectangle(System.Drawing.SystemBrushes.Highlight, e.Bounds);
+				TextRenderer.DrawText(e.Graphics, e.Node.Text, treeView.Font, e.Bounds, System.Drawing.SystemColors.HighlightText, TextFormatFlags.VerticalCenter);
+			}
 			else
 				e.DrawDefault = true;
 		}

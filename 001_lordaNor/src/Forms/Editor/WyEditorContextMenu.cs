@@ -46,8 +46,8 @@ namespace lordaNor.Forms.Editor
         private TreeNode _treeNode;
         private IWyDynamElement _selectedElement;
         /// <summary>
-        /// Used by Add when no tree node is stored; Activator.CreateInstance needs this type to
-        /// have a public parameterless constructor.
+        /// Used by Add when no tree node is stored; the element is created for the program, as
+        /// every element's constructor takes it.
         /// </summary>
         private Type _type;
 
@@ -169,7 +169,7 @@ namespace lordaNor.Forms.Editor
             {
                 if (sender == this._btnAdd)
                 {
-                    _editorWindow.AddElement((IWyDynamElement)Activator.CreateInstance(_type));
+                    _editorWindow.AddElement((IWyDynamElement)Activator.CreateInstance(_type, _program));
                 }
 
                 if (sender == this._btnClone)

@@ -205,10 +205,6 @@ namespace lordaNor.Forms.Torleren
                         String filename = saveFileDialog.FileName;
                         _reportData.saveToCvs(filename);
                     }
-                    else
-                    {
-                        Close();
-                    }
 
                     break;
             }

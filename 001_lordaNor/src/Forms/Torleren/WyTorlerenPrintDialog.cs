@@ -4,13 +4,14 @@ using System.Windows.Forms;
 namespace lordaNor.Forms.Torleren
 {
     /// <summary>
-    /// asks for the header of a TorleRen report before it is put out. For printing it returns OK
+    /// asks for the header of a TorleRen report before it is put out and shows the results it holds. For printing it returns OK
     /// to print and Yes for a PDF file, otherwise OK to save the CSV file; Cancel puts out nothing.
     /// </summary>
     internal class WyTorlerenPrintDialog : WyFormBase
     {
         private readonly IWin32Window _owner;
         private WyTorlerenPrintDock printDock;
+        private Label lblResults;
         private FlowLayoutPanel panelButtons;
         private Button btnOk;
         private Button btnPdf;
@@ -21,6 +22,12 @@ namespace lordaNor.Forms.Torleren
             _owner = owner;
             printDock = new WyTorlerenPrintDock(reportData) { Dock = DockStyle.Fill };
             InitializeComponent();
+            // the results are known once a measurement file is loaded
+            if (reportData.ExpandedDatabasePath != null)
+                lblResults.Text = string.Format("{0}: {1}   ({2})\n{3}: {4}   ({5})\n{6}: α {7}, ψ {8}",
+                    Resources.Strings.Torleren_Print_Pitch, reportData.Pitch, Resources.Strings.Torleren_Print_PitchInfo,
+                    Resources.Strings.Torleren_Print_Roll, reportData.Roll, Resources.Strings.Torleren_Print_RollInfo,
+                    Resources.Strings.Torleren_Print_Polar, reportData.Amplitude, reportData.Yaw);
             btnOk.Text = print ? "Print..." : "Save CSV...";
             btnPdf.Visible = print;
         }
@@ -44,12 +51,20 @@ namespace lordaNor.Forms.Torleren
 
         private void InitializeComponent()
         {
+            this.lblResults = new System.Windows.Forms.Label();
             this.panelButtons = new System.Windows.Forms.FlowLayoutPanel();
             this.btnOk = new System.Windows.Forms.Button();
             this.btnPdf = new System.Windows.Forms.Button();
             this.btnCancel = new System.Windows.Forms.Button();
             this.panelButtons.SuspendLayout();
             this.SuspendLayout();
+            // 
+            // lblResults
+            // 
+            this.lblResults.AutoSize = true;
+            this.lblResults.Dock = System.Windows.Forms.DockStyle.Top;
+            this.lblResults.Name = "lblResults";
+            this.lblResults.Padding = new System.Windows.Forms.Padding(3, 6, 3, 6);
             // 
             // panelButtons
             // 
@@ -89,8 +104,9 @@ namespace lordaNor.Forms.Torleren
             this.AcceptButton = this.btnOk;
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
             this.CancelButton = this.btnCancel;
-            this.ClientSize = new System.Drawing.Size(440, 310);
+            this.ClientSize = new System.Drawing.Size(440, 370);
             this.Controls.Add(this.printDock);
+            this.Controls.Add(this.lblResults);
             this.Controls.Add(this.panelButtons);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;

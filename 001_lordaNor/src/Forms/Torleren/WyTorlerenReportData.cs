@@ -17,7 +17,7 @@ namespace lordaNor.Forms.Torleren
 {
   internal class WyTorlerenReportData
   {
-    public static readonly string XmlFilePath = WyConst.DynamLocalApplicationDataFolder + "TORLEREN settings.xml";
+    public static readonly string XmlFilePath = WyConst.DynamLocalApplicationDataFolder + "\\TORLEREN settings.xml";
     public string ExpandedDatabasePath { get; set; }
 
     #region private constants 
@@ -403,7 +403,15 @@ namespace lordaNor.Forms.Torleren
 
         if (File.Exists(saveFileDialog.FileName))
         {
-          System.Diagnostics.Process.Start(saveFileDialog.FileName);
+          try
+          {
+            System.Diagnostics.Process.Start(saveFileDialog.FileName);
+          }
+          catch (Exception exc)
+          {
+            // no program is registered to show PDF files
+            _printError(String.Format("Opening {0} failed: {1}", saveFileDialog.FileName, exc.Message));
+          }
         }
       }
       pipMbx.Close();

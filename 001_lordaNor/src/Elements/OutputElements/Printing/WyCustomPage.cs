@@ -165,7 +165,7 @@ namespace lordaNor.Elements.OutputElements.Printing
 
 			foreach( IWyDisplayElement displayElement in this.DisplayElements )
 			{
-				clonedPage.DisplayElements.AddLast( displayElement.Clone( clonedPage ) );
+				displayElement.Clone( clonedPage );
 			}
 
 			return clonedPage;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
+using System.Linq;
 using System.Xml;
 using lordaNor.Elements.OutputElements.DisplayElements;
 using lordaNor.Forms;
@@ -92,6 +93,14 @@ namespace lordaNor.Elements.OutputElements.Printing
 			}
 
 			return customPageNode.Next != null;
+		}
+
+		public override bool ConnectElements()
+		{
+			foreach( WyCustomPage customPage in new WyCustomPage[] { FrontPage }.Concat( CustomPages ) )
+				foreach( IWyDisplayElement displayElement in customPage.DisplayElements )
+					displayElement.ConnectElements();
+			return true;
 		}
 
 		public override bool DependsOn( IWyDynamElement dynamElement )

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
+using lordaNor.Elements.SamplerElements;
 using lordaNor.Properties;
 
 namespace lordaNor.Elements.OutputElements.Printing
@@ -48,10 +49,11 @@ namespace lordaNor.Elements.OutputElements.Printing
 				if( _listReportElement.InputElements.Count == 0 )
 					return string.Empty;
 
-				StringBuilder stringBuilder = new StringBuilder( _listReportElement.InputElements[0].OutputAngleData.Count );
-				for( WyDataListItem listNode = _listReportElement.InputElements[0].OutputAngleData.First; listNode != null; listNode = listNode.Next )
+				WyTemporaryFile samples = _listReportElement.SamplerElement[_listReportElement.InputElements[0]];
+				StringBuilder stringBuilder = new StringBuilder( samples.Count );
+				for( int i = 0; i < samples.Count; i++ )
 				{
-					stringBuilder.AppendLine( listNode.AngleData.Validity.StartTime.ToString() );
+					stringBuilder.AppendLine( samples[i].Validity.StartTime.ToString() );
 				}
 
 				return stringBuilder.ToString();
@@ -68,10 +70,11 @@ namespace lordaNor.Elements.OutputElements.Printing
 			if( !(_listReportElement.InputElements.Count > columnNumber) )
 				return string.Empty;
 
-			StringBuilder stringBuilder = new StringBuilder( _listReportElement.InputElements[columnNumber].OutputAngleData.Count );
-			for( WyDataListItem listNode = _listReportElement.InputElements[columnNumber].OutputAngleData.First; listNode != null; listNode = listNode.Next )
+			WyTemporaryFile samples = _listReportElement.SamplerElement[_listReportElement.InputElements[columnNumber]];
+			StringBuilder stringBuilder = new StringBuilder( samples.Count );
+			for( int i = 0; i < samples.Count; i++ )
 			{
-				stringBuilder.AppendLine( _listReportElement.AngleFormatPreset.ToString( listNode.AngleData.Value, false ) );
+				stringBuilder.AppendLine( _listReportElement.AngleFormatPreset.ToString( samples[i].Value, false ) );
 			}
 
 			return stringBuilder.ToString();

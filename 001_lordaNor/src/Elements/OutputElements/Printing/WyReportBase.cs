@@ -188,7 +188,7 @@ namespace lordaNor.Elements.OutputElements.Printing
             {
                 if (this._pageNumber == 0) this._pageNumber++;
                 this.PrintPageFrame(graphics, this._pageNumber);
-                e.HasMorePages = this.PrintUserContent(graphics, this._userArea, this._pageNumber);
+                e.HasMorePages = this.PrintUserContent(graphics, this._userArea, this._pageNumber++);
             }
 
             base.OnPrintPage(e);
@@ -319,7 +319,9 @@ namespace lordaNor.Elements.OutputElements.Printing
                     {
                         Document = this,
                     };
+                    var printController = PrintController; // under Mono the preview leaves its own controller on the document
                     preView.ShowDialog();
+                    PrintController = printController;
                 }
 
                 if (dialog.ShowDialog() == DialogResult.OK)
@@ -355,6 +357,9 @@ namespace lordaNor.Elements.OutputElements.Printing
         #region IWyInputElementContainer
         public bool HasInputElements()
         {
+            if (this is IWyNoInput)
+                return true;
+
             IwySingleInputElementContainer singleInput = this as IwySingleInputElementContainer;
             IWyMultiInputElementContainter multiInput = this as IWyMultiInputElementContainter;
             if (singleInput != null)

@@ -89,7 +89,7 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
         [WyPropertyOrder(120)]
         [WyCategory("Category_DataExporter")]
         [WyDisplayName("Common_FilePath_Name")]
-        [WyDescription("DataExporter_FilePath_Name")]
+        [WyDescription("DataExporter_FilePath_Desc")]
         [Editor(typeof(WyDataExporterFilePathEditor), typeof(UITypeEditor))]
         public WyDataExporterFilePath DataExporterFilePath
         {
@@ -398,6 +398,8 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
                     return WyDataExporterFileCreationInterval.Daily;
                 case WyPeriodicFileCreation.FileCreationIntervals.Weekly:
                     return WyDataExporterFileCreationInterval.Weekly;
+                case WyPeriodicFileCreation.FileCreationIntervals.Monthly:
+                    return WyDataExporterFileCreationInterval.Monthly;
             }
             return WyDataExporterFileCreationInterval.Never;
         }

@@ -6,5 +6,6 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
         Hourly,
         Daily,
         Weekly,
+        Monthly,
     }
 }

@@ -62,47 +62,71 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
                 return 0;
             }
 
-            TimeSpan fileCreationScope;
-            switch (_parentDataExporter.FileCreationInterval)
+            DateTime exportStart = _parentDataExporter.StartTime;
+            if (_parentDataExporter.FileCreationInterval == WyDataExporterFileCreationInterval.Monthly)
             {
-                case WyDataExporterFileCreationInterval.Never:
-                    return 0;
-                case WyDataExporterFileCreationInterval.Hourly:
-                    fileCreationScope = TimeSpan.FromHours(1);
-                    break;
-                case WyDataExporterFileCreationInterval.Daily:
-                    fileCreationScope = TimeSpan.FromDays(1);
-                    break;
-                case WyDataExporterFileCreationInterval.Weekly:
-                    fileCreationScope = TimeSpan.FromDays(7);
-                    break;
-                default:
-                    return 0;
+                return (valueStartTime.Year - exportStart.Year) * 12 + valueStartTime.Month - exportStart.Month;
             }
 
-            long exportStartInFileCreationScopes = _parentDataExporter.StartTime.Ticks / fileCreationScope.Ticks;
+            TimeSpan fileCreationScope = GetFileCreationScope();
+            if (fileCreationScope == TimeSpan.Zero)
+            {
+                return 0;
+            }
+
+            long exportStartInFileCreationScopes = exportStart.Ticks / fileCreationScope.Ticks;
             long valueStartInFileCreationScopes = valueStartTime.Ticks / fileCreationScope.Ticks;
             return (int)(valueStartInFileCreationScopes - exportStartInFileCreationScopes);
         }
 
+        /// <summary>
+        /// The length of the interval a file covers; zero when there is one file only or the
+        /// interval has no fixed length (monthly).
+        /// </summary>
+        private TimeSpan GetFileCreationScope()
+        {
+            switch (_parentDataExporter.FileCreationInterval)
+            {
+                case WyDataExporterFileCreationInterval.Hourly:
+                    return TimeSpan.FromHours(1);
+                case WyDataExporterFileCreationInterval.Daily:
+                    return TimeSpan.FromDays(1);
+                case WyDataExporterFileCreationInterval.Weekly:
+                    return TimeSpan.FromDays(7);
+                default:
+                    return TimeSpan.Zero;
+            }
+        }
+
+        /// <summary>
+        /// The measurement start of a file: the export start for the first file, the begin of its
+        /// interval for the files after it.
+        /// </summary>
         protected DateTime GetStartTime(int fileIndex)
         {
+            DateTime exportStart = _parentDataExporter.StartTime;
             if (fileIndex == 0)
             {
-                return _parentDataExporter.StartTime;
+                return exportStart;
+            }
+            else if (_parentDataExporter.FileCreationInterval == WyDataExporterFileCreationInterval.Monthly)
+            {
+                return new DateTime(exportStart.Year, exportStart.Month, 1, 0, 0, 0, exportStart.Kind).AddMonths(fileIndex);
             }
             else
             {
-                return DateTime.MinValue;
+                long fileCreationScope = GetFileCreationScope().Ticks;
+                return new DateTime((exportStart.Ticks / fileCreationScope + fileIndex) * fileCreationScope, exportStart.Kind);
             }
         }
 
         protected object GetFile(DateTime timeStamp)
         {
             int fileIndex = GetFileIndex(timeStamp);
-            if (fileIndex >= _files.Count)
+            // an interval without values still gets its file, so that file n stays at index n
+            while (fileIndex >= _files.Count)
             {
-                object file = CreateFile(fileIndex);
+                object file = CreateFile(_files.Count);
                 _files.Add(file);
             }
             return _files[fileIndex];

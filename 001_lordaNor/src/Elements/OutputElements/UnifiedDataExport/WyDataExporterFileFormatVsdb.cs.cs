@@ -46,11 +46,11 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
       // passes " #2.vsdb" to GetExpandedFilePath.
       if ( fileIndex == 0 )
       {
-        newPath = _parentDataExporter.DataExporterFilePath.GetExpandedFilePath( ".vsdb" );
+        newPath = _databaseFilePath.GetExpandedFilePath( ".vsdb" );
       }
       else
       {
-        newPath = _parentDataExporter.DataExporterFilePath.GetExpandedFilePath( " #" + fileIndex + ".vsdb" );
+        newPath = _databaseFilePath.GetExpandedFilePath( " #" + fileIndex + ".vsdb" );
       }
 
       WyVsdbDatabase newFile = WyVsdbDatabase.CreateNewDatabase( newPath );

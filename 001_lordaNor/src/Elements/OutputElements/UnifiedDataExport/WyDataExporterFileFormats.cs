@@ -122,6 +122,10 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
         #endregion
         #region Member attributes
         DateTime? _samplingStartTime = null;
+        /// <summary>
+        /// the file path chosen in Open
+        /// </summary>
+        WyDataExporterFilePath _csvFilePath;
 
         #endregion
         public WyDataExporterFileFormatCsv(WyDataExporter parentDataExporter)
@@ -150,11 +154,11 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
             string filePath;
             if (fileIndex == 0)
             {
-                filePath = _parentDataExporter.DataExporterFilePath.GetExpandedFilePath(".csv");
+                filePath = _csvFilePath.GetExpandedFilePath(".csv");
             }
             else
             {
-                filePath = _parentDataExporter.DataExporterFilePath.GetExpandedFilePath(" #" + fileIndex.ToString() + ".csv");
+                filePath = _csvFilePath.GetExpandedFilePath(" #" + fileIndex.ToString() + ".csv");
             }
 
             //Ensure directory path exists:
@@ -237,6 +241,7 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
             if (File.Exists(filePath))
                 File.Delete(filePath);
 
+            _csvFilePath = new WyDataExporterFilePath(filePath);
             return true;
         }
 

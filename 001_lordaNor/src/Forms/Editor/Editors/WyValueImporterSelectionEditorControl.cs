@@ -43,6 +43,8 @@ namespace lordaNor.Forms.Editor.Editors
                 }
                 else
                 {
+                    // the editor keeps this control for every edit: a file chosen since enables it again
+                    Enabled = true;
                     comboBoxMeasurementConfiguration.Items.Clear();
                     comboBoxMeasurementConfiguration.Items.AddRange(_remoteInputElement.MeasurementConfigurations.ToArray());
                     comboBoxMeasurementConfiguration.SelectedItem = _remoteInputElement.MeasurementConfiguration ?? (comboBoxMeasurementConfiguration.Items.Count > 0 ? comboBoxMeasurementConfiguration.Items[0] : null);
