@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 
 namespace lordaNor.Forms.Editor
@@ -10,7 +11,14 @@ namespace lordaNor.Forms.Editor
     {
         public static Cursor LoadCustomCursor(Bitmap bitmap)
         {
-            return new Cursor(bitmap.GetHicon());
+            // through an icon stream, which Windows and Mono both read as a cursor
+            using (var icon = Icon.FromHandle(bitmap.GetHicon()))
+            {
+                var stream = new MemoryStream();
+                icon.Save(stream);
+                stream.Position = 0;
+                return new Cursor(stream);
+            }
         }
     }
 }

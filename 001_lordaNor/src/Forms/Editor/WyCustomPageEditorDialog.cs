@@ -1,7 +1,8 @@
 /*
  * Edits the display items of one custom report page: the items are previewed on the page area,
  * where they can be selected, moved and scaled as in a custom window's preview, and the selected
- * item's properties are shown in the grid. Items are added to the page or removed from it.
+ * item's properties are shown in the grid. Items are added to the page or removed from it, and the
+ * page's print preview is shown.
  */
 using System;
 using System.Windows.Forms;
@@ -22,6 +23,7 @@ namespace lordaNor.Forms.Editor
         private ToolStripButton btnAddTextLabel;
         private ToolStripButton btnAddBar;
         private ToolStripButton btnRemove;
+        private ToolStripButton btnPreview;
         private SplitContainer splitContainer;
         private WyPropertyGrid propertyGrid;
 
@@ -105,6 +107,11 @@ namespace lordaNor.Forms.Editor
             _itemControl.ReloadCustomItems();
         }
 
+        private void btnPreview_Click(object sender, EventArgs e)
+        {
+            _page.PrintPreview();
+        }
+
         private void UpdateButtons()
         {
             btnRemove.Enabled = _itemControl != null && _itemControl.SelectedItem != null;
@@ -117,6 +124,7 @@ namespace lordaNor.Forms.Editor
             this.btnAddTextLabel = new System.Windows.Forms.ToolStripButton();
             this.btnAddBar = new System.Windows.Forms.ToolStripButton();
             this.btnRemove = new System.Windows.Forms.ToolStripButton();
+            this.btnPreview = new System.Windows.Forms.ToolStripButton();
             this.splitContainer = new System.Windows.Forms.SplitContainer();
             this.propertyGrid = new lordaNor.Controls.WyPropertyGrid();
             this.toolStrip.SuspendLayout();
@@ -130,7 +138,8 @@ namespace lordaNor.Forms.Editor
             this.btnAddLabel,
             this.btnAddTextLabel,
             this.btnAddBar,
-            this.btnRemove});
+            this.btnRemove,
+            this.btnPreview});
             this.toolStrip.Name = "toolStrip";
             // 
             // btnAddLabel
@@ -160,6 +169,13 @@ namespace lordaNor.Forms.Editor
             this.btnRemove.Name = "btnRemove";
             this.btnRemove.Text = Strings.Editor_Context_Delete;
             this.btnRemove.Click += new System.EventHandler(this.btnRemove_Click);
+            // 
+            // btnPreview
+            // 
+            this.btnPreview.Image = global::lordaNor.Properties.Resources.PrintPreviewHS;
+            this.btnPreview.Name = "btnPreview";
+            this.btnPreview.Text = Strings.Editor_Context_ShowPreview;
+            this.btnPreview.Click += new System.EventHandler(this.btnPreview_Click);
             // 
             // splitContainer
             // 

@@ -71,7 +71,9 @@ namespace lordaNor.Forms.Editor.Editors
         }
 
         EditorWindow.NotifiyProgramChanged(context.Instance as IWyDynamElement);
-
+        // Mono's grid stores the returned value even when it is the one handed in; a chart hands
+        // out a copy of its list, so return the list as it is now
+        return context.PropertyDescriptor.GetValue(context.Instance);
       }
       return value;
     }

@@ -111,7 +111,10 @@ namespace lordaNor.Forms.Editor.Editors
           Result result = GetValue(_control);
           if (result.HasChanged)
           {
-            EditorWindow.NotifiyProgramChanged(context.Instance as IWyDynamElement);
+            // the grid stores the value only after this returns (and Mono's grid reports no change
+            // when the property reads back otherwise, as a sensor's name does): notify after that
+            IWyDynamElement element = context.Instance as IWyDynamElement;
+            _control.BeginInvoke(new MethodInvoker(() => EditorWindow.NotifiyProgramChanged(element)));
           }
           // ChangedValue is returned even when HasChanged is false, so GetValue must then carry
           // the current value.

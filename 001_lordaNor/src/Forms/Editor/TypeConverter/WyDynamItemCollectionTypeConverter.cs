@@ -14,6 +14,19 @@ namespace lordaNor.Forms.Editor.TypeConverter
   /// </summary>
   class WyDynamItemCollectionTypeConverter : System.ComponentModel.TypeConverter
   {
+    // Mono's grid hands the shown names back after a drop-down edit: they stand for the list as it is
+    public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+    {
+      return (sourceType == typeof(String) && context?.PropertyDescriptor != null) || base.CanConvertFrom(context, sourceType);
+    }
+
+    public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+    {
+      if (value is String && context?.PropertyDescriptor != null)
+        return context.PropertyDescriptor.GetValue(context.Instance);
+      return base.ConvertFrom(context, culture, value);
+    }
+
     public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
     {
       return destinationType == typeof(String) || base.CanConvertTo(context, destinationType);
