@@ -105,6 +105,8 @@ namespace Calsaria.Support.Controls
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+            // Mono's renderer, unlike .NET's, throws on an item without an image.
+            if (Image == null) return;
             Rectangle rect = new Rectangle(5, 3, 16, 16);
             Owner.Renderer.DrawItemImage(new ToolStripItemImageRenderEventArgs(e.Graphics, this, Image, rect));
         }

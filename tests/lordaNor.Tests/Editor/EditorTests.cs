@@ -186,6 +186,49 @@ namespace lordaNor.Tests.Editor
             Assert.Equal(Path.Combine(_folder, "values.vsdb"), loaded.InputElements.OfType<WyValueImporter>().Single().FilePath.ExpandedFilePath);
         }
 
+        /// <summary>The grid's drop-down as a start/stop sampler's time editor meets it: the user picks a time.</summary>
+        private sealed class TimePicker : ITypeDescriptorContext, System.Windows.Forms.Design.IWindowsFormsEditorService
+        {
+            public object Instance { get; set; }
+            public DateTime Picked { get; set; }
+            public void DropDownControl(Control control)
+            {
+                using (var dropDown = new Form())
+                {
+                    dropDown.Controls.Add(control);
+                    dropDown.Show();
+                    ((Forms.Editor.Editors.WyDateTimeEditorControl)control).DateTime = Picked;
+                    dropDown.Controls.Remove(control);
+                }
+            }
+            public object GetService(Type serviceType) => this;
+            public void CloseDropDown() { }
+            public DialogResult ShowDialog(Form dialog) => DialogResult.None;
+            public IContainer Container => null;
+            public PropertyDescriptor PropertyDescriptor => null;
+            public bool OnComponentChanging() => true;
+            public void OnComponentChanged() { }
+        }
+
+        [Fact]
+        public void ASamplersStartAndStopTimeArePickedInTheirEditorAndSaved()
+        {
+            WyStartStopSampler sampler = Add<WyStartStopSampler>();
+            var picker = new TimePicker { Instance = sampler.StartStopTime };
+            foreach (string name in new[] { nameof(WyStartStopTime.StartTime), nameof(WyStartStopTime.StopTime) })
+            {
+                PropertyDescriptor property = TypeDescriptor.GetProperties(sampler.StartStopTime)[name];
+                var editor = (System.Drawing.Design.UITypeEditor)property.GetEditor(typeof(System.Drawing.Design.UITypeEditor));
+                picker.Picked = new DateTime(2031, 5, 6, name == nameof(WyStartStopTime.StartTime) ? 7 : 18, 8, 9);
+                property.SetValue(sampler.StartStopTime, editor.EditValue(picker, picker, property.GetValue(sampler.StartStopTime)));
+            }
+
+            Toolbar("buttonSave");
+            WyStartStopTime loaded = ((WyStartStopSampler)Reload().SamplerElements.Single()).StartStopTime;
+            Assert.Equal(new DateTime(2031, 5, 6, 7, 8, 9), loaded.StartTime);
+            Assert.Equal(new DateTime(2031, 5, 6, 18, 8, 9), loaded.StopTime);
+        }
+
         [Fact]
         public void ACustomWindowItemIsAddedPreviewedAndSavedOnce()
         {
@@ -230,18 +273,21 @@ namespace lordaNor.Tests.Editor
             {
                 dialog.Show();
                 Application.DoEvents();
+                Click(dialog, "btnAddLabel");
                 Click(dialog, "btnAddTextLabel");
                 Click(dialog, "btnAddBar");
-                Assert.Equal(2, page.DisplayElements.Count);
-                Assert.Equal(2, AllControls(dialog).OfType<IWyDisplayElement>().Count());
+                Assert.Equal(3, page.DisplayElements.Count);
+                Assert.Equal(3, AllControls(dialog).OfType<IWyDisplayElement>().Count());
                 Click(dialog, "btnRemove");
-                Assert.Single(page.DisplayElements);
+                Assert.Equal(2, page.DisplayElements.Count);
                 dialog.Close();
             }
+            // closing the dialog takes every item off it
+            Assert.All(page.DisplayElements, item => Assert.Null(((Control)item).Parent));
 
             _editor.AddElement(DragDropContainer.FromTreeNode(Category<WyCustomReport>().Nodes[0]));
             var clone = (WyCustomReport)_editor.SelectedElement;
-            Assert.Single(clone.CustomPages.Single().DisplayElements);
+            Assert.Equal(2, clone.CustomPages.Single().DisplayElements.Count);
         }
 
         [Fact]

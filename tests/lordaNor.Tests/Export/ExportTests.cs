@@ -131,6 +131,25 @@ namespace lordaNor.Tests.Export
         }
 
         [Fact]
+        public void ManualModeStoppedWithARowTakenBeforeAnyValueStoresNoValue()
+        {
+            string folder = ProgramRun.NewFolder();
+            WyProgram program = ProgramRun.NewProgram();
+            WyDataExporter exporter = NewExporter(program, folder, WyDataExporterFileFormatType.Vsdb, WyDataExportMode.Manual, 0.5);
+            exporter.SamplerElement.SamplingInterval = TimeSpan.FromHours(1);
+            exporter.ValueNames.NumberOfValues = 2;
+            Run(program, 5000, () =>
+            {
+                ((Button)Application.OpenForms.OfType<WyDataExporterModeWindow>().Single().Controls.Find("buttonNext", true).Single()).PerformClick();
+                return true;
+            });
+
+            WyVsdbDatabase db = WyVsdbDatabase.CreateDatabaseForReading(Path.Combine(folder, "export.vsdb"));
+            WyVsdbMeasurementConfiguration config = db.GetMeasurementConfigurations().Single();
+            Assert.True(double.IsNaN(config[config.InputElements[0], config.ValueNames[0]].Value));
+        }
+
+        [Fact]
         public void SingleValueModeStoresTheFirstRowAndStops()
         {
             string folder = ProgramRun.NewFolder();

@@ -100,6 +100,29 @@ namespace lordaNor.Tests.Running
         }
 
         [Fact]
+        public void TheChartsScrollButtonShowsAScrollWindowAndZoomOutEndsIt()
+        {
+            using (var run = new RunningWindow("", Constant, RunningWindow.Sampler("2"), string.Format(Chart, 2)))
+            {
+                Assert.True(run.Start(), string.Join("|", run.Messages));
+                var dock = Application.OpenForms.OfType<Forms.Chart.WyChartDockContent>().Single(f => f.Visible);
+                var items = ((ToolStrip)dock.Controls.Find("toolStrip1", true).Single()).Items;
+                items["btnScrollWindow"].PerformClick();
+                RunningWindow.Pump(() => false, 500);
+                Assert.Equal(Forms.Chart.WyZedGraphControl.ScaleModeType.ScrollWindow, dock.ZedGraph.ScaleMode);
+                Assert.True(items["ttbWindowTime"].Visible);
+                Assert.Equal(dock.ZedGraph.ScrollWindowLength, ((Calsaria.Support.Controls.TimeUnitTextBox_ToolStripItem)items["ttbWindowTime"]).TimeSpan);
+                Assert.NotEqual(TimeSpan.Zero, dock.ZedGraph.ScrollWindowLength);
+
+                items["btnZoomOut"].PerformClick();
+                RunningWindow.Pump(() => false, 200);
+                Assert.Equal(Forms.Chart.WyZedGraphControl.ScaleModeType.AutoScale, dock.ZedGraph.ScaleMode);
+                Assert.False(items["ttbWindowTime"].Visible);
+                Assert.Equal(WyProgramState.Running, run.Program.ProgramState);
+            }
+        }
+
+        [Fact]
         public void StopAndTerminateLeaveThePaneClosed()
         {
             using (var run = new RunningWindow("", Constant, RunningWindow.Sampler("2"), string.Format(Chart, 2) + string.Format(Window, 2)))

@@ -6,6 +6,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using lordaNor.Elements.OutputElements.DisplayElements;
 
@@ -62,7 +63,8 @@ namespace lordaNor.Forms.Editor
 
     public void ParentCloses()
     {
-      foreach (var control in Controls)
+      // A copy, since ClosePreview removes the item from Controls.
+      foreach (var control in Controls.Cast<Control>().ToArray())
       {
         var previewItem = control as IWyDisplayElement;
         // Only child controls that are display elements are closed; other children stay.

@@ -223,8 +223,9 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
       var valueNameId = file.GetValueNameId( _measurementConfigurationId, _valueNameIndex );
       foreach ( var inputElement in _parentDataExporter.InputElements )
       {
-        file.PutConstantValue( file.GetInputElementId( _measurementConfigurationId, inputElement ), valueNameId,
-                               angleData[i].Value );
+        if ( angleData[i] != null )
+          file.PutConstantValue( file.GetInputElementId( _measurementConfigurationId, inputElement ), valueNameId,
+                                 angleData[i].Value );
         ++i;
       }
 

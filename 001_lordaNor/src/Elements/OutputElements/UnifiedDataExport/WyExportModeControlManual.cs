@@ -90,9 +90,10 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
 				for (int j = 0; j < values.Length; j++)
 				{
 					WyFormattableAngleData fad = dataGridView[j, i].Value as WyFormattableAngleData;
-					values[j] = fad.AngleData;
-					if (fad != null)
+					// A row taken before any value arrived holds no validity: written as no value.
+					if (fad != null && fad.AngleData.Validity != null)
 					{
+						values[j] = fad.AngleData;
 						timeStamp = fad.AngleData.Validity.StartTime;
 					}
 				}

@@ -3,8 +3,7 @@
  * unchecked box stands for "no value", which is read back as a DateTime of zero ticks. Any value
  * no later than the picker's MinDate is written as unchecked, so that zero-tick value round-trips.
  * The check box handler keeps both inputs enabled only while the box is checked. The picker's
- * limits are widened in the constructor so the setter can place dates anywhere in the DateTime
- * range.
+ * limits are widened in the constructor to the widest range the picker supports.
  */
 using System;
 using System.ComponentModel;
@@ -52,8 +51,8 @@ namespace lordaNor.Forms.Editor.Editors
     public WyDateTimeEditorControl()
     {
       InitializeComponent();
-      dateTimePicker.MinDate = DateTime.MinValue;
-      dateTimePicker.MaxDate = DateTime.MaxValue;
+      dateTimePicker.MinDate = DateTimePicker.MinimumDateTime;
+      dateTimePicker.MaxDate = DateTimePicker.MaximumDateTime;
     }
     #endregion
 
