@@ -175,6 +175,8 @@ namespace lordaNor
 
             WyCalsariaChart calsariaChartForm =
                 new WyCalsariaChart(calsariaChart.ConfigurationFilePath, true, autostart.HasMatches);
+            // The splash closes once the window is up, before an autostart's messages disable it.
+            calsariaChartForm.Shown += (sender, e) => splashScreen.Close();
 
             Application.Run(calsariaChartForm);
         }

@@ -59,7 +59,7 @@ namespace lordaNor.Controls
 
             e.Graphics.Clear(this.BackColor); 
 
-            this.DrawToGraphic(e.Graphics, e.Graphics.VisibleClipBounds);
+            this.DrawToGraphic(e.Graphics, this.ClientRectangle);
         }
 
         public void DrawToGraphic(Graphics g, RectangleF rect)

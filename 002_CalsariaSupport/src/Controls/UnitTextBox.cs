@@ -294,7 +294,10 @@ namespace Calsaria.Support.Controls
                     }
                     break;
 
-                default: base.OnKeyDown(e); break;
+                default:
+                    // Any other key edits the text: mark it before Mono redraws the box for the key
+                    _textChanged = true;
+                    base.OnKeyDown(e); break;
             }
         }
 
@@ -310,8 +313,9 @@ namespace Calsaria.Support.Controls
         protected override void OnInvalidated(InvalidateEventArgs e)
         {
             base.OnInvalidated(e);
-            // Mono's TextBox invalidates itself while its text is set, which would come back here
-            if (_settingTextOnInvalidate) return;
+            // Mono's TextBox invalidates itself while its text is set, which would come back here, and
+            // on every key press: text the user is still editing is kept until the edit is finished
+            if (_settingTextOnInvalidate || _textChanged) return;
             _settingTextOnInvalidate = true;
             try
             {

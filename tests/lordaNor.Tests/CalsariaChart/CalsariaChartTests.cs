@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using Calsaria.Support.Units;
 using lordaNor.Elements;
 using lordaNor.Elements.InputElements;
 using lordaNor.Elements.OutputElements;
@@ -20,6 +21,8 @@ namespace lordaNor.Tests.CalsariaChart
         private const string DeviceName = "calsariaCHART test";
         private const string DeviceUrl = "sim://calsariachart-test";
         private const double DeviceValue = 0.0125;
+        private const string TemperatureName = "calsariaCHART temperature";
+        private const double Temperature = 21.5;
 
         [Fact]
         public void RunBehindTheLicenceCheckChartsAndExportsTheSensorValues()
@@ -28,21 +31,24 @@ namespace lordaNor.Tests.CalsariaChart
             string configFile = Path.Combine(folder, "chart.dyp");
             string exportFile = Path.Combine(folder, "export.vsdb");
             using (new TestBus())
+            using (new MainWindow.TestSetup())
             {
                 // a configuration that knows the bus device
                 var project = new WyProject(WyProject.CreationParameter.DummyProject);
                 project.SensorMapper.AddSensor(new CSensor(WyDal.Instance.GetWyBusInstance(), null, DeviceName, DeviceName, DeviceUrl, ""));
+                project.SensorMapper.AddSensor(new CSensor(WyDal.Instance.GetWyBusInstance(), null, TemperatureName, TemperatureName, DeviceUrl + "-temperature", ""));
                 project.Save(configFile);
 
                 using (var form = new WyCalsariaChart(configFile, false, false))
                 {
                     form.Show();
-                    Application.DoEvents();
+                    Assert.True(Pump(() => !WyDal.Instance.SearchInProgress), "device search");
 
-                    // the user picks the sensor and the export file
+                    // the user picks the inclination and the temperature sensor and the export file
                     var sensors = (CheckedListBox)form.Controls.Find("listSensors", true).Single();
-                    Assert.Equal(1, sensors.Items.Count);
+                    Assert.Equal(2, sensors.Items.Count);
                     sensors.SetItemChecked(0, true);
+                    sensors.SetItemChecked(1, true);
                     var exporter = form.Program.OutputElements.OfType<WyDataExporter>().Single();
                     exporter.DataExporterFileFormatType = WyDataExporterFileFormatType.Vsdb;
                     exporter.DataExporterFileHandlingMode = WyFileCreationHandling.AlwaysOverwrite;
@@ -51,9 +57,10 @@ namespace lordaNor.Tests.CalsariaChart
                     // what the form does once the licence check has passed
                     Assert.True(form.Start(form.Program, false));
                     Assert.True(Pump(() => form.Program.ProgramState == WyProgramState.Running, 20000), "program did not start");
-                    var line = form.Program.OutputElements.OfType<WyChart>().Single().LineItems.Single();
-                    Assert.True(Pump(() => line.Points.Count > 2), "chart points: " + line.Points.Count);
-                    Assert.False(double.IsNaN(line.Points[0].Y));
+                    foreach (var line in form.Program.OutputElements.OfType<WyChart>().Single().LineItems)
+                    {
+                        Assert.True(Pump(() => line.Points.Count > 2 && !double.IsNaN(line.Points[line.Points.Count - 1].Y)), line.InputElement.GetType().Name + " chart points: " + line.Points.Count);
+                    }
                     Assert.True(Pump(() => File.Exists(exportFile)), "no export file");
 
                     form.Close();
@@ -63,16 +70,21 @@ namespace lordaNor.Tests.CalsariaChart
 
             WyVsdbDatabase db = WyVsdbDatabase.CreateDatabaseForReading(exportFile);
             WyVsdbMeasurementConfiguration config = db.GetMeasurementConfigurations().Single();
-            Assert.True(db.GetContinuousAngleDataCount(config.InputElements.Single().Id) > 0, "no values exported");
-            using (var reader = db.GetContinuousAngleDataReader(config.InputElements.Single().Id))
+            Assert.Equal(2, config.InputElements.Count);
+            double[] expected = { DeviceValue, TemperatureUnit.Celsius.ToKelvin(Temperature) };
+            for (int i = 0; i < 2; i++)
             {
-                Assert.True(reader.Read());
-                Assert.Equal(DeviceValue, new WyAngleData(reader, WyValueType.Angle).Value, 9);
+                using (var reader = db.GetContinuousAngleDataReader(config.InputElements[i].Id))
+                {
+                    Assert.True(reader.Read(), "no values exported");
+                    Assert.Equal(expected[i], new WyAngleData(reader, WyValueType.Angle).Value, 9);
+                }
             }
 
-            // the configuration was saved with the picked sensor
+            // the configuration was saved with the picked sensors
             var saved = new WyProject(configFile, false).Programs.Single();
             Assert.Equal(DeviceName, saved.InputElements.OfType<WySensorAngle>().Single().Device.Name);
+            Assert.Equal(TemperatureName, saved.InputElements.OfType<WySensorTemperature>().Single().Device.Name);
         }
 
         [Theory]
@@ -82,6 +94,7 @@ namespace lordaNor.Tests.CalsariaChart
         {
             string configFile = Path.Combine(NewFolder(), "chart.dyp");
             string shownCaption = null;
+            using (new MainWindow.TestSetup()) // a new configuration is saved into the recent projects
             using (var closer = new System.Windows.Forms.Timer { Interval = 50 })
             using (var form = new WyCalsariaChart(configFile, false, autostart))
             {
@@ -145,7 +158,8 @@ namespace lordaNor.Tests.CalsariaChart
                             fvi.ProductName + "\\config\\wyBus.ini").Replace('\\', Path.DirectorySeparatorChar);
                 _oldText = File.Exists(_iniFile) ? File.ReadAllText(_iniFile) : null;
                 Directory.CreateDirectory(Path.GetDirectoryName(_iniFile));
-                File.WriteAllText(_iniFile, _oldText + $"\n[CalsariaChartTest]\nUrl={DeviceUrl}\nName={DeviceName}\nType=angle\nValues={DeviceValue.ToString(System.Globalization.CultureInfo.InvariantCulture)}\n");
+                File.WriteAllText(_iniFile, _oldText + $"\n[CalsariaChartTest]\nUrl={DeviceUrl}\nName={DeviceName}\nType=angle\nValues={DeviceValue.ToString(System.Globalization.CultureInfo.InvariantCulture)}\n" +
+                    $"[CalsariaChartTemperature]\nUrl={DeviceUrl}-temperature\nName={TemperatureName}\nType=temperature\nValues={Temperature.ToString(System.Globalization.CultureInfo.InvariantCulture)}\n");
             }
 
             public void Dispose()

@@ -35,6 +35,7 @@ namespace lordaNor.Tests.Devices
         public void DevicesWindowAssignsABusDeviceAndOkSavesItIntoTheProject()
         {
             using (new BusIni(Device("D", "sim://dev-d", "Incl D", "angle", "0.001")))
+            using (new MainWindow.TestSetup())
             {
                 string file = NewFile("devices.dyp");
                 var project = new WyProject(WyProject.CreationParameter.DummyProject);
@@ -79,6 +80,7 @@ namespace lordaNor.Tests.Devices
         public void NeededSensorsAllowOkOnceASearchFindsTheirDevices()
         {
             using (new BusIni(Device("N", "sim://dev-n", "Incl N", "angle", "0.001")))
+            using (new MainWindow.TestSetup())
             {
                 var project = new WyProject(WyProject.CreationParameter.DummyProject);
                 project.Save(NewFile("needed.dyp"));
@@ -209,6 +211,7 @@ namespace lordaNor.Tests.Devices
             string file = NewFile("known.dyp");
             string id;
             using (new BusIni(devices))
+            using (new MainWindow.TestSetup())
             {
                 var project = new WyProject(WyProject.CreationParameter.DummyProject);
                 BusIni.SearchKnown("sim://known-k");

@@ -32,6 +32,7 @@ namespace lordaNor.Tests.Editor
         private readonly string _path;
         private readonly WyProgram _program;
         private readonly EditorWindow _editor;
+        private readonly MainWindow.TestSetup _settings = new MainWindow.TestSetup();
 
         public EditorTests()
         {
@@ -51,6 +52,7 @@ namespace lordaNor.Tests.Editor
             _editor.Dispose();
             Application.DoEvents();
             Directory.Delete(_folder, true);
+            _settings.Dispose();
         }
 
         private static IEnumerable<Control> AllControls(Control parent)

@@ -61,6 +61,7 @@ namespace lordaNor.Tests.Running
         public const string Sensor = "<sensor id=\"1\" name=\"Running Sensor\" sensorId=\"run-1\" reversalMeasurement=\"false\" />";
 
         private readonly string _path = Path.Combine(Path.GetTempPath(), "running-" + Guid.NewGuid().ToString("N") + ".dyp");
+        private readonly MainWindow.TestSetup _settings = new MainWindow.TestSetup();
 
         public WyMainForm Form { get; }
         public WyProgram Program { get; }
@@ -129,6 +130,7 @@ namespace lordaNor.Tests.Running
             Form.Close();
             Form.Dispose();
             File.Delete(_path);
+            _settings.Dispose();
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Windows.Forms;
+using Calsaria.Support.Controls;
 using Calsaria.Support.Units;
 using Xunit;
 
@@ -83,6 +85,37 @@ namespace lordaNor.Tests.Support
         {
             Assert.Throws<TimeSpanFormatterException>(() => Time.Parse("soon"));
             Assert.False(Time.TryParse("12", out long _));
+        }
+
+        [Fact]
+        public void AUnitTextBoxKeepsTheTextTypedIntoItAndTakesItOnEnter()
+        {
+            using (var form = new Form())
+            {
+                var box = new TimeUnitTextBox { MinimumValue = 0, MaximumValue = 1e13 };
+                form.Controls.Add(box);
+                form.Show();
+                Application.DoEvents();
+                box.SelectAll();
+                // the key messages a user's typing sends, key by key
+                var wndProc = typeof(Control).GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                void Key(Keys key, char typed)
+                {
+                    var down = Message.Create(box.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+                    wndProc.Invoke(box, new object[] { down });
+                    if (typed == '\0') return;
+                    var character = Message.Create(box.Handle, 0x102, (IntPtr)typed, IntPtr.Zero);
+                    wndProc.Invoke(box, new object[] { character });
+                    Application.DoEvents();
+                }
+                Key(Keys.D9, '9');
+                Key(Keys.D0, '0');
+                Key(Keys.Space, ' ');
+                Key(Keys.S, 's');
+                Assert.Equal("90 s", box.Text);
+                Key(Keys.Return, '\0');
+                Assert.Equal(TimeSpan.FromSeconds(90).Ticks, box.Ticks);
+            }
         }
     }
 }

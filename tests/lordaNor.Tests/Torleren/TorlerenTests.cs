@@ -161,6 +161,14 @@ namespace lordaNor.Tests.Torleren
                 owner.Show();
                 data.SetupGraph(graph);
                 data.SetupPolarGraphic(polar);
+                // a thin strip laid bare, as when a window moved over the diagram is taken away
+                using (var strip = new System.Drawing.Bitmap(300, 300))
+                using (var graphics = System.Drawing.Graphics.FromImage(strip))
+                {
+                    graphics.SetClip(new System.Drawing.Rectangle(0, 0, 250, 20));
+                    typeof(Control).GetMethod("OnPaint", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(polar, new object[] { new PaintEventArgs(graphics, new System.Drawing.Rectangle(0, 0, 250, 20)) });
+                }
                 WithDialogs(() => data.saveToCvs(csv), dialog => SaveAs(dialog, csv));
                 WithDialogs(() => data.PrintToPdf(owner, graph, polar), dialog => SaveAs(dialog, pdf));
                 owner.Close();
@@ -211,6 +219,7 @@ namespace lordaNor.Tests.Torleren
         {
             WyProject.ActiveProject = new WyProject(WyProject.CreationParameter.DummyProject);
             string path = Path.Combine(NewFolder(), "Ship.dyp");
+            using (new MainWindow.TestSetup()) // the saved project goes into the recent projects
             using (var wizard = new WyTorlerenWizard())
             {
                 // driven as a user does: page 1, then page 2, Done; then the main window's CreateProject

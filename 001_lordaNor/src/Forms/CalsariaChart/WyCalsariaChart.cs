@@ -149,7 +149,8 @@ namespace lordaNor.Forms.CalsariaChart
             CSensor device = ((WySelectSensorControl.ListBoxItem)listSensors.Items[e.Index]).Sensor;
             if (e.NewValue == CheckState.Checked)
             {
-                var sensor = new WySensorAngle(Program) { Device = device };
+                WySensor sensor = device.TypeName == "temperature" ? (WySensor)new WySensorTemperature(Program) : new WySensorAngle(Program);
+                sensor.Device = device;
                 Program.AddElement(sensor);
                 _sampler.AddInputElement(sensor);
                 _chart.AddInputElement(sensor);
