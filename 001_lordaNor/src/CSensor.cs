@@ -301,7 +301,7 @@ namespace lordaNor
                 return null;
             }
 
-            CSensor device = new CSensor(wyBus, sensorId, attributeName.Value, attributeDeviceName.Value, attributeUrl.Value, attributeDescription.Value);
+            CSensor device = new CSensor(wyBus, sensorId, attributeName.Value, attributeDeviceName.Value, attributeUrl.Value, attributeDescription?.Value ?? "");
             return device;
         }
 
