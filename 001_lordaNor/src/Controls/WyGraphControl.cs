@@ -68,7 +68,7 @@ namespace lordaNor.Controls
 	    [Browsable(false)]
 	    public Microsoft.Msagl.GraphViewerGdi.GViewer GraphViewer => gViewer;
 	    
-        [DefaultValue(true)]
+        [DefaultValue(false)]
         [Category(CategoryGraphControl)]
         [Browsable(true)]
 	    public bool EnableMouseWheelZoom { get; set; }
@@ -369,7 +369,7 @@ namespace lordaNor.Controls
 
         private void RaiseNodeClickedEvent(Node selectedNode, MouseButtons mouseButton)
         {
-            if (NodeClicked != null)
+            if (NodeClicked != null && NodeClicked.GetInvocationList().Length > 1)
             {
                 NodeClicked(new NodeSelectionEventArgs
                 {
