@@ -93,9 +93,12 @@ namespace lordaNor.Controls
 
             // Draw arc
             pe.Graphics.DrawArc(Pen, Center, ToAbsolute(Rel_LineInfo), -89f, arcAngle - 2 * AngleOffset);
-            pe.Graphics.DrawString($"Δ{arcAngle:0.0}°", new Font(FontFamily.GenericSansSerif, ToAbsolute(Rel_TextHeight), GraphicsUnit.Pixel), Brush, FromPolar(0, ToAbsolute(0.825f)));
+            using (var font = new Font(FontFamily.GenericSansSerif, ToAbsolute(Rel_TextHeight), GraphicsUnit.Pixel))
+            {
+                pe.Graphics.DrawString($"Δ{arcAngle:0.0}°", font, Brush, FromPolar(0, ToAbsolute(0.825f)));
 
-            pe.Graphics.DrawString($"{this._numberOfSteps}", new Font(FontFamily.GenericSansSerif, ToAbsolute(Rel_TextHeight), GraphicsUnit.Pixel), Brush, FromPolar(lineAngle, ToAbsolute(0.925f)));
+                pe.Graphics.DrawString($"{this._numberOfSteps}", font, Brush, FromPolar(lineAngle, ToAbsolute(0.925f)));
+            }
         }
     }
 }
