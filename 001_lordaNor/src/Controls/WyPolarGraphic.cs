@@ -21,6 +21,8 @@ namespace lordaNor.Controls
         private static readonly Pen PEN_INCLINATION = new Pen(BRUSH_INCLINATION, 2f);
         private static readonly Pen PEN_YAW = new Pen(BRUSH_YAW, 2f);
 
+        private static readonly StringFormat FORMAT_CENTER = new StringFormat { Alignment = StringAlignment.Center };
+
         private Fitlin _fitlin;
         private float _phase;
         private float _amplitude;
@@ -88,7 +90,7 @@ namespace lordaNor.Controls
             var width = rect.Width - 1;
             float height = rect.Height - 1;
             var verticalOffset = height / 6f;
-            var textBrush = new SolidBrush(Color.Black);
+            var textBrush = Brushes.Black;
             var textHeight = (int) Font.Height;
 
             RectangleF maxOval = new RectangleF(rect.X, rect.Y + verticalOffset, width, height - verticalOffset - (2 * textHeight));
@@ -110,22 +112,22 @@ namespace lordaNor.Controls
             g.DrawLine(PEN_NORMAL, centerOval.X - maxOval.Width / 2, centerOval.Y, centerOval.X + maxOval.Width / 2, centerOval.Y);
             g.DrawLine(PEN_NORMAL, centerOval.X, centerOval.Y - maxOval.Height / 2, centerOval.X, centerOval.Y + maxOval.Height / 2);
             
-            g.DrawString("0°", Font, new SolidBrush(Color.DarkGray), new PointF(centerOval.X, maxOval.Top));
-            g.DrawString("90°", Font, new SolidBrush(Color.DarkGray), new PointF(maxOval.Right - (g.MeasureString("90°", Font).Width), centerOval.Y - textHeight*1.1f));
-            g.DrawString("180°", Font, new SolidBrush(Color.DarkGray), new PointF(centerOval.X, maxOval.Bottom - (textHeight*1.1f)));
-            g.DrawString("270°", Font, new SolidBrush(Color.DarkGray), new PointF(maxOval.Left, centerOval.Y - textHeight * 1.1f));
+            g.DrawString("0°", Font, Brushes.DarkGray, new PointF(centerOval.X, maxOval.Top));
+            g.DrawString("90°", Font, Brushes.DarkGray, new PointF(maxOval.Right - (g.MeasureString("90°", Font).Width), centerOval.Y - textHeight*1.1f));
+            g.DrawString("180°", Font, Brushes.DarkGray, new PointF(centerOval.X, maxOval.Bottom - (textHeight*1.1f)));
+            g.DrawString("270°", Font, Brushes.DarkGray, new PointF(maxOval.Left, centerOval.Y - textHeight * 1.1f));
             
             for (int i = 0; i < 360; i++)
             {
                 float yaw = (float)(i * 1 * Math.PI / 180);
-                PointF pos = DrawInclinationLine(g, new Pen(Color.LightBlue), maxOval, yaw, verticalOffset, _amplitude, (float)_fitlin.CalculatePoint(yaw));
+                PointF pos = DrawInclinationLine(g, Pens.LightBlue, maxOval, yaw, verticalOffset, _amplitude, (float)_fitlin.CalculatePoint(yaw));
             }
             
             for (int i = 0; i < _fitlin.RawValuesY.Length; i++)
             {
                 PointF pos = DrawInclinationLine(g, PEN_NORMAL, maxOval, (float) (2 * Math.PI * i / _fitlin.RawValuesY.Length),
                     verticalOffset, _amplitude, (float) _fitlin.RawValuesY[i]);
-                g.DrawEllipse(new Pen(Color.Red), pos.X - 2, pos.Y - 2, 4, 4);
+                g.DrawEllipse(Pens.Red, pos.X - 2, pos.Y - 2, 4, 4);
             }
             
             g.DrawArc(PEN_YAW, maxOval, -90f, yawAngleToDraw);
@@ -141,10 +143,10 @@ namespace lordaNor.Controls
             // Draw text
 
             g.DrawString("α: " + Angle.ToString(_amplitude, true), Font, BRUSH_INCLINATION, inclinationLabeltPoint,
-                new StringFormat { Alignment = StringAlignment.Center });
+                FORMAT_CENTER);
 
             g.DrawString("ψ: " + Angle.ToString(_phase, AngleUnit.Radian), Font, BRUSH_YAW, yawLabelPoint,
-                new StringFormat { Alignment = StringAlignment.Center });
+                FORMAT_CENTER);
         }
 
         private static PointF DrawInclinationLine(Graphics g, Pen pen, RectangleF ovalBounds, float yaw, float maxHeight, float totalInclination, float inclination)
