@@ -81,7 +81,10 @@ namespace lordaNor.Controls
             // Mono keeps a new value only once the grid holds one: reading it first makes one.
             _ = this.BrowsableAttributes;
             System.Collections.Generic.List<Attribute> l = new System.Collections.Generic.List<Attribute>();
-            l.Add(WyEditableAttribute.Yes);
+            if (properties)
+            {
+                l.Add(WyEditableAttribute.Yes);
+            }
             if (executables)
             {
                 l.Add(WyExecutableAttribute.Yes);
