@@ -58,6 +58,7 @@ namespace lordaNor.Controls
         /// <returns>The upper limit of the range in the currently set unit</returns>
         public double GetBarRange()
         {
+            if (_selectedAngleFormatPreset == null) return 0;
             switch (_selectedAngleFormatPreset.AngleUnit)
             {
                 case Calsaria.Support.Units.AngleUnit.Radian:
