@@ -128,35 +128,37 @@ namespace lordaNor
             var size = GetSizeInTwips(reportClass, reportObjectName);
             size = new Size(size.Width / pixelSize, size.Height / pixelSize);
 
-            var image = new Bitmap(size.Width, size.Height);
-            var newgc = Graphics.FromImage(image);
-            var newSize = size;
-
-            // Both ratios are height over width; only the dimension that would overflow the box is
-            // shrunk, so the image keeps its proportions.
-            var origAspectRatio = (float)originalImage.Height / (float)originalImage.Width;
-            var newAspectRatio = (float)size.Height / (float)size.Width;
-
-            // Example: a 400 x 400 source (ratio 1.0) going into the 200 x 100 box (ratio 0.5) is
-            // relatively taller, so height stays 100 and width becomes 100 / 1.0 = 100.
-            if (origAspectRatio > newAspectRatio)
+            using (var image = new Bitmap(size.Width, size.Height))
+            using (var newgc = Graphics.FromImage(image))
             {
-                newSize.Width = (int)(size.Height / origAspectRatio);
+                var newSize = size;
+
+                // Both ratios are height over width; only the dimension that would overflow the box is
+                // shrunk, so the image keeps its proportions.
+                var origAspectRatio = (float)originalImage.Height / (float)originalImage.Width;
+                var newAspectRatio = (float)size.Height / (float)size.Width;
+
+                // Example: a 400 x 400 source (ratio 1.0) going into the 200 x 100 box (ratio 0.5) is
+                // relatively taller, so height stays 100 and width becomes 100 / 1.0 = 100.
+                if (origAspectRatio > newAspectRatio)
+                {
+                    newSize.Width = (int)(size.Height / origAspectRatio);
+                }
+                else
+                {
+                    newSize.Height = (int)(size.Width * origAspectRatio);
+                }
+                // The white fill shows in the bars left on either side of the scaled image.
+                newgc.Clear(Color.White);
+                // Centering offsets for the example: (200 - 100) / 2 = 50 horizontally and (100 - 100)
+                // / 2 = 0 vertically.
+                newgc.DrawImage(originalImage, (image.Width - newSize.Width) / 2, (image.Height - newSize.Height) / 2, newSize.Width, newSize.Height);
+                var mStream = new MemoryStream();
+                // Returns PNG bytes for the caller to use; the report object itself is not changed
+                // here.
+                image.Save(mStream, ImageFormat.Png);
+                return mStream.ToArray();
             }
-            else
-            {
-                newSize.Height = (int)(size.Width * origAspectRatio);
-            }
-            // The white fill shows in the bars left on either side of the scaled image.
-            newgc.Clear(Color.White);
-            // Centering offsets for the example: (200 - 100) / 2 = 50 horizontally and (100 - 100)
-            // / 2 = 0 vertically.
-            newgc.DrawImage(originalImage, (image.Width - newSize.Width) / 2, (image.Height - newSize.Height) / 2, newSize.Width, newSize.Height);
-            var mStream = new MemoryStream();
-            // Returns PNG bytes for the caller to use; the report object itself is not changed
-            // here.
-            image.Save(mStream, ImageFormat.Png);
-            return mStream.ToArray();
         }
     }
 }
