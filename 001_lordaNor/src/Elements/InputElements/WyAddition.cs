@@ -117,7 +117,7 @@ namespace lordaNor.Elements.InputElements
 
         public override string ElementTypeName => Strings.TypeName_Addition; 
 
-        public override bool DependsOn(IWyDynamElement dynamElement) => ReferenceEquals(this, dynamElement) || ElementPlusA.DependsOn(dynamElement) || ElementPlusB.DependsOn(dynamElement);
+        public override bool DependsOn(IWyDynamElement dynamElement) => ReferenceEquals(this, dynamElement) || (ElementPlusA?.DependsOn(dynamElement) ?? false) || (ElementPlusB?.DependsOn(dynamElement) ?? false);
 
         // base class overrides
         public override bool ConnectElements()
@@ -162,19 +162,17 @@ namespace lordaNor.Elements.InputElements
             if (ElementPlusA != null) ElementPlusA.ExecuteCycle(cycleTime);
             if (ElementPlusB != null) ElementPlusB.ExecuteCycle(cycleTime);
         
-            if (_lastPlusANode == null || _lastPlusBNode == null)
+            if (_lastPlusANode == null && _lastPlusBNode == null)
             {
                 // first run
-                _lastPlusANode = ElementPlusA.OutputAngleData.First;
-                _lastPlusBNode = ElementPlusB.OutputAngleData.First;
-                _currentPlusANode = _lastPlusANode;
-                _currentPlusBNode = _lastPlusBNode;
+                _currentPlusANode = ElementPlusA.OutputAngleData.First;
+                _currentPlusBNode = ElementPlusB.OutputAngleData.First;
 
             }
             else
             {
-                _currentPlusANode = _lastPlusANode.AngleData.IsConstant ? _lastPlusANode : _lastPlusANode.Next;
-                _currentPlusBNode = _lastPlusBNode.AngleData.IsConstant ? _lastPlusBNode : _lastPlusBNode.Next;
+                _currentPlusANode = _lastPlusANode == null ? ElementPlusA.OutputAngleData.First : _lastPlusANode.AngleData.IsConstant ? _lastPlusANode : _lastPlusANode.Next;
+                _currentPlusBNode = _lastPlusBNode == null ? ElementPlusB.OutputAngleData.First : _lastPlusBNode.AngleData.IsConstant ? _lastPlusBNode : _lastPlusBNode.Next;
             }
 
             while (_currentPlusANode != null && _currentPlusBNode != null)
