@@ -116,6 +116,8 @@ namespace lordaNor.Elements.InputElements
       : base(original)
     {
       AngleValue = original.AngleValue;
+      TemperatureValue = original.TemperatureValue;
+      ConstantsValueType = original.ConstantsValueType;
     }
 
     /// <summary>
