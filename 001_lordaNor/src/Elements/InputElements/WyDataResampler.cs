@@ -63,6 +63,7 @@ namespace lordaNor.Elements.InputElements
             OutputAngleData = new WyAngleDataList();
             _currentTimeFrame = new WyTimeRange(startTime, startTime + _sampleSize);
             _firstCycle = true;
+            _last = null;
 
             if (_inputElement == null)
             {
@@ -139,6 +140,9 @@ namespace lordaNor.Elements.InputElements
                 {
                     _firstCycle = false;
                     OutputAngleData.Add(new WyAngleData(last.AngleData.Value, _inputElement.ValueType, _currentTimeFrame));
+                    MoveToNextTimeFrame();
+                    weightedAngleSum = 0.0;
+                    totalDurationWithValidValues = TimeSpan.Zero;
                 }
                 else
                 {
