@@ -104,7 +104,10 @@ namespace lordaNor.Elements.InputElements
             _lastValue = null;
 
             CSensor device = Program.SensorMapper.GetDeviceById(_sensorDeviceId);
-            device.registerAngleReceived(OnAngleReceived);
+            if (device != null)
+            {
+                device.registerAngleReceived(OnAngleReceived);
+            }
 
             return true;
         }
