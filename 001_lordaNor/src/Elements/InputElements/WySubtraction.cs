@@ -213,7 +213,7 @@ namespace lordaNor.Elements.InputElements
 
     public override bool DependsOn(IWyDynamElement dynamElement)
     {
-      return dynamElement == this || ElementPlus.DependsOn(dynamElement) || ElementMinus.DependsOn(dynamElement);
+      return dynamElement == this || (ElementPlus != null && ElementPlus.DependsOn(dynamElement)) || (ElementMinus != null && ElementMinus.DependsOn(dynamElement));
     }
 
     #region Run Time Methods
@@ -281,18 +281,8 @@ namespace lordaNor.Elements.InputElements
       if (ElementMinus != null)
         ElementMinus.ExecuteCycle(cycleTime);
 
-      if (_lastPlusNode == null || _lastMinusNode == null)
-      {
-        _lastPlusNode = ElementPlus.OutputAngleData.First;
-        _lastMinusNode = ElementMinus.OutputAngleData.First;
-        _currentPlusNode = _lastPlusNode;
-        _currentMinusNode = _lastMinusNode;
-      }
-      else
-      {
-        _currentPlusNode = _lastPlusNode.AngleData.IsConstant ? _lastPlusNode : _lastPlusNode.Next;
-        _currentMinusNode = _lastMinusNode.AngleData.IsConstant ? _lastMinusNode : _lastMinusNode.Next;
-      }
+      _currentPlusNode = _lastPlusNode == null ? ElementPlus.OutputAngleData.First : (_lastPlusNode.AngleData.IsConstant ? _lastPlusNode : _lastPlusNode.Next);
+      _currentMinusNode = _lastMinusNode == null ? ElementMinus.OutputAngleData.First : (_lastMinusNode.AngleData.IsConstant ? _lastMinusNode : _lastMinusNode.Next);
 
       while (_currentPlusNode != null && _currentMinusNode != null)
       {
