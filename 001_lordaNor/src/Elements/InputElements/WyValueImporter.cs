@@ -42,7 +42,7 @@ namespace lordaNor.Elements.InputElements
 
     public string NewFilePath
     {
-      get { return Path.GetDirectoryName(FilePath.ExpandedFilePath) + "\\" + DateTime.Now.ToString("yyyyMMdd-hhmm ") + Path.GetFileName(FilePath.ExpandedFilePath); }
+      get { return Path.GetDirectoryName(FilePath.ExpandedFilePath) + "\\" + DateTime.Now.ToString("yyyyMMdd-HHmm ") + Path.GetFileName(FilePath.ExpandedFilePath); }
     }
 
     private string DefaultFilePath
@@ -264,6 +264,11 @@ namespace lordaNor.Elements.InputElements
 
     public override void Stop()
     {
+      if (_reader != null)
+      {
+        _reader.Close();
+        _reader = null;
+      }
       base.Stop();
     }
 
