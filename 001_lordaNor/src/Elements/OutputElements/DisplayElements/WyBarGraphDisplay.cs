@@ -197,7 +197,7 @@ namespace lordaNor.Elements.OutputElements.DisplayElements
         public override bool DependsOn(IWyDynamElement dynamElement)
         {
             return (this == dynamElement) ||
-                this.InputElement.DependsOn(dynamElement);
+                (this.InputElement != null && this.InputElement.DependsOn(dynamElement));
         }
 
         public override void SetValue(double value)
@@ -353,20 +353,21 @@ namespace lordaNor.Elements.OutputElements.DisplayElements
             // paint graph segment
             
             g.FillRectangle(graphBrush, graphRect);
+            graphBrush.Dispose();
 
             
 
             if (flipXY == false)
             {
-                g.DrawLine(new Pen(Color.Gray), this.DisplayElementSize.Width / 2, 0, this.DisplayElementSize.Width / 2, this.DisplayElementSize.Height);
+                g.DrawLine(Pens.Gray, this.DisplayElementSize.Width / 2, 0, this.DisplayElementSize.Width / 2, this.DisplayElementSize.Height);
             }
             else
             {
-                g.DrawLine(new Pen(Color.Gray), 0, this.DisplayElementSize.Height / 2, this.DisplayElementSize.Width, this.DisplayElementSize.Height / 2);
+                g.DrawLine(Pens.Gray, 0, this.DisplayElementSize.Height / 2, this.DisplayElementSize.Width, this.DisplayElementSize.Height / 2);
             }
 
             // draw black border
-            g.DrawRectangle(new Pen(Color.Black), 0, 0, this.DisplayElementSize.Width - 1, this.DisplayElementSize.Height - 1);
+            g.DrawRectangle(Pens.Black, 0, 0, this.DisplayElementSize.Width - 1, this.DisplayElementSize.Height - 1);
         }
     }
 }
