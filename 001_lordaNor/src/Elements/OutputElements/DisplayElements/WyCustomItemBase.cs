@@ -95,6 +95,9 @@ namespace lordaNor.Elements.OutputElements.DisplayElements
             this.IsEnabled = original.IsEnabled;
             this.DisplayElementLocation = original.DisplayElementLocation;
             this.DisplayElementSize = original.DisplayElementSize;
+            this.ZIndex = original.ZIndex;
+            this.SamplerElement = original.SamplerElement;
+            this.InputElement = original.InputElement;
 
             this.DisplayElementParent.DisplayElements.AddLast(this);
         }
