@@ -192,6 +192,7 @@ namespace lordaNor.Elements.OutputElements.DisplayElements
 
         private void ExecuteRegex()
         {
+            _expandedLabelString = LabelString;
             if (InputElement != null)
             {
                 var serialNumberMatches = Regex.Matches(_expandedLabelString, @"{(.*?)::(.*?)}");
@@ -202,7 +203,7 @@ namespace lordaNor.Elements.OutputElements.DisplayElements
                 }
             }
             // [value]
-            _expandedLabelString = Regex.Replace(LabelString, _RegexValue, @"{0}");
+            _expandedLabelString = Regex.Replace(_expandedLabelString, _RegexValue, @"{0}");
             // [unit]
             _expandedLabelString =
                 Regex.Replace(_expandedLabelString, _RegexUnit,
@@ -270,7 +271,7 @@ namespace lordaNor.Elements.OutputElements.DisplayElements
         public bool UsesDefaultAngleFormat
         {
             get => _angleFormatPreset == null; 
-            set { if (!value) _angleFormatPreset = null; }
+            set { if (value) _angleFormatPreset = null; }
         }
 
         // Print
@@ -281,8 +282,8 @@ namespace lordaNor.Elements.OutputElements.DisplayElements
             try                 { this.SetValue(this.SamplerElement[this.InputElement].Last.Value); }
             catch (Exception e) { WyDal.LogError(nameof(WyNumericDisplay), e.ToString()); SetValue(double.NaN); }
             // create a Printer sized Font.
-            Font font = new Font(LabelFont.FontFamily, LabelFont.SizeInPoints * 96f / 72f / 2f, GraphicsUnit.Millimeter);
-            g.DrawString(HostedLabel.Text, font, Brushes.Black, PrintLocation);
+            using (Font font = new Font(LabelFont.FontFamily, LabelFont.SizeInPoints * 96f / 72f / 2f, GraphicsUnit.Millimeter))
+                g.DrawString(HostedLabel.Text, font, Brushes.Black, PrintLocation);
         }
     }
 }
