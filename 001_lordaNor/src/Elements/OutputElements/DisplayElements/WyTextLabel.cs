@@ -242,8 +242,10 @@ namespace lordaNor.Elements.OutputElements.DisplayElements
         public override void Print(Graphics g, RectangleF drawableArea)
         {
             // This label has been customised for 0.5x scale, scale the font up to fit the bounds required
-            var printerFont = new Font(this.LabelFont.FontFamily, (float)(this.LabelFont.SizeInPoints * (96.0 / 72.0) / 2), GraphicsUnit.Millimeter);
-            g.DrawString(HostedLabel.Text, printerFont, Brushes.Black, PrintLocation);
+            using (var printerFont = new Font(this.LabelFont.FontFamily, (float)(this.LabelFont.SizeInPoints * (96.0 / 72.0) / 2), GraphicsUnit.Millimeter))
+            {
+                g.DrawString(HostedLabel.Text, printerFont, Brushes.Black, PrintLocation);
+            }
         }
 
         // Regex Helper Functions
