@@ -117,7 +117,7 @@ namespace lordaNor.Elements.OutputElements.Printing
 
 				foreach( IWyInputElement inputElement in InputElements )
 				{
-					if( !SamplerElement.InputElements.Contains( inputElement ) && !WyConst.ShowInputElementNotSampledMessage( this, inputElement ) )
+					if( SamplerElement != null && !SamplerElement.InputElements.Contains( inputElement ) && !WyConst.ShowInputElementNotSampledMessage( this, inputElement ) )
 					{
 						return false;
 					}
@@ -185,7 +185,7 @@ namespace lordaNor.Elements.OutputElements.Printing
 		public bool UsesDefaultAngleFormat
 		{
 			get { return _angleFormatPreset == null; }
-			set { if( !value ) _angleFormatPreset = null; }
+			set { if( value ) _angleFormatPreset = null; }
 		}
 
 		#endregion
