@@ -25,6 +25,8 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
             if (mConfig != null)
             {
                 StreamWriter file = new StreamWriter(csvFile, false, Encoding.UTF8);
+                try
+                {
                 //Write csv header
                 string[] columnHeaders = new string[inputElements.Count];
                 for (int i = 0; i < inputElements.Count; i++)
@@ -63,11 +65,19 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
                                     if (startTime == null) { startTime = lastValidatyStartTime; }
                                     hasData = true;
                                 }
+                                else
+                                {
+                                    valueLine[i] = null;
+                                }
                             }
                             if (hasData)
                             {
                                 WyDataExporterFileFormatCsv.StWriteValueLine(file, angleFormat, lastValidatyStartTime, valueLine, startTime);
                             }
+                        }
+                        foreach (SQLiteDataReader r in readers.Values)
+                        {
+                            r.Close();
                         }
                         break;
                     case WyVsdbMeasurementMode.Constant:
@@ -85,7 +95,11 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
                         break;
                 }
 
-                file.Close();
+                }
+                finally
+                {
+                    file.Close();
+                }
             }
         }
     }
