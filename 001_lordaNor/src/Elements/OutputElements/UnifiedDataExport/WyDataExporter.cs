@@ -117,7 +117,7 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
         public bool UsesDefaultAngleFormat
         {
             get { return _angleFormatPreset == null; }
-            set { if (!value) _angleFormatPreset = null; }
+            set { if (value) _angleFormatPreset = null; }
         }
 
         [WyEditable()]
