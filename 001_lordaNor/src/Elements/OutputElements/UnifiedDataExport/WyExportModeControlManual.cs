@@ -136,7 +136,7 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
 				// value under its own sensor.
 				foreach (lordaNor.Elements.InputElements.IWyInputElement item in _parentDataExporter.InputElements)
 				{
-					WyAngleData angleData = _parentDataExporter.SamplerElement.GetLastValue(item);
+					WyAngleData angleData = numberOfAvailableValues > 0 ? _parentDataExporter.SamplerElement[item].GetAngleData(numberOfAvailableValues - 1) : default(WyAngleData);
 					dataGridView[i, currentValueIndex].Value = new WyFormattableAngleData(_parentDataExporter,angleData);
 					i++;
 				}
