@@ -104,6 +104,7 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
 
     public void Stop()
     {
+      if ( !_valueStored ) return;
       // write the result into the data file
       for ( int row = 0; row < dataGridView.RowCount; ++row )
       {
