@@ -348,8 +348,9 @@ namespace lordaNor.Elements.OutputElements
         /// Copy constructor.
         /// </summary>
         public WyChart(WyChart original)
-            : this(original.Program)
+            : base(original.Program)
         {
+            ElementName = Strings.DefaultName_Chart + Program.GetNextItemNumber(typeof(WyChart)).ToString();
             _parentForm = new WyChartForm(this);
             _chartWindow = new WyChartDockContent(this, original._chartWindow);
             _legendWindow = new WyChartLegendDockContent(_chartWindow.ZedGraph);
@@ -515,13 +516,15 @@ namespace lordaNor.Elements.OutputElements
         /// </summary>
         public override object Clone()
         {
-            var clone = new WyChart(Program)
+            var clone = new WyChart(this)
             {
                 ElementName = this.ElementName + Strings.Program_Cloned_Postfix,
                 IsEnabled = this.IsEnabled,
                 SamplerElement = this.SamplerElement,
                 XAxisFormat = this.XAxisFormat
             };
+            foreach (IWyInputElement inputElement in InputElements)
+                clone.AddInputElement(inputElement);
 
             return clone;
         }
