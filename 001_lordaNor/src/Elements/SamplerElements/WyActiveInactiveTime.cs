@@ -192,6 +192,32 @@ namespace lordaNor.Elements.SamplerElements
             return base.CanConvertFrom(context, sourceType);
         }
 
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            string text = value as string;
+            if (text != null)
+            {
+                text = text.Trim();
+                bool enable = string.Equals(text, Strings.Generic_Enabled, StringComparison.CurrentCultureIgnoreCase);
+                if (enable || string.Equals(text, Strings.Generic_Disabled, StringComparison.CurrentCultureIgnoreCase))
+                {
+                    WyActiveInactiveTime result = new WyActiveInactiveTime();
+                    WyActiveInactiveTime current = (context != null && context.Instance != null && context.PropertyDescriptor != null)
+                        ? context.PropertyDescriptor.GetValue(context.Instance) as WyActiveInactiveTime
+                        : null;
+                    if (current != null)
+                    {
+                        result.ActiveTime = current.ActiveTime;
+                        result.InactiveTime = current.InactiveTime;
+                    }
+                    result.IsEnabled = enable;
+                    return result;
+                }
+            }
+
+            return base.ConvertFrom(context, culture, value);
+        }
+
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value,
             Type destinationType)
         {
