@@ -284,6 +284,11 @@ namespace lordaNor.Elements.SamplerElements
             IsEnabled = original.IsEnabled;
             SamplingIntervallMilliseconds = original.SamplingIntervallMilliseconds;
             InputElements = new ListWithEvents<IWyInputElement>(original.InputElements);
+            _inputElementIds = new long[original.InputElements.Count];
+            for ( var i = 0; i < _inputElementIds.Length; i++ )
+            {
+                _inputElementIds[i] = original.InputElements[i].ElementId;
+            }
             GapTolerance = original.GapTolerance;
         }
 
