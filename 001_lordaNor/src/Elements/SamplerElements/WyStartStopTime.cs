@@ -40,8 +40,8 @@ namespace lordaNor.Elements.SamplerElements {
                 if (!IsEnabled && value)
                 {
                     // Default window: from now until one hour later.
-                    _startTime = DateTime.Now;
-                    _stopTime = DateTime.Now + TimeSpan.FromHours(1);
+                    _startTime = DateTime.UtcNow;
+                    _stopTime = DateTime.UtcNow + TimeSpan.FromHours(1);
                 }
             }
         }
@@ -75,7 +75,7 @@ namespace lordaNor.Elements.SamplerElements {
         {
             get
             {
-                return _startTime.ToLocalTime();
+                return _startTime == DisabledValue ? DisabledValue : _startTime.ToLocalTime();
             }
             set
             {
@@ -106,7 +106,7 @@ namespace lordaNor.Elements.SamplerElements {
         {
             get
             {
-                return _stopTime.ToLocalTime();
+                return _stopTime == DisabledValue ? DisabledValue : _stopTime.ToLocalTime();
             }
             set
             {
