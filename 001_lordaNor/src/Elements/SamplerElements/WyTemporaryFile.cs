@@ -108,8 +108,8 @@ namespace lordaNor.Elements.SamplerElements
                 // axis.
                 if (!double.IsNaN(angleData.Value))
                 {
-                    if (angleData.Value < MinValue) MinValue = angleData.Value;
-                    if (angleData.Value > MaxValue) MaxValue = angleData.Value;
+                    if (angleData.Value < MinValue || double.IsNaN(MinValue)) MinValue = angleData.Value;
+                    if (angleData.Value > MaxValue || double.IsNaN(MaxValue)) MaxValue = angleData.Value;
                 }
 
                 // Flushing each record makes it readable through the separate reader stream before
@@ -192,7 +192,7 @@ namespace lordaNor.Elements.SamplerElements
                     _lastReadPointPair = pointPair;
                 }
                 
-                _lastReadPointPairIndex = index;
+                _lastReadPointPairIndex = isEndTimeIndex ? -2 : index;
 
                 return _lastReadPointPair;
             }
@@ -236,6 +236,9 @@ namespace lordaNor.Elements.SamplerElements
         /// </summary>
         public double GetAverageValue(DateTime from, DateTime to)
         {
+            lock (_lock)
+            {
+            if (Count == 0) return double.NaN;
 
             var inPos = SetReaderPosition(from);
 
@@ -262,6 +265,7 @@ namespace lordaNor.Elements.SamplerElements
             if(cnt == 0) return double.NaN;
 
             return sum / cnt;
+            }
         }
         
 
