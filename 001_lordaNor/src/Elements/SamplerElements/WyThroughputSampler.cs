@@ -131,6 +131,10 @@ namespace lordaNor.Elements.SamplerElements
                     {
                         lastDataStorageNode = inputElement.OutputAngleData.First;
                     }
+                    else
+                    {
+                        lastDataStorageNode = lastDataStorageNode.Next;
+                    }
 
                     while ( lastDataStorageNode != null  )
 			        {
