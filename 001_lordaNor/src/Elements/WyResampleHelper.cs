@@ -20,7 +20,7 @@ namespace lordaNor.Elements
 
             }
             TimeSpan length = timeRange.Length;
-            for (var x = angleDataList.First; x.Next != null; x = x.Next )
+            for (var x = angleDataList.First; x != null; x = x.Next )
             {
                     TimeSpan overlap = timeRange.GetOverlappingLength(x.Value.Validity);
 
