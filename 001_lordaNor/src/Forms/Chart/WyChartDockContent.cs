@@ -1,4 +1,5 @@
 using System;
+using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Xml;
 using WeifenLuo.WinFormsUI.Docking;
@@ -299,11 +300,16 @@ namespace lordaNor.Forms.Chart
         private void btnSaveImage_Click(object sender, EventArgs e)
         {
             // Save
-            SaveFileDialog sfd = new SaveFileDialog();
-            sfd.Filter = "Portable Network Graphic|*.png|Bitmap|*.bmp";
-            if (sfd.ShowDialog() == DialogResult.OK)
+            using (SaveFileDialog sfd = new SaveFileDialog())
             {
-                _graphControl.GetImage().Save(sfd.FileName);
+                sfd.Filter = "Portable Network Graphic|*.png|Bitmap|*.bmp";
+                if (sfd.ShowDialog() == DialogResult.OK)
+                {
+                    using (var image = _graphControl.GetImage())
+                    {
+                        image.Save(sfd.FileName, sfd.FilterIndex == 2 ? ImageFormat.Bmp : ImageFormat.Png);
+                    }
+                }
             }
 
         }
