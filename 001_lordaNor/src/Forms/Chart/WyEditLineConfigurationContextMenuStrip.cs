@@ -54,12 +54,13 @@ namespace lordaNor.Forms.Chart
             base.OnOpening(e);
 
             this._colorPicker.Color = this._lineItem.Color;
+            this._colorPicker.ColorSelected -= this.ColorChangedEventHandler;
             this._colorPicker.ColorSelected += this.ColorChangedEventHandler;
             this.selectColour.DropDownItems.Clear();
             this.selectColour.DropDownItems.Add(this._colorPicker);
 
 
-            this.selectSymbol.DropDownItems.Clear();
+            ClearAndDisposeItems(this.selectSymbol.DropDownItems);
             foreach (SymbolType symbolType in WyLineItem.AvailableSymbolTypes)
             {
                 WyZedLinePreview symbolPreview = new WyZedLinePreview(symbolType)
@@ -70,7 +71,7 @@ namespace lordaNor.Forms.Chart
                 this.selectSymbol.DropDownItems.Add(new ToolStripControlHost(symbolPreview));
             }
 
-            this.selectLineStyle.DropDownItems.Clear();
+            ClearAndDisposeItems(this.selectLineStyle.DropDownItems);
             foreach (DashStyle lineStyle in WyLineItem.AvailableLineStyles)
             {
                 WyZedLinePreview lineStylePreview = new WyZedLinePreview(lineStyle)
@@ -81,7 +82,7 @@ namespace lordaNor.Forms.Chart
                 this.selectLineStyle.DropDownItems.Add(new ToolStripControlHost(lineStylePreview));
             }
 
-            this.selectLineWidth.DropDownItems.Clear();
+            ClearAndDisposeItems(this.selectLineWidth.DropDownItems);
             foreach (float lineWidth in WyLineItem.AvailableLineWidths)
             {
                 WyZedLinePreview lineWidthPreview = new WyZedLinePreview(lineWidth)
@@ -96,6 +97,17 @@ namespace lordaNor.Forms.Chart
             this.selectSymbol.Visible = this.EnableSymbolSelection;
             this.selectLineStyle.Visible = this.EnableLineStyleSelection;
             this.selectLineWidth.Visible = this.EnableLineWidthSelection;
+        }
+
+        private static void ClearAndDisposeItems(ToolStripItemCollection items)
+        {
+            ToolStripItem[] oldItems = new ToolStripItem[items.Count];
+            items.CopyTo(oldItems, 0);
+            items.Clear();
+            foreach (ToolStripItem item in oldItems)
+            {
+                item.Dispose();
+            }
         }
 
         private void ColorChangedEventHandler(object sender, ColorSelectedArg e)
