@@ -53,6 +53,17 @@ namespace lordaNor.Forms.Chart
                 _listBox.SelectedValueChanged += new EventHandler(HandleItemSelectedEvent);
             }
 
+            // Match the list box selection to the current value each time the drop down is shown.
+            _listBox.SelectedValueChanged -= new EventHandler(HandleItemSelectedEvent);
+            foreach (EnumWrapper item in _listBox.Items)
+            {
+                if ((WyXAxisFormatType)value == item.Value)
+                {
+                    _listBox.SelectedItem = item;
+                }
+            }
+            _listBox.SelectedValueChanged += new EventHandler(HandleItemSelectedEvent);
+
             if (_editorService != null)
             {
                 _editorService.DropDownControl(_listBox);
