@@ -132,7 +132,7 @@ namespace lordaNor.Forms.Chart
                 float lineWidth = ((LineBase)_lineItem.Line).Width;
                 if (!float.IsNaN(_forceLineWidth)) lineWidth = _forceLineWidth;
 
-                Draw(e.Graphics, color, symbol, dashStyle, lineWidth, new Size(e.ClipRectangle.Location));
+                Draw(e.Graphics, color, symbol, dashStyle, lineWidth, null);
             }
             else
             {
@@ -162,19 +162,23 @@ namespace lordaNor.Forms.Chart
                 }
             }
 
-            Pen pen = new Pen(color) { 
+            using (Pen pen = new Pen(color) { 
                     Width = lineWidth, 
                     DashStyle = dashStyle 
-                };
+                })
+            {
             g.DrawLines(pen, points);
             
             foreach (PointF p in points)
             {
-                GraphicsPath path = symbol.MakePath(g, 1.0f);
-                Matrix matrix = new Matrix();
+                using (GraphicsPath path = symbol.MakePath(g, 1.0f))
+                using (Matrix matrix = new Matrix())
+                {
                 matrix.Translate(p.X, p.Y);
                 path.Transform(matrix);
                 g.DrawPath(pen, path);
+                }
+            }
             }
         }
 
@@ -191,6 +195,7 @@ namespace lordaNor.Forms.Chart
         void contextMenu_Closed(object sender, ToolStripDropDownClosedEventArgs e)
         {
             WyEditLineConfigurationContextMenuStrip contextMenu = sender as WyEditLineConfigurationContextMenuStrip;
+            BeginInvoke(new MethodInvoker(contextMenu.Dispose));
             if (!contextMenu.HasChanged) return;
 
             LineConfigurationChanged(this, EventArgs.Empty);
