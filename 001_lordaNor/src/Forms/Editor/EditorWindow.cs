@@ -282,6 +282,7 @@ namespace lordaNor.Forms.Editor
 			_program.RemoveSamplerElement(SelectedElement as WySamplerElementBase);
 
 			NotifyProgramChanged(SelectedElement);
+			SelectedElement = null;
 		}
 
 		private void buttonSave_Click(object sender, EventArgs e)
@@ -324,7 +325,7 @@ namespace lordaNor.Forms.Editor
 					{
 						IWyDynamElement newElement = _selectedElement.Clone() as IWyDynamElement;
 						_program.AddElement(newElement);
-						_graphDock.NotifyElementPropertyChanged();
+						NotifyProgramChanged(newElement);
 						SelectedElement = newElement;
 					}
 					break;
@@ -394,8 +395,10 @@ namespace lordaNor.Forms.Editor
 
         private void menuDevices_Click(object sender, EventArgs e)
         {
-            WyDevices dlg = new WyDevices(WyProject.ActiveProject);
-            dlg.ShowDialog();
+            using (WyDevices dlg = new WyDevices(WyProject.ActiveProject))
+            {
+                dlg.ShowDialog();
+            }
 
             UpdateElements();
         }
