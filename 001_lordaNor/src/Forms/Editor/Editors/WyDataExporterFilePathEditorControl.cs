@@ -88,13 +88,15 @@ namespace lordaNor.Forms.Editor.Editors
         SelectedPath      = _dataExporterFilePath.ExpandedFolderPath,
         ShowNewFolderButton = true,
       };
-      // On OK, UpdateControls rewrites both text boxes from the held object, replacing anything
-      // typed into the file name box that was not yet read back.
+      // On OK, the typed file name is read back into the held object first, then UpdateControls
+      // rewrites both text boxes from it.
       if( folderBrowserDialog.ShowDialog() == DialogResult.OK)
       {
+        _dataExporterFilePath.ExpandedFileName   = textBoxFileName.Text;
         _dataExporterFilePath.ExpandedFolderPath = folderBrowserDialog.SelectedPath;
         UpdateControls();
       }
+      folderBrowserDialog.Dispose();
     }
 
     private void buttonClick(object sender, System.EventArgs e)
