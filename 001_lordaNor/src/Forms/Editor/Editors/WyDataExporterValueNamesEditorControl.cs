@@ -21,7 +21,7 @@ namespace lordaNor.Forms.Editor.Editors
 
                 for (int index = 0; index < _valueNames.NumberOfValues; index++)
                 {
-                    _valueNames[index] = (string)ValueNames[1, index].Value;
+                    _valueNames[index] = ValueNames[1, index].Value as string;
                 }
 
                 return _valueNames;
@@ -61,6 +61,11 @@ namespace lordaNor.Forms.Editor.Editors
         {
             if (_setup)
                 return;
+
+            for (int index = 0; index < _valueNames.NumberOfValues && index < ValueNames.Rows.Count; index++)
+            {
+                _valueNames[index] = ValueNames[1, index].Value as string;
+            }
 
             _valueNames.NumberOfValues = (int)numberOfValues.Value;
             DataExporterValueNames = _valueNames;
