@@ -83,6 +83,10 @@ namespace lordaNor.Forms.Editor.Editors
 
       ListTypeAttribute listTypeAttribute = context.PropertyDescriptor.Attributes[typeof(ListTypeAttribute)] as ListTypeAttribute;
 
+      for (int i = _flowLayoutPanel.Controls.Count - 1; i >= 0; i--)
+      {
+        _flowLayoutPanel.Controls[i].Dispose();
+      }
       _flowLayoutPanel.Controls.Clear();
 
       if (listTypeAttribute != null)
