@@ -181,8 +181,8 @@ namespace lordaNor.Forms.Editor.Editors
       Image image = ResourcesHelper.GetElementIcon(e.Value as IWyDynamElement);
       if (image != null)
       {
-        int x = (e.Bounds.Width - image.Width) / 2 + 1;
-        int y = (e.Bounds.Height - image.Height) / 2 + 1;
+        int x = e.Bounds.X + (e.Bounds.Width - image.Width) / 2 + 1;
+        int y = e.Bounds.Y + (e.Bounds.Height - image.Height) / 2 + 1;
 
         e.Graphics.DrawImage(
           image,
