@@ -67,6 +67,7 @@ namespace lordaNor.Forms.Editor.Editors
           // The dialog result is not checked, so the form's holder is taken and the change is
           // reported however the dialog was closed.
           value = imageHolderForm.ImageHolder;
+          imageHolderForm.Dispose();
 
           EditorWindow.NotifiyProgramChanged(context.Instance as Elements.IWyDynamElement);
         }
