@@ -48,6 +48,23 @@ namespace lordaNor.Forms.Editor.Editors
         return base.CanConvertFrom(context, sourceType);
       }
 
+      public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
+      {
+        string text = value as string;
+        if (text != null)
+        {
+          if (text == ConvertToString(true))
+          {
+            return true;
+          }
+          if (text == ConvertToString(false))
+          {
+            return false;
+          }
+        }
+        return base.ConvertFrom(context, culture, value);
+      }
+
       public override object ConvertTo(System.ComponentModel.ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
       {
         if (destinationType == typeof(string))
