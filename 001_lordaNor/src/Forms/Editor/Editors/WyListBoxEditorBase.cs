@@ -93,6 +93,9 @@ namespace lordaNor.Forms.Editor.Editors
 
         value = GetValue(ListBox.SelectedItem); 
 
+        ListBox.SelectedValueChanged -= new EventHandler(ItemSelectedEventHandler);
+        ListBox.Dispose();
+
         EditorWindow.NotifiyProgramChanged(context.Instance as IWyDynamElement);
 
       }
