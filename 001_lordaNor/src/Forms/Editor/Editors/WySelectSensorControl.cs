@@ -143,9 +143,10 @@ namespace lordaNor.Forms.Editor.Editors
 
         private void btnDevices_Click(object sender, EventArgs e)
         {
-            WyDevices devicesForm = new WyDevices(WyProject.ActiveProject);
-
-            devicesForm.ShowDialog();
+            using (WyDevices devicesForm = new WyDevices(WyProject.ActiveProject))
+            {
+                devicesForm.ShowDialog();
+            }
 
             LoadList();
         }
