@@ -35,7 +35,7 @@ namespace lordaNor.Forms.Editor.Editors
       WySelectSensorControl wssc = control as WySelectSensorControl;
       string deviceId = value as string;
 
-      if(wssc != null && deviceId != null)
+      if(wssc != null)
       {
         wssc.SensorDeviceId = deviceId;
       }
