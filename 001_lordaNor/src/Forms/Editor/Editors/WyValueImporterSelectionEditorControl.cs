@@ -73,6 +73,8 @@ namespace lordaNor.Forms.Editor.Editors
                 comboBoxInputElement.Items.Clear();
                 comboBoxInputElement.Items.AddRange(mc.InputElements.ToArray());
                 comboBoxInputElement.SelectedItem = _remoteInputElement.InputElement ?? (comboBoxInputElement.Items.Count > 0 ? comboBoxInputElement.Items[0] : null);
+                if (comboBoxInputElement.SelectedItem == null && comboBoxInputElement.Items.Count > 0)
+                    comboBoxInputElement.SelectedIndex = 0;
 
                 if (mc.MeasurementMode == WyVsdbMeasurementMode.Constant)
                 {
@@ -80,6 +82,8 @@ namespace lordaNor.Forms.Editor.Editors
                     comboBoxValueName.Items.Clear();
                     comboBoxValueName.Items.AddRange(mc.ValueNames.ToArray());
                     comboBoxValueName.SelectedItem = _remoteInputElement.ValueName ?? (comboBoxValueName.Items.Count > 0 ? comboBoxValueName.Items[0] : null);
+                    if (comboBoxValueName.SelectedItem == null && comboBoxValueName.Items.Count > 0)
+                        comboBoxValueName.SelectedIndex = 0;
                 }
                 else
                 {
