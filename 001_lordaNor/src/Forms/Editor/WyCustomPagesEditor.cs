@@ -104,8 +104,10 @@ namespace lordaNor.Forms.Editor
 
 		private void customPagesListBox_DoubleClick(object sender, EventArgs e)
 		{
-			var dialog = new WyCustomPageEditorDialog(customPagesListBox.SelectedItem as WyCustomPage);
-			dialog.ShowDialog();
+			using (var dialog = new WyCustomPageEditorDialog(customPagesListBox.SelectedItem as WyCustomPage))
+			{
+				dialog.ShowDialog();
+			}
 		}
 
 		private void propertyGrid_PropertyValueChanged(object s, PropertyValueChangedEventArgs e)
