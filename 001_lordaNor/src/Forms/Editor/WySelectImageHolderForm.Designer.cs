@@ -72,7 +72,14 @@ namespace lordaNor.Forms.Editor
 
         private void filePath_TextChanged(object sender, System.EventArgs e)
         {
-            this.rbFromFile.Checked = true;
+            if (this.rbFromFile.Checked)
+            {
+                rbFromFile_CheckedChanged(sender, e);
+            }
+            else
+            {
+                this.rbFromFile.Checked = true;
+            }
         }
 
         private void lbInternalImage_SelectedValueChanged(object sender, System.EventArgs e)
