@@ -89,7 +89,7 @@ namespace lordaNor.Forms.Torleren
         StringBuilder sb = new StringBuilder();
         foreach (double value in _rawValues.XRad)
         {
-          sb.Append(string.Format("{0:0.00}\n\r",value*180/Math.PI));
+          sb.Append(string.Format("{0:0.00}\r\n",value*180/Math.PI));
         }
         return sb.ToString();
       }
@@ -341,8 +341,13 @@ namespace lordaNor.Forms.Torleren
 
       graphPane.Fill.Color = Color.White;
 
-      graphPane.GetImage(bitmapSize.Width, bitmapSize.Height, 300.0f, false).Save(ms, ImageFormat.Png);
+      using (Image graphImage = graphPane.GetImage(bitmapSize.Width, bitmapSize.Height, 300.0f, false))
+      {
+        graphImage.Save(ms, ImageFormat.Png);
+      }
       SineGraph = ms.ToArray();
+      g.Dispose();
+      b.Dispose();
       #endregion
 
       #region PolarGraphic für Bericht
@@ -360,6 +365,8 @@ namespace lordaNor.Forms.Torleren
 
       b.Save(ms, ImageFormat.Png);
       PolarGraph = ms.ToArray();
+      g.Dispose();
+      b.Dispose();
       #endregion
 
       #region Bilder für Bericht
@@ -447,12 +454,12 @@ namespace lordaNor.Forms.Torleren
 
       string sep = ";";
       wr.WriteLine(String.Format("sep={0}", sep));
-      wr.WriteLine(String.Format("Title{0}{1}", sep, Title));
-      wr.WriteLine(String.Format("Vessel{0}{1}", sep, Vessel));
-      wr.WriteLine(String.Format("Date{0}{1}", sep, Date.ToString()));
-      wr.WriteLine(String.Format("Weather Measuring Data{0}{1}", sep, Weather));
-      wr.WriteLine(String.Format("Sensors{0}{1}", sep, Sensors));
-      wr.WriteLine(String.Format("Comments{0}{1}", sep, Comments));
+      wr.WriteLine(String.Format("Title{0}{1}", sep, _csvField(Title, sep)));
+      wr.WriteLine(String.Format("Vessel{0}{1}", sep, _csvField(Vessel, sep)));
+      wr.WriteLine(String.Format("Date{0}{1}", sep, _csvField(Date, sep)));
+      wr.WriteLine(String.Format("Weather Measuring Data{0}{1}", sep, _csvField(Weather, sep)));
+      wr.WriteLine(String.Format("Sensors{0}{1}", sep, _csvField(Sensors, sep)));
+      wr.WriteLine(String.Format("Comments{0}{1}", sep, _csvField(Comments, sep)));
       wr.WriteLine("");
 
       wr.WriteLine(String.Format("Pitch (offset corrected){0}Roll (offset corrected)", sep));
@@ -499,6 +506,12 @@ namespace lordaNor.Forms.Torleren
     private static void _printError(string s)
     {
       WyDal.LogError("WyTorlerenReportData", s);
+    }
+    private static string _csvField(string s, string sep)
+    {
+      if (s == null) return s;
+      if (!s.Contains(sep) && s.IndexOfAny(new[] { '"', '\r', '\n' }) < 0) return s;
+      return "\"" + s.Replace("\"", "\"\"") + "\"";
     }
   }
 }
