@@ -101,6 +101,7 @@ namespace lordaNor.Forms
             var wizard = new WyDeviceSearchWizard();
 
             wizard.ShowDialog();
+            wizard.Dispose();
             if (_gridInEditing)
             {
                 _devicesChangedWhileEdit = true;
@@ -268,6 +269,7 @@ namespace lordaNor.Forms
                 }
 
                 var cellStatus = (DataGridViewImageCell)row.Cells["status"];
+                (cellStatus.Value as Bitmap)?.Dispose();
 
                 if (isError)
                     cellStatus.Value = new Bitmap(Properties.Resources.WarningHS);
