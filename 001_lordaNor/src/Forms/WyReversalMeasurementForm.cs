@@ -153,6 +153,7 @@ namespace lordaNor.Forms
             {
                 s.deregisterAngleReceived(_wyBus_OnAngleReceived);
             }
+            base.OnClosed(e);
         }
 
         private DataGridViewRow AddRow(CSensor sensor)
@@ -236,7 +237,9 @@ namespace lordaNor.Forms
                     img = new Bitmap(Properties.Resources.checkedTick);
                 }
                 var cellCtrl = (DataGridViewImageCell)row.Cells["selected"];
+                var oldImg = cellCtrl.Value as Image;
                 cellCtrl.Value = img;
+                oldImg?.Dispose();
             }
             btnWriteSelectedOffset.Enabled = _selectedDevices.Count > 0;
         }
