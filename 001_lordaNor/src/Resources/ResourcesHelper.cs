@@ -232,7 +232,11 @@ namespace lordaNor.Resources
 
         public static IntPtr GetCursorClone()
         {
-            return new Bitmap(assembly.GetManifestResourceStream(ResourcesPath + "cursorClone" + ".ico")).GetHbitmap();
+            using (var stream = assembly.GetManifestResourceStream(ResourcesPath + "cursorClone" + ".ico"))
+            using (var bitmap = new Bitmap(stream))
+            {
+                return bitmap.GetHbitmap();
+            }
         }
 
         public static Image GetActionClone()
