@@ -207,6 +207,8 @@ namespace lordaNor
             if (First != null)
             {
                 First = First.Next;
+                if (First == null)
+                    Last = null;
                 Count--;
             }
         }
