@@ -15,6 +15,7 @@ namespace lordaNor.WyBus {
         private static readonly Object __initLocker = new Object();
         private static ManualResetEvent __initializedLock = new ManualResetEvent (false);
         private Calsaria.WyBus.WyBus _wyBus;
+        private Dispatcher _callerDispatcher;
 
         #region Event_and_Delegate_Stuff
         public delegate void TOnProgress(int intPercentage);
@@ -85,6 +86,7 @@ namespace lordaNor.WyBus {
         }
         private void initialize()
         {
+            _callerDispatcher = Dispatcher.CurrentDispatcher;
             // the wyBus' initialization is done on it's own thread:
             Task.Run(() => initWyBusWorker());
             DllMemoryTime = System.TimeSpan.FromSeconds(5);
@@ -131,8 +133,8 @@ namespace lordaNor.WyBus {
             
             // report initialized
             __initializedLock.Set();
-            // After wyBUS instance has been initialized, set the event dispatcher (which can't be done within this thread).
-            Instance.EventDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
+            // After wyBUS instance has been initialized, set the event dispatcher of the thread that requested the instance.
+            Instance.EventDispatcher = _callerDispatcher;
 
             _L("WyBus initialized");
         }
@@ -162,7 +164,9 @@ namespace lordaNor.WyBus {
         /// <param name="hndlr"></param>
         public void registerOnTemperatureReceived(OnTemperatureReceived hndlr)
         {
-            _wyBus.OnTemperatureReceived += this.onWyBusTemperatureReceived;
+            if (_onTemperatureReceived == null) {
+                _wyBus.OnTemperatureReceived += this.onWyBusTemperatureReceived;
+            }
             _onTemperatureReceived += hndlr;
         }
         
@@ -172,8 +176,10 @@ namespace lordaNor.WyBus {
         /// <param name="hndlr"></param>
         public void deregisterOnTemperatureReceived(OnTemperatureReceived hndlr)
         {
-            _wyBus.OnTemperatureReceived -= this.onWyBusTemperatureReceived;
             _onTemperatureReceived -= hndlr;
+            if (_onTemperatureReceived == null) {
+                _wyBus.OnTemperatureReceived -= this.onWyBusTemperatureReceived;
+            }
         }
 
         /// <summary>
@@ -182,7 +188,9 @@ namespace lordaNor.WyBus {
         /// <param name="hndlr"></param>
         public void registerOnKeyPressed(OnTriggerPressed hndlr)
         {
-            _wyBus.OnKeyPressed += this.onTriggerPressed;
+            if (_onTriggerPressed == null) {
+                _wyBus.OnKeyPressed += this.onTriggerPressed;
+            }
             _onTriggerPressed += hndlr;
         }
 
@@ -192,8 +200,10 @@ namespace lordaNor.WyBus {
         /// <param name="hndlr"></param>
         public void deregisterOnKeyPressed(OnTriggerPressed hndlr)
         {
-            _wyBus.OnKeyPressed -= this.onTriggerPressed;
             _onTriggerPressed -= hndlr;
+            if (_onTriggerPressed == null) {
+                _wyBus.OnKeyPressed -= this.onTriggerPressed;
+            }
         }
 
         public bool SearchInProgress {
