@@ -90,7 +90,16 @@ namespace lordaNor {
                 // into a path but is never produced from one.
                 if (_expandOnly) return expandedFilePath;
 
-                return expandedFilePath.Replace (Expanded, Tag);
+                string expanded = Expanded;
+                if (string.IsNullOrEmpty (expanded) || expanded.EndsWith ("\\") || expanded.EndsWith ("/"))
+                    return expandedFilePath.Replace (expanded, Tag);
+
+                // A folder text without a trailing separator is only replaced where it ends a path
+                // segment, so a sibling folder whose name merely starts with it stays as written.
+                return System.Text.RegularExpressions.Regex.Replace (
+                    expandedFilePath,
+                    System.Text.RegularExpressions.Regex.Escape (expanded) + @"(?=[\\/]|$)",
+                    Tag);
             }
         }
 
