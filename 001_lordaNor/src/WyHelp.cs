@@ -62,12 +62,12 @@ namespace lordaNor
         [Obsolete] public const string TopicMultiValueSaver = "MultiValueSaver.htm";
 
         /// <summary>
-        /// The topic is opened with HelpNavigator.Topic inside lordaNor_Help.chm. The file name is
-        /// relative and is not built from the executable's location.
+        /// The topic is opened with HelpNavigator.Topic inside lordaNor_Help.chm. The file path is
+        /// built from the application's base directory.
         /// </summary>
         public static void Show(string topic)
         {
-            Help.ShowHelp(_dummyForm, "./lordaNor_Help.chm", HelpNavigator.Topic, topic);
+            Help.ShowHelp(_dummyForm, System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "lordaNor_Help.chm"), HelpNavigator.Topic, topic);
         }
     }
 }
