@@ -167,7 +167,7 @@ namespace lordaNor
         private void OnLogicCycleExecuted()
         {
             EventHandler handler = LogicCycleExecuted;
-            handler?.BeginInvoke(this, EventArgs.Empty, null, null);
+            if (handler != null) Task.Run(() => handler(this, EventArgs.Empty));
         }
 
         private void OnUiCycleExecuted(DateTime cycleTime)
@@ -268,6 +268,7 @@ namespace lordaNor
             xmlDocument.Load(stream);
 
             WyProgram cloneProgram = new WyProgram(Project, xmlDocument.SelectSingleNode(XmlProgramElement), DynamProjectFileVersion.V2_0_0);
+            cloneProgram.ProgramId = _programIdCounter++;
             if (!cloneProgram.ProgramName.EndsWith(Strings.Program_Cloned_Postfix)) cloneProgram.ProgramName += Strings.Program_Cloned_Postfix;
             return cloneProgram;
         }
@@ -608,7 +609,7 @@ namespace lordaNor
                 var window = i as WyCustomWindow;
                 if (window != null)
                     foreach (IWyDisplayElement j in window.DisplayElements)
-                        if (type.IsInstanceOfType(j)) list.Add(window);
+                        if (type.IsInstanceOfType(j)) list.Add(j);
             }
             return list;
         }
@@ -791,9 +792,11 @@ namespace lordaNor
             if (usedDevices.Count > 0)
             {
                 _busyNotification.HideAsync();
-                var form = new WyReversalMeasurementForm(this, usedDevices);
-                DialogResult result  = form.ShowDialog();
-                return result == DialogResult.OK;
+                using (var form = new WyReversalMeasurementForm(this, usedDevices))
+                {
+                    DialogResult result  = form.ShowDialog();
+                    return result == DialogResult.OK;
+                }
             }
 
             return true;
@@ -1158,6 +1161,7 @@ namespace lordaNor
                 _logicCycleTimer.Stop();
                 _logicCycleTimer.Close();
                 _logicCycleTimer.Elapsed -= _cycleTimerEventHandler;
+                _logicCycleTimer = new System.Timers.Timer { AutoReset = false, Enabled = false };
             }
 
             System.Threading.Thread.Sleep(200);
@@ -1167,7 +1171,7 @@ namespace lordaNor
         {
             DateTime cycleTime = GetCurrentTime();
 
-            System.Threading.Thread.CurrentThread.Name = "Logic Cycle Thread";
+            if (System.Threading.Thread.CurrentThread.Name == null) System.Threading.Thread.CurrentThread.Name = "Logic Cycle Thread";
             _logicCycleStopwatch.Reset();
             _logicCycleStopwatch.Start();
 
@@ -1330,7 +1334,7 @@ namespace lordaNor
             get => _angleFormatPreset == null;
             set
             {
-                if (!value) _angleFormatPreset = null;
+                if (value) _angleFormatPreset = null;
             }
         }
 
