@@ -177,6 +177,8 @@ namespace lordaNor {
                 ActiveProject = this;
             }
 
+            _projectFilePath = filePath;
+
             XmlDocument document = new XmlDocument ();
             document.Load (projectXmlStream);
             LoadFromDocument (filePath, document);
@@ -374,10 +376,11 @@ namespace lordaNor {
             writer.WriteEndDocument ();
             writer.Flush ();
 
-            FileStream fileStream = new FileStream (_projectFilePath, FileMode.Create);
-            memoryStream.WriteTo (fileStream);
-            fileStream.Flush ();
-            fileStream.Close ();
+            using (FileStream fileStream = new FileStream (_projectFilePath, FileMode.Create)) {
+                memoryStream.WriteTo (fileStream);
+                fileStream.Flush ();
+                fileStream.Close ();
+            }
 
             writer.Close ();
             // Clearing the flag has no effect while IsEditable is false.
