@@ -34,8 +34,9 @@ namespace Calsaria.Support.Collections
 
         public new void AddRange(IEnumerable<T> collection)
         {
-            base.AddRange(collection);
-            foreach (var item in collection)
+            List<T> items = new List<T>(collection);
+            base.AddRange(items);
+            foreach (var item in items)
             {
                 FireNodeAddedEvent(item);
             }
@@ -59,9 +60,10 @@ namespace Calsaria.Support.Collections
 
         public new void InsertRange(int index, IEnumerable<T> collection)
         {
-            base.InsertRange(index, collection);
+            List<T> items = new List<T>(collection);
+            base.InsertRange(index, items);
 
-            foreach (var item in collection)
+            foreach (var item in items)
             {
                 FireNodeAddedEvent(item);
             }
