@@ -21,6 +21,10 @@ namespace Calsaria.Support.Controls
             {
                 components.Dispose();
             }
+            if (disposing && content != null && !this.Controls.Contains(content))
+            {
+                content.Dispose();
+            }
             base.Dispose(disposing);
         }
 
