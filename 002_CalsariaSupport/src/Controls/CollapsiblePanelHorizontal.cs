@@ -121,7 +121,8 @@ namespace Calsaria.Support.Controls
             e.Graphics.RotateTransform(90);
             var measure = e.Graphics.MeasureString(Title, Font);
             var pnt = new PointF((icon.Height + icon.Margin.Vertical), -(header.Width - measure.Height) / 2 - measure.Height);
-            e.Graphics.DrawString(Title, Font, new SolidBrush(ForeColor), pnt);
+            using (var brush = new SolidBrush(ForeColor))
+                e.Graphics.DrawString(Title, Font, brush, pnt);
         }
 
         protected override void Dispose(bool disposing)
@@ -130,6 +131,8 @@ namespace Calsaria.Support.Controls
             {
                 if (components != null)
                     components.Dispose();
+                if (content != null && !Controls.Contains(content))
+                    content.Dispose();
             }
 
             base.Dispose(disposing);
