@@ -47,7 +47,10 @@ namespace Calsaria.Support.Controls
                 }
                 else
                 {
-                    e.Graphics.DrawString(Items[e.Index].ToString(), e.Font, new SolidBrush(e.ForeColor), e.Bounds);
+                    using (SolidBrush brush = new SolidBrush(e.ForeColor))
+                    {
+                        e.Graphics.DrawString(Items[e.Index].ToString(), e.Font, brush, e.Bounds);
+                    }
                 }
             }
         }
