@@ -38,6 +38,7 @@ namespace Calsaria.Support.Controls
 
                 _editorService.DropDownControl(listBox);
                 value = listBox.SelectedItem;
+                listBox.Dispose();
             }
             return value;
         }
