@@ -12,7 +12,10 @@ namespace Calsaria.Support.Extensions
 
         public static string Description(this Enum enumValue)
         {
-            var attributes = enumValue.GetType().GetField(enumValue.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false);
+            var field = enumValue.GetType().GetField(enumValue.ToString());
+            if (field == null)
+                return enumValue.ToString();
+            var attributes = field.GetCustomAttributes(typeof(DescriptionAttribute), false);
             if (attributes.Length > 0)
                 return ((DescriptionAttribute)attributes[0]).Description;
             return enumValue.ToString();
