@@ -140,6 +140,7 @@ public class PersistWindowState : System.ComponentModel.Component
         key.SetValue("WindowState", (int) m_windowState);
         if (SaveStateEvent != null)
             SaveStateEvent(this, key);
+        key.Close();
     }
 
 
@@ -200,6 +201,7 @@ public class PersistWindowState : System.ComponentModel.Component
             }
             if (LoadStateEvent != null)
                 LoadStateEvent(this, key);
+            key.Close();
         }
     }
         #endregion
