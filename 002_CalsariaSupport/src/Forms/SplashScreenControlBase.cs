@@ -165,7 +165,7 @@ namespace Calsaria.Support.Forms
          // measured text size.
          var titlePosition = new PointF((Width - titleSize.Width) / 2, 0);
          graphics.FillRectangle(bkgColor, new RectangleF(titlePosition,titleSize));
-        graphics.DrawString(_applicationTitle, ApplicationTitleFont, new SolidBrush(ForeColor), titlePosition); 
+        using (var foreBrush = new SolidBrush(ForeColor)) graphics.DrawString(_applicationTitle, ApplicationTitleFont, foreBrush, titlePosition); 
      }
      if (_applicationVersion != null)
      {
@@ -174,8 +174,9 @@ namespace Calsaria.Support.Forms
       var size = graphics.MeasureString(_applicationVersion, Font).ToSize();
          var versionPosition = new PointF(0,Height-size.Height);
       graphics.FillRectangle(bkgColor,new RectangleF(versionPosition,size));
-      graphics.DrawString(_applicationVersion, Font, new SolidBrush(ForeColor), versionPosition);
+      using (var foreBrush = new SolidBrush(ForeColor)) graphics.DrawString(_applicationVersion, Font, foreBrush, versionPosition);
      }
+      bkgColor.Dispose();
   }
 
   protected override void Dispose(bool disposing)
