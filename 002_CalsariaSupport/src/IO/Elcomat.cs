@@ -210,7 +210,7 @@ namespace Calsaria.Support.IO
                     {
                         sSerialNumber = sElcomatInfos[ 1 ];
                         dtBuildDate = new DateTime( Convert.ToInt32( sElcomatInfos[ 4 ] ), Convert.ToInt32( sElcomatInfos[ 3 ] ), Convert.ToInt32( sElcomatInfos[ 2 ] ) );
-                        dblFocalLength = Convert.ToDouble( sElcomatInfos[ 5 ] );
+                        dblFocalLength = Convert.ToDouble( sElcomatInfos[ 5 ], CultureInfo.InvariantCulture );
                         result = sDeviceName + "; " + sSerialNumber + "; " + dtBuildDate.ToShortDateString() + "; " + dblFocalLength.ToString( "0.0" );
                     }
 
@@ -313,7 +313,7 @@ namespace Calsaria.Support.IO
                 _x = Convert.ToDouble( sAbsMessageContent[ 2 ], CultureInfo.InvariantCulture ) * dblArcsecToRad;
                 bDataOk = true;
             }
-            if ( ( intAvailabilitymask & 1 ) == 1 ) // bit 1 : y-wert
+            if ( ( ( intAvailabilitymask % 10 ) & 2 ) == 2 ) // bit 1 : y-wert
             {
                 _y = ( sAbsMessageContent[ 3 ] == "" || sAbsMessageContent[ 3 ] == "-" ) ? double.NaN : Convert.ToDouble( sAbsMessageContent[ 3 ], CultureInfo.InvariantCulture ) * dblArcsecToRad;
                 bDataOk = true;
@@ -374,7 +374,14 @@ namespace Calsaria.Support.IO
 
             if ( sReceivedMessage.Length > 0 )
             {
-                ReadAbsoluteMessage( sReceivedMessage, out bZapper, out bExitKey, out x, out y );
+                try
+                {
+                    ReadAbsoluteMessage( sReceivedMessage, out bZapper, out bExitKey, out x, out y );
+                }
+                catch ( Exception )
+                {
+                    return;
+                }
             }
 
             RaiseEvents( bZapper, bExitKey, x, y );
