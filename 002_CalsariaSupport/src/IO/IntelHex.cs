@@ -72,6 +72,8 @@ namespace Calsaria.Support.IO
             var stopAddress = default( UInt32 );
 
             var reader = new StreamReader( _filePath );
+            try
+            {
             IntelHexLine line;
             while ( ( line = IntelHexLine.Parse( reader.ReadLine() ) ).RecordType != IntelHexRecordType.EndOfFile )
             {
@@ -102,7 +104,11 @@ namespace Calsaria.Support.IO
                     }
                 }
             }
-            reader.Close();
+            }
+            finally
+            {
+                reader.Close();
+            }
 
             _rangeStart = address;  // First Address
             _rangeStop = stopAddress; // Value after last address
@@ -150,7 +156,7 @@ namespace Calsaria.Support.IO
         public override string ToString()
         {
             StringBuilder line = new StringBuilder();
-            line.AppendFormat( ":{0:X2}{1:X4}{2:X2}", ByteCount, _address, _recordType );
+            line.AppendFormat( ":{0:X2}{1:X4}{2:X2}", ByteCount, _address, ( Byte )_recordType );
             for ( int i = 0; i < _data.Count(); i++ )
                 line.AppendFormat( "{0:X2}", _data[ i ] );
             line.AppendFormat( "{0:X2}", _checksum );
@@ -179,6 +185,12 @@ namespace Calsaria.Support.IO
 
             Byte checksum = Byte.Parse( match.Groups[ 5 ].Value, System.Globalization.NumberStyles.HexNumber );
 
+            var sum = byteCount + ( address >> 8 ) + ( address & 0xFF ) + ( Byte )type + checksum;
+            foreach ( var b in bytes )
+                sum += b;
+            if ( ( sum & 0xFF ) != 0 )
+                throw new ArgumentException( "Line checksum does not match line contents" );
+
             switch ( type )
             {
                 case IntelHexRecordType.Data:
@@ -191,6 +203,8 @@ namespace Calsaria.Support.IO
                     return new IntelHexExtendedLinearAddressLine( address, type, bytes, checksum );
                 case IntelHexRecordType.StartSegmentAddress:
                     return new IntelHexStartSegmentAddressLine( address, type, bytes, checksum );
+                case IntelHexRecordType.StartLinearAddress:
+                    return new IntelHexLine( address, type, bytes, checksum );
                 default:
                     throw new NotImplementedException( "RecordType " + type.ToString() + " not implemented" );
             }
