@@ -71,7 +71,7 @@ namespace Calsaria.Support.IO
             _deviceAddress = deviceAddress;
             if ( _serialPort == null ) throw new ArgumentNullException( "serialPort", "Serial port may not be null" );
             if ( _frameFormat == FrameFormat.TCP )
-                throw new ArgumentException( "frameFormat", "TCP is not supported, use RTC or ACSII ( or write the TCP part )" );
+                throw new ArgumentException( "TCP is not supported, use RTC or ACSII ( or write the TCP part )", "frameFormat" );
         }
 
         /// <summary>
@@ -214,12 +214,18 @@ namespace Calsaria.Support.IO
                 _serialPort.ReadTo( AsciiStart );
                 var stringResult = _serialPort.ReadTo( AsciiStop );
                 var byteResult = new Byte[ stringResult.Length / 2 ];
+                if ( byteResult.Length < 4 )
+                    return null;
                 for ( int i = 0; i < byteResult.Length; i++ )
                     byteResult[ i ] = Byte.Parse( stringResult.Substring( 2 * i, 2 ), System.Globalization.NumberStyles.HexNumber );
                 if ( _crc16.CalculateChecksum( byteResult, byteResult.Length - 2 ) == BigEndianBitConverter.ToUInt16( byteResult, byteResult.Length - 2 ) )
                     return byteResult;
             }
             catch ( TimeoutException )
+            {
+                return null;
+            }
+            catch ( FormatException )
             {
                 return null;
             }
@@ -262,7 +268,7 @@ namespace Calsaria.Support.IO
                 case FrameFormat.TCP:
                     break;
             }
-            if ( responseRaw == null || responseRaw[ 2 ] != numberOfRegisters * 2 )
+            if ( responseRaw == null || responseRaw[ 1 ] != ( Byte )Function.ReadHoldingRegisters || responseRaw[ 2 ] != numberOfRegisters * 2 )
             {
                 W( "Invalid values received." );
                 throw new Exception( "Invalid values received." );
@@ -284,11 +290,17 @@ namespace Calsaria.Support.IO
         public Boolean TryReadHoldingRegister( UInt16 registerAddress, out Int16 registerValue, int numberOfRetries )
         {
             V( "TryReadHoldingRegister( {0}, .., {1} )", registerAddress, numberOfRetries );
-            Int16 result = ReadHoldingRegister( registerAddress );
+            Int16 result;
+            Boolean haveResult = TryReadOnce( registerAddress, out result );
             for ( ; numberOfRetries >= 0; numberOfRetries-- )
             {
-                Int16 temp = ReadHoldingRegister( registerAddress );
-                if ( temp == result )
+                Int16 temp;
+                if ( !TryReadOnce( registerAddress, out temp ) )
+                {
+                    haveResult = false;
+                    continue;
+                }
+                if ( haveResult && temp == result )
                 {
                     registerValue = temp;
                     V( "TryReadHoldingRegister( .., {0}, .. ) success", registerValue );
@@ -296,10 +308,26 @@ namespace Calsaria.Support.IO
                 }
                 V( "Register contents did not match {0}!={1}", result, temp );
                 result = temp;
+                haveResult = true;
             }
             W( "TryReadHoldingRegister(..) failure" );
             registerValue = result;
             return false;
+        }
+
+        private Boolean TryReadOnce( UInt16 registerAddress, out Int16 value )
+        {
+            try
+            {
+                value = ReadHoldingRegister( registerAddress );
+                return true;
+            }
+            catch ( Exception ex )
+            {
+                W( "ReadHoldingRegister(..) failed: {0}", ex.Message );
+                value = 0;
+                return false;
+            }
         }
 
         /// <summary>
@@ -363,8 +391,9 @@ namespace Calsaria.Support.IO
         public Boolean TryWriteSingleRegister( UInt16 registerAddress, Int16 registerValue, int numberOfRetries )
         {
             V( "TryWriteSingleRegister( {0}, {1}, {2} )", registerAddress, registerValue, numberOfRetries );
+            Int16 readBack;
             for ( ; numberOfRetries >= 0; numberOfRetries-- )
-                if ( WriteSingleRegister( registerAddress, registerValue ) && ReadHoldingRegister( registerAddress ) == registerValue )
+                if ( WriteSingleRegister( registerAddress, registerValue ) && TryReadOnce( registerAddress, out readBack ) && readBack == registerValue )
                 {
                     V( "TryWriteSingleRegister(..) success" );
                     return true;
