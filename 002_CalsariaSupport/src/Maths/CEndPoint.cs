@@ -50,6 +50,9 @@ namespace Calsaria.Support.Maths {
 
 				m_dEndPoint_PhiX = Math.Atan(m_dEndPointCoeff[1]);
 				m_dEndPoint_PhiY = Math.Atan(m_dEndPointCoeff[2]);
+			} else {
+				m_dEndPointCoeff[0] = m_dEndPointCoeff[1] = m_dEndPointCoeff[2] = double.NaN;
+				m_dEndPoint_PhiX = m_dEndPoint_PhiY = double.NaN;
 			}
 		}
 
