@@ -327,7 +327,7 @@ namespace Calsaria.Support.Maths
         {
             get
             {
-                int intMaxPoints = Areas.Max(a2 => a2.NrPoints);
+                int intMaxPoints = Areas.Count == 0 ? -1 : Areas.Max(a2 => a2.NrPoints);
                 int intAreaWithMaxPoints = -1;
                 for (int ArePos = 0; ArePos < Areas.Count; ArePos++)
                 {
@@ -1141,9 +1141,16 @@ namespace Calsaria.Support.Maths
             }
             Flow = new StreamReader(strFileName);
             XmlSerializer objGeoInterface = new XmlSerializer(typeof(CInterfaceFigure));
-            CInterfaceFigure objPoints = (CInterfaceFigure)objGeoInterface.Deserialize(Flow);
-            Flow.Close();
-            Flow.Dispose();
+            CInterfaceFigure objPoints;
+            try
+            {
+                objPoints = (CInterfaceFigure)objGeoInterface.Deserialize(Flow);
+            }
+            finally
+            {
+                Flow.Close();
+                Flow.Dispose();
+            }
             return objPoints;
         }
         #endregion
