@@ -27,7 +27,7 @@ namespace Calsaria.Support.Maths
         }
         public override bool Equals(Object obj)
         {
-            if (obj.GetType() != GetType())
+            if (ReferenceEquals(obj, null) || obj.GetType() != GetType())
                 return (base.Equals(obj));
             CLine l_obj = (CLine)obj;
             return m_anIndex[0] == l_obj.m_anIndex[0] && m_anIndex[1] == l_obj.m_anIndex[1] ||
@@ -36,16 +36,18 @@ namespace Calsaria.Support.Maths
 
         public override int GetHashCode() // Has to be implemented because of the Equals override 
         {
-            return base.GetHashCode();
+            return m_anIndex[0] ^ m_anIndex[1]; // Independent of index order, like Equals
         }
 
         public static bool operator ==(CLine l1, CLine l2)
         {
+            if (ReferenceEquals(l1, null))
+                return ReferenceEquals(l2, null);
             return (l1.Equals(l2));
         }
         public static bool operator !=(CLine l1, CLine l2)
         {
-            return (l1.Equals(l2) == false);
+            return ((l1 == l2) == false);
         }
         public static bool operator <(CLine l1, CLine l2)
         {
@@ -97,7 +99,7 @@ namespace Calsaria.Support.Maths
             }
 
             d10 = d10 / d10.Abs();
-            v = d10 * (d10 * (m_pPoint[m_anIndex[0]] - l2.m_pPoint[l2.m_anIndex[0]]));
+            v = d10 * (d10 * (l2.m_pPoint[l2.m_anIndex[0]] - m_pPoint[m_anIndex[0]]));
             return v;
         }
 
