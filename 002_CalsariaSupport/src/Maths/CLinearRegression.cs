@@ -144,7 +144,11 @@ namespace Calsaria.Support.Maths
 
 
             // m_xyz hoch -1
-            m_xyz.InverseTP();
+            if (!m_xyz.InverseTP())
+            {
+                m_dRegressionCoeff[0] = m_dRegressionCoeff[1] = m_dRegressionCoeff[2] = double.NaN;
+                return;
+            }
 
             // s_yzx * m_xyz
             m_xyz_fin = m_xyz.Mul(s_yzx);
