@@ -269,16 +269,16 @@ namespace Calsaria.Support.Maths
             if (_col != A.row()) return res;
 
             erg = elem[0][0] * A.Get(0, 0) + elem[0][1] * A.Get(1, 0) + elem[0][2] * A.Get(2, 0);
-            elem[0][0] = erg; res.Set(0, 0, erg);
+            res.Set(0, 0, erg);
 
 
             erg = 0.0;
             erg = elem[1][0] * A.Get(0, 0) + elem[1][1] * A.Get(1, 0) + elem[1][2] * A.Get(2, 0);
-            elem[1][0] = erg; res.Set(1, 0, erg);
+            res.Set(1, 0, erg);
 
             erg = 0.0;
             erg = elem[2][0] * A.Get(0, 0) + elem[2][1] * A.Get(1, 0) + elem[2][2] * A.Get(2, 0);
-            elem[2][0] = erg; res.Set(2, 0, erg);
+            res.Set(2, 0, erg);
 
             return res;
         }
