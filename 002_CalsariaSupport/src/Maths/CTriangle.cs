@@ -32,6 +32,8 @@ namespace Calsaria.Support.Maths
 
         public override bool Equals(object obj)
         {
+            if (obj == null)
+                return false;
             if (obj.GetType() != GetType())
                 return base.Equals(obj);
 
@@ -47,17 +49,20 @@ namespace Calsaria.Support.Maths
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                return (m_anIndex[0] * 397 ^ m_anIndex[1]) * 397 ^ m_anIndex[2];
+            }
         }
 
         public static bool operator ==(CTriangle t1, CTriangle t2)
         {
-            return t1.Equals(t2);
+            return ReferenceEquals(t1, t2) || (!ReferenceEquals(t1, null) && t1.Equals(t2));
         }
 
         public static bool operator !=(CTriangle t1, CTriangle t2)
         {
-            return !t1.Equals(t2);
+            return !(t1 == t2);
         }
 
         public static bool operator <(CTriangle t1, CTriangle t2)
@@ -140,7 +145,7 @@ namespace Calsaria.Support.Maths
 			var vNormal = (m_pPoint[m_anIndex[1]] - m_pPoint[m_anIndex[0]]) ^ (m_pPoint[m_anIndex[2]] - m_pPoint[m_anIndex[0]]);
 			vNormal /= vNormal.Abs();
 			if (vNormal.Z < 0)
-				vNormal.Z = -vNormal.Z;
+				vNormal = vNormal * -1;
 			return Math.Abs(vNormal * (vP - m_pPoint[m_anIndex[0]]));
 		}
 
