@@ -179,7 +179,7 @@ namespace Calsaria.Support.Maths
                 // amplitude 1/sin(-π/4) = -√2.
                 if (par < -Math.PI/2) par += Math.PI;
                 else if (par > Math.PI/2) par -= Math.PI;
-                b[0] = a[0]/Math.Sin(par);
+                b[0] = Math.Abs(a[0]) >= Math.Abs(a[1]) ? a[0]/Math.Sin(par) : a[1]/Math.Cos(par);
                 b[1] = par;
             }
 
