@@ -38,7 +38,7 @@ namespace Calsaria.Support.Maths {
         public IirBiQuad(double b0, double b1, double b2, double a0, double a1, double a2, double gain = 1.0, double z = 0) : this(new IirBiQuad.BiQuadParameters(b0, b1, b2, a0, a1, a2, gain), z) { }
 
         public double Filter(double y) {
-            double tmp = y - (_z1 * _biq.A1) - (_z2 * _biq.A2);
+            double tmp = (y - (_z1 * _biq.A1) - (_z2 * _biq.A2)) / _biq.A0;
             double yn = ((tmp * _biq.B0 + _z1 * _biq.B1 + _z2 * _biq.B2) * _biq.Gain);
             _z2 = _z1;
             _z1 = tmp;
