@@ -16,7 +16,7 @@ namespace Calsaria.Support.Maths {
         public Q31(double value) {
             if (value >= (1L << (63 - _q))) _value = long.MaxValue;
             else if (value < -(1L << (63 - _q))) _value = long.MinValue;
-            else _value = (long)(value * ((1L << _q) - 1L));
+            else _value = (long)(value * (1L << _q));
         }
 
         public static Q31 operator +(Q31 a, Q31 b) {
@@ -42,7 +42,7 @@ namespace Calsaria.Support.Maths {
                 q--;
             }
 
-            return new Q31(av * bv >> q);
+            return new Q31(q >= 0 ? av * bv >> q : av * bv << -q);
         }
 
         public static implicit operator Q31(int value) {
