@@ -58,7 +58,8 @@ namespace Calsaria.Support.Maths
 				xArray[i] = _points[i].X;
 				yArray[i] = _points[i].Y;
 			}
-			CUBSM1(_points.Count, xArray, yArray, DefaultPValue, _yy, _a, _b, _c, _d);
+			if (!CUBSM1(_points.Count, xArray, yArray, DefaultPValue, _yy, _a, _b, _c, _d))
+				throw new ArgumentException("Spline coefficients could not be calculated from the given points.", "points");
 			SensorSplineData = new SplineInterval[_points.Count];
 
 			for (int i = 0; i < _points.Count; i++)
@@ -265,7 +266,7 @@ namespace Calsaria.Support.Maths
 			int h;
 			int d;
 
-			if (i > n)
+			if (i >= n - 1)
 				i = 0;
 
 			if ((V < X[0]) || (V > X[n - 1]))
