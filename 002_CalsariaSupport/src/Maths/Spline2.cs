@@ -234,6 +234,9 @@ namespace Calsaria.Support.Maths
 		/// <returns></returns>
 		private SplineInterval[] CalculateSplineNotAKnot()
 		{
+			if (_points.Count < 3)
+				return CalculateSplineNatural();
+
 			CreateLinearEquation();
 
 			_matrixA[0, 0] = 1 / _h[0];
