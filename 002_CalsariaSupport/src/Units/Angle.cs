@@ -173,7 +173,7 @@ namespace Calsaria.Support.Units {
 						}
 						break;
 					case AngleUnit.Degree_dms:
-						var angleUnitDMS = new DMS(displayUnit.ConvertTo(value) * 60 * 60);
+						var angleUnitDMS = new DMS(Math.Round(displayUnit.ConvertTo(value) * 60 * 60, forceExactValue ? 0 : Math.Min(15, frmt.TrailingDigits)));
 						stringBuilder.Append(frmt.ToLeadingNumbersString(angleUnitDMS.Degrees));
 						stringBuilder.Append("°");
 						stringBuilder.Append(angleUnitDMS.Minutes.ToString("00"));
@@ -232,7 +232,12 @@ namespace Calsaria.Support.Units {
 		#region ### PARSE ###
 
 		public bool TryParseFrom(string valueString) {
-			return TryParse(valueString, _angleUnit, out _angleValueRadian);
+			double parsedRadian;
+			if (!TryParse(valueString, _angleUnit, out parsedRadian)) {
+				return false;
+			}
+			_angleValueRadian = parsedRadian;
+			return true;
 		}
 
 		static System.Text.RegularExpressions.Regex _numberMatcher = new System.Text.RegularExpressions.Regex(@"[+-]?\s*\d+([.,]\d+)?", System.Text.RegularExpressions.RegexOptions.Compiled);
@@ -247,9 +252,10 @@ namespace Calsaria.Support.Units {
 			var match = _dmsMatcher.Match(valueString);
 
 			value = double.NaN;
-			if (double.TryParse(valueString, out value)) {
+			if (double.TryParse(valueString, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture.NumberFormat, out value)) {
 				return true;
 			} else {
+				value = double.NaN;
 				double tmpValue;
 				if (double.TryParse(match.Groups[3].Value, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture.NumberFormat, out tmpValue)) {
 					if (double.IsNaN(value)) value = 0;
@@ -414,7 +420,14 @@ namespace Calsaria.Support.Units {
 		}
 
 		override public bool TryParse(string s) {
-			return TryParse(s, _angleUnit, out _angleUnit, out _angleValueRadian);
+			AngleUnit parsedUnit;
+			double parsedRadian;
+			if (!TryParse(s, _angleUnit, out parsedUnit, out parsedRadian)) {
+				return false;
+			}
+			_angleUnit = parsedUnit;
+			_angleValueRadian = parsedRadian;
+			return true;
 		}
 
 		override public Array GetUnitValues() {
@@ -434,7 +447,7 @@ namespace Calsaria.Support.Units {
 			public double SecondsExact { get { return Seconds + Remainder; } }
 			public double Remainder { get { return TotalSecondsExact - TotalSeconds; } }
 			public int TotalMinutes { get { return TotalSeconds / 60; } }
-			public int TotalSeconds { get { return (int)Math.Round(TotalSecondsExact); } }
+			public int TotalSeconds { get { return (int)Math.Floor(TotalSecondsExact); } }
 
 			public DMS(double seconds) {
 				this.TotalSecondsExact = seconds;
