@@ -77,7 +77,7 @@ namespace Calsaria.Support.Units
 				writer.WriteValue(formatPreset.Name);
 				writer.WriteEndAttribute();
 				writer.WriteStartAttribute(XmlAttrDisplayUnit);
-				writer.WriteValue(formatPreset.AngleUnit);
+				writer.WriteValue(formatPreset.AngleUnit.ToString());
 				writer.WriteEndAttribute();
 				writer.WriteStartAttribute(XmlAttrStepSize);
 				writer.WriteValue(formatPreset.StepSize);
