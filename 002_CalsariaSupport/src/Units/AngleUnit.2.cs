@@ -60,7 +60,7 @@ namespace Calsaria.Support.Units
         /// <summary>
         /// Artillery Promille
         /// </summary>
-        [AngleUnitAttribute("mil", @"(\d|[.])+\s*[[]?(A *promille|(angular *)?mil\s|A *‰)[]]?", "Angle_ArtilleryPromille", AngleUnitType.Linear, 1018.5916357881301, 0.0009817477042468104)]
+        [AngleUnitAttribute("mil", @"(\d|[.])+\s*[[]?(A *promille|(angular *)?mil\b|A *‰)[]]?", "Angle_ArtilleryPromille", AngleUnitType.Linear, 1018.5916357881301, 0.0009817477042468104)]
         ArtilleryPromille = 11,
 
         /// <summary>
