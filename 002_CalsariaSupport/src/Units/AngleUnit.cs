@@ -111,7 +111,7 @@ namespace Calsaria.Support.Units {
 		}
 
 		public static string GetDescription(this AngleUnit angleUnit) {
-			return angleUnit.ToString();
+			return angleUnit.GetHumanFriendlyName();
 		}
 	}
 	#endregion
