@@ -149,7 +149,13 @@ namespace Calsaria.Support.Units
         public override bool TryParse(string s)
         {
             LengthUnit parsedLengthUnit;
-            return LengthUnitExtensionMethods.TryParse(out parsedLengthUnit, out _meters, s, _lengthUnit);
+            double parsedMeters;
+            if (!LengthUnitExtensionMethods.TryParse(out parsedLengthUnit, out parsedMeters, s, _lengthUnit))
+            {
+                return false;
+            }
+            _meters = parsedMeters;
+            return true;
         }
 
         public override Array GetUnitValues()
