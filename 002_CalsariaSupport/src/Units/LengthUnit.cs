@@ -26,10 +26,10 @@ namespace Calsaria.Support.Units
         [LengthUnitTypeAttribute(LengthUnitType.Metric), LengthUnitAttribute(1/1000.0, "mm", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?m(?:illi)?m(?:eter(?:s)?)?[]]?", "Length_Millimeter")]
         Millimeter,
         
-        [LengthUnitTypeAttribute(LengthUnitType.Metric), LengthUnitAttribute(1 / 1000000.0, "μm", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?u|μ(?:icro)?m(?:eter(?:s)?)?[]]?", "Length_Micrometer")]
+        [LengthUnitTypeAttribute(LengthUnitType.Metric), LengthUnitAttribute(1 / 1000000.0, "μm", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:u|μ|µ)(?:icro)?m(?:eter(?:s)?)?[]]?", "Length_Micrometer")]
         Micrometer,
 
-        [LengthUnitTypeAttribute(LengthUnitType.Metric), LengthUnitAttribute(1 / 1000000000.0, "nm", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?n(?:ano)?m!i(?:eter(?:s)?)?[]]?", "Length_Nanometer")]
+        [LengthUnitTypeAttribute(LengthUnitType.Metric), LengthUnitAttribute(1 / 1000000000.0, "nm", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?n(?:ano)?m(?!i)(?:eter(?:s)?)?[]]?", "Length_Nanometer")]
         NanoMeter,
 
         [LengthUnitTypeAttribute(LengthUnitType.Imperial | LengthUnitType.Obsolete), LengthUnitAttribute(0.254 / 10000.0, "mil", null, "Length_Thou")]
@@ -41,7 +41,7 @@ namespace Calsaria.Support.Units
         [LengthUnitTypeAttribute(LengthUnitType.Imperial), LengthUnitAttribute(0.0254, "in", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?in(?:ch(?:es)?)?[]]?", "Length_Inch")]
         Inch,
 
-        [LengthUnitTypeAttribute(LengthUnitType.Imperial), LengthUnitAttribute(0.0254 / 1000000.0, "μin", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?u|μ(?:icro)?in(?:ch(?:es)?)?[]]?", "Length_Micro_Inch")]
+        [LengthUnitTypeAttribute(LengthUnitType.Imperial), LengthUnitAttribute(0.0254 / 1000000.0, "μin", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:u|μ|µ)(?:icro)?in(?:ch(?:es)?)?[]]?", "Length_Micro_Inch")]
         MicroInch,
 
         [LengthUnitTypeAttribute(LengthUnitType.Imperial), LengthUnitAttribute(12 * 0.0254, "ft", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:ft|foot|feet)[]]?", "Length_Foot")]
@@ -50,7 +50,7 @@ namespace Calsaria.Support.Units
         [LengthUnitTypeAttribute(LengthUnitType.Imperial), LengthUnitAttribute(3.0 * 12 * 0.0254, "yd", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:yd|yard[s]?)[]]?", "Length_Yard")]
         Yard,
 
-        [LengthUnitTypeAttribute(LengthUnitType.Imperial), LengthUnitAttribute(1760 * 3.0 * 12 * 0.0254, "mi", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:mi(?:le[s]?))[]]?", "Length_Mile")]
+        [LengthUnitTypeAttribute(LengthUnitType.Imperial), LengthUnitAttribute(1760 * 3.0 * 12 * 0.0254, "mi", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:mi(?:le[s]?)?\b)[]]?", "Length_Mile")]
         Miles,
 
         [LengthUnitTypeAttribute(LengthUnitType.Imperial | LengthUnitType.Obsolete), LengthUnitAttribute(3.0 * 1760 * 3.0 * 12 * 0.0254, "league", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:league[s]?)[]]?", "Length_League")]
@@ -65,7 +65,7 @@ namespace Calsaria.Support.Units
         [LengthUnitTypeAttribute(LengthUnitType.Imperial), LengthUnitAttribute(1852, "Nmi", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:n(aut(ical)?)?\s*mi(les?)?)[]]?", "Length_NauticalMile")]
         NauticalMile,
 
-        [LengthUnitTypeAttribute(LengthUnitType.Constants), LengthUnitAttribute(6371, "ea", null, "")]
+        [LengthUnitTypeAttribute(LengthUnitType.Constants), LengthUnitAttribute(6371 * 1000.0, "ea", null, "")]
         EarthRadius,
 
         [LengthUnitTypeAttribute(LengthUnitType.Constants), LengthUnitAttribute(1.495978707e+11, "au", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:au|astronomic(?:al)?\s*unit[s]?)[]]?", "Length_AstronomicalUnit")]
@@ -77,7 +77,7 @@ namespace Calsaria.Support.Units
         [LengthUnitTypeAttribute(LengthUnitType.Constants), LengthUnitAttribute(30856776000000000, "pc", @"([+-]?\s*\d*[.,]?\d*(?:e[+-]?\d*)?)\s*[[]?(?:pc|parsec[s]?)[]]?", "Length_Parsec")]
         Parsec,
 
-        [LengthUnitTypeAttribute(LengthUnitType.Constants), LengthUnitAttribute(1.30462448928e+20, "hl", null, "Length_HubbleLength")]
+        [LengthUnitTypeAttribute(LengthUnitType.Constants), LengthUnitAttribute(1.30462448928e+26, "hl", null, "Length_HubbleLength")]
         HubbleLength,
 
         /// <summary>
