@@ -58,7 +58,7 @@ namespace Calsaria.Support.Units
                     foreach (Match match in matchCollection)
                     {
                         double lengthInCurrentUnit;
-                        if (double.TryParse(match.Groups[1].Value, out lengthInCurrentUnit))
+                        if (double.TryParse(match.Groups[1].Value.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out lengthInCurrentUnit))
                         {
                             firstMatchedLengthUnit = firstMatchedLengthUnit ?? currentLengthUnit;
                             lengthInMeter += currentLengthUnit.ToMeters(lengthInCurrentUnit);
@@ -69,9 +69,10 @@ namespace Calsaria.Support.Units
             }
             if (!success && defaultLengthUnit != null)
             {
-                if (double.TryParse(lengthString.Trim(new[] { ' ', }), out lengthInMeter))
+                if (double.TryParse(lengthString.Trim(new[] { ' ', }).Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out lengthInMeter))
                 {
                     lengthInMeter = ((LengthUnit)defaultLengthUnit).ToMeters(lengthInMeter);
+                    firstMatchedLengthUnit = defaultLengthUnit;
                     success = true;
                 }
             }
@@ -83,7 +84,7 @@ namespace Calsaria.Support.Units
         public static string ToString(this LengthUnit lengthUnit, double lengthInMeters, string numberFormat, bool appendPostfix)
         {
             LengthUnitAttribute lengthUnitAttribute = lengthUnit.GetLengthUnitAttribute();
-            return $"{string.Format(numberFormat ?? "", lengthUnit.FromMeters(lengthInMeters))}{(appendPostfix ? lengthUnitAttribute.PostFix : string.Empty)}";
+            return $"{string.Format(numberFormat ?? "{0}", lengthUnit.FromMeters(lengthInMeters))}{(appendPostfix ? lengthUnitAttribute.PostFix : string.Empty)}";
         }
     }
 }
