@@ -102,7 +102,7 @@ namespace Calsaria.Support.Units
             try
             {
                 temperatureKelvin = Parse(valueString, defaultUnit);
-                return true;
+                return !double.IsNaN(temperatureKelvin);
             }
             catch (Exception)
             {
@@ -160,7 +160,13 @@ namespace Calsaria.Support.Units
 
         public override bool TryParse(string s)
         {
-            return TryParse(out _temperatureKelvin, s, _temperatureUnit);
+            double parsedKelvin;
+            if (!TryParse(out parsedKelvin, s, _temperatureUnit))
+            {
+                return false;
+            }
+            _temperatureKelvin = parsedKelvin;
+            return true;
         }
 
         public override Array GetUnitValues()
