@@ -14,7 +14,7 @@ namespace Calsaria.Support.Units
         public const TimeUnit DefaultTimeUnit = TimeUnit.Second;
         public const int TimeUnit_None = 0;
 
-        private const string _parseTimeStringRegex = @"(?:([+-]?\d*[.,]?\d*)\s*d(?:ay)?)?\s*(?:([+-]?\d*[.,]?\d*)\s*h(?:ours|our|r)?)?\s*(?:([+-]?\d*[.,]?\d*)\s*(?!millisecond|ms)(?:minutes|minute|min|m))?\s*(?:([+-]?\d*[.,]?\d*)\s*s(?:econds|econd|ec)?)?\s*(?:([+-]?\d*[.,]?\d*)\s*(?:millsecond|ms))?";
+        private const string _parseTimeStringRegex = @"(?:([+-]?\d*[.,]?\d*)\s*d(?:ay)?)?\s*(?:([+-]?\d*[.,]?\d*)\s*h(?:ours|our|r)?)?\s*(?:([+-]?\d*[.,]?\d*)\s*(?!millisecond|ms)(?:minutes|minute|min|m))?\s*(?:([+-]?\d*[.,]?\d*)\s*s(?:econds|econd|ec)?)?\s*(?:([+-]?\d*[.,]?\d*)\s*(?:milliseconds|millisecond|ms))?";
 
         public static readonly TimeUnit[] TimeUnitsInDescendingOrder = new TimeUnit[]
         {
@@ -165,7 +165,7 @@ namespace Calsaria.Support.Units
         {
             var result = new StringBuilder();
 
-            var timeSpan = TimeSpan.FromTicks(timeSpanTicks);
+            var timeSpan = TimeSpan.FromTicks(timeSpanTicks < 0 ? -timeSpanTicks : timeSpanTicks);
 
             var firstUnit = (TimeUnit)TimeUnit_None;
             var lastUnit = (TimeUnit)TimeUnit_None;
@@ -194,6 +194,12 @@ namespace Calsaria.Support.Units
                     lastUnit = unit;
                 }
             }
+
+            if (forceExactValue)
+            {
+                trailingDigits = Math.Max(trailingDigits, (int)Math.Ceiling(Math.Log10(lastUnit.GetTicks())));
+            }
+
             bool isAppended = false;
 
             if ((timeUnitsAuto & TimeUnit.Day) != 0)
@@ -296,7 +302,7 @@ namespace Calsaria.Support.Units
                 }
             }
 
-            return result.ToString();
+            return timeSpanTicks < 0 ? "-" + result.ToString() : result.ToString();
         }
 
         public static long Parse(string timeString, TimeUnit defaultUnit)
@@ -438,7 +444,13 @@ namespace Calsaria.Support.Units
 
         public override bool TryParse(string s)
         {
-            return TryParse(s, TimeUnitType, out _ticks);
+            long parsedTicks;
+            if (!TryParse(s, TimeUnitType, out parsedTicks))
+            {
+                return false;
+            }
+            _ticks = parsedTicks;
+            return true;
         }
 
         public override Array GetUnitValues()
@@ -581,21 +593,21 @@ namespace Calsaria.Support.Units
         {
             if (value is string)
             {
-                if (context.PropertyDescriptor.PropertyType == typeof(long))
+                if (context?.PropertyDescriptor?.PropertyType == typeof(long))
                 {
                     if (Time.TryParse((string)value, TimeSpanFormatSettings.TypeConverterSettings.DefaultParseUnit, out long ticks))
                     {
                         return ticks;
                     }
                 }
-                else if (context.PropertyDescriptor.PropertyType == typeof(TimeSpan))
+                else if (context?.PropertyDescriptor?.PropertyType == typeof(TimeSpan))
                 {
                     if (Time.TryParse((string)value, TimeSpanFormatSettings.TypeConverterSettings.DefaultParseUnit, out TimeSpan timeSpan))
                     {
                         return timeSpan;
                     }
                 }
-                return null;
+                return base.ConvertFrom(context, culture, value);
             }
 
             return base.ConvertFrom(context, culture, value);
