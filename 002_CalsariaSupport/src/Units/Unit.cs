@@ -136,12 +136,13 @@ namespace Calsaria.Support.Units
             var size = g.MeasureString(PostFix, font);
             var postfixRectangle = new RectangleF(bounds.Right - size.Width, bounds.Y, size.Width, bounds.Height);
 
-            var foreBrush = new SolidBrush(foreColor);
-            var backBrush = new SolidBrush(backColor);
-
-            g.DrawString(HumanFriendlyNameNoPostFix, font, foreBrush, bounds);
-            g.FillRectangle(backBrush, postfixRectangle);
-            g.DrawString(PostFix, font, foreBrush, postfixRectangle);
+            using (var foreBrush = new SolidBrush(foreColor))
+            using (var backBrush = new SolidBrush(backColor))
+            {
+                g.DrawString(HumanFriendlyNameNoPostFix, font, foreBrush, bounds);
+                g.FillRectangle(backBrush, postfixRectangle);
+                g.DrawString(PostFix, font, foreBrush, postfixRectangle);
+            }
         }
     }
 
