@@ -67,7 +67,9 @@ namespace Calsaria.Support.Units
 
         public string ToNumberString(double number)
         {
-            return ToLeadingNumbersString(number) + "." + ToTrailingNumbersString(number);
+            var rounded = Math.Round(number, Math.Min(_trailingDigits, 15));
+            var sign = rounded < 0 && (long)rounded == 0 ? "-" : "";
+            return sign + ToLeadingNumbersString(rounded) + "." + ToTrailingNumbersString(rounded);
         }
 
         public string FormatString
