@@ -177,8 +177,9 @@ namespace galveTix
                         Process.Start("notepad.exe", tempFile);
                         return;
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        MessageBox.Show(this, ex.Message, strApplicationName, MessageBoxButton.OK, MessageBoxImage.Error);
                         return;
                     }
                 }
@@ -215,8 +216,9 @@ namespace galveTix
                     }
                     ((Outlook._MailItem)mailItem).Display(false);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    Dispatcher.Invoke(() => MessageBox.Show(this, ex.Message, strApplicationName, MessageBoxButton.OK, MessageBoxImage.Error));
                 }
             });
             this.Cursor = Cursors.Arrow;
