@@ -235,7 +235,7 @@ namespace lordaNor.Elements.InputElements
 
         public override bool DependsOn(IWyDynamElement dynamElement)
         {
-            return this == dynamElement || InputElement.DependsOn(dynamElement);
+            return this == dynamElement || (InputElement != null && InputElement.DependsOn(dynamElement));
         }
 
         /// <summary>
