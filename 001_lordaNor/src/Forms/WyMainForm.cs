@@ -684,8 +684,10 @@ namespace lordaNor.Forms {
         }
 
         private void devicesToolStripMenuItem_Click(object sender, EventArgs e) {
-            var dialog = new WyDevices(WyProject.ActiveProject);
-            dialog.ShowDialog();
+            using (var dialog = new WyDevices(WyProject.ActiveProject))
+            {
+                dialog.ShowDialog();
+            }
             RefreshForm();
         }
 

@@ -35,7 +35,10 @@ namespace lordaNor.Forms.Editor.Editors
                 {
                     Page = (WyCustomPage)context.Instance;
                 }
-                _editorService.ShowDialog(new WyCustomPageEditorDialog(Page));
+                using (var dialog = new WyCustomPageEditorDialog(Page))
+                {
+                    _editorService.ShowDialog(dialog);
+                }
                 EditorWindow.NotifiyProgramChanged(context.Instance as IWyDynamElement);
             }
 

@@ -39,8 +39,10 @@ namespace lordaNor.Forms.Editor.Editors
         // The property's owner must be a WyCustomReport; any other owner makes this cast throw.
         WyCustomReport customReport = (WyCustomReport)context.Instance;
 
-        var customPagesVorm = new WyCustomPagesEditor(customReport);
-        _editorService.ShowDialog(customPagesVorm);
+        using (var customPagesVorm = new WyCustomPagesEditor(customReport))
+        {
+          _editorService.ShowDialog(customPagesVorm);
+        }
         // Reported as changed however the dialog was closed.
         EditorWindow.NotifiyProgramChanged(context.Instance as IWyDynamElement);
       }
