@@ -74,6 +74,8 @@ namespace lordaNor.Forms.Editor
 		private void buttonDelete_Click(object sender, EventArgs e)
 		{
 			_program.RemoveElement(SelectedElement);
+			if (ReferenceEquals(_editorWindow.SelectedElement, SelectedElement))
+				_editorWindow.SelectedElement = null;
 			// Clearing the selection hides both buttons, since null is not an IWyDynamElement.
 			// Listeners then get null as the sender.
 			SelectedElement = null;
