@@ -267,11 +267,17 @@ namespace lordaNor.Tests.Devices
                 exporter.AddInputElement(angle);
                 exporter.AddInputElement(temperature);
                 program.AddElement(exporter);
+                // another project's sensors listen on the bus too; each reading still reaches the program once
+                new WyProject(WyProject.CreationParameter.DummyProject);
+                var readings = new List<DateTime>();
+                program.SensorMapper.OnUserTemperatureReceived += (device, value) => readings.Add(value.TimeStamp);
 
                 using (var run = new DeviceRun())
                 {
                     run.Run(program, 2500);
                 }
+                Assert.NotEmpty(readings);
+                Assert.Equal(readings.Distinct().Count(), readings.Count);
 
                 List<string[]> rows = File.ReadAllLines(Path.ChangeExtension(file, ".csv")).Skip(6)
                     .Select(x => x.Split(';')).Where(x => x.Length == 4 && x[2] != "" && x[3] != "").ToList();

@@ -253,7 +253,8 @@ namespace lordaNor.Tests.Editor
             Assert.Equal(new Size(300, 200), window.WindowSize);
             dock.Close();
 
-            // cloning the label keeps it in its window only
+            // cloning the label, with its input, keeps it in its window only
+            label.InputElement = Add<WyConstant>();
             _editor.SelectedElement = label;
             Click(PropertyDock, "buttonClone");
             Assert.Equal(2, window.DisplayElements.Count);

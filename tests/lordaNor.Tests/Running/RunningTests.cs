@@ -65,6 +65,36 @@ namespace lordaNor.Tests.Running
         }
 
         [Fact]
+        public void AnAdditionAndASubtractionKeepTheSpanOfAFirstValueThatOutlastsTheFirstCycle()
+        {
+            string inputs = RunningWindow.Sensor + RunningWindow.Sensor.Replace("id=\"1\"", "id=\"2\"") +
+                "<addition id=\"3\" name=\"Sum\" plusA=\"1\" plusB=\"2\" multiply=\"1\" />" +
+                "<subtraction id=\"4\" name=\"Difference\" plus=\"1\" minus=\"2\" multiply=\"1\" />";
+            using (var run = new RunningWindow("", inputs, RunningWindow.Sampler("3,4"), ""))
+            {
+                var elements = Enumerable.Range(1, 4).Select(id => run.Program.GetInputElementById(id)).ToArray();
+                DateTime start = DateTime.UtcNow;
+                foreach (var element in elements) element.Start(start);
+                // the second input's first value lasts three seconds, the first input's one second each
+                elements[1].OutputAngleData.Add(new WyAngleData(0.5, new WyTimeRange(start, start.AddSeconds(3))));
+                for (int second = 1; second <= 2; second++)
+                {
+                    elements[0].OutputAngleData.Add(new WyAngleData(second, new WyTimeRange(start.AddSeconds(second - 1), start.AddSeconds(second))));
+                    elements[2].ExecuteCycle(start.AddSeconds(second));
+                    elements[3].ExecuteCycle(start.AddSeconds(second));
+                }
+                double[] Values(int index)
+                {
+                    var values = new System.Collections.Generic.List<double>();
+                    for (var node = elements[index].OutputAngleData.First; node != null; node = node.Next) values.Add(node.AngleData.Value);
+                    return values.ToArray();
+                }
+                Assert.Equal(new[] { 1.5, 2.5 }, Values(2));
+                Assert.Equal(new[] { 0.5, 1.5 }, Values(3));
+            }
+        }
+
+        [Fact]
         public void SamplerStopsTheProgramAtItsStopTime_PastAFlushWithADisabledSampler()
         {
             DateTime stopTime = DateTime.UtcNow.AddSeconds(6);

@@ -41,6 +41,11 @@ namespace lordaNor.Tests.Support
             Assert.True(LengthUnit.Miles.IsImperial());
             Assert.Equal("1.50km", Length.ToString(LengthUnit.Kilometer, 1500, new UnitFormatSettings(1, 2)));
             Assert.Equal(0.25, ((Length)"25 cm").InMeters, 9);
+            // the mile's own short postfix, which does not take the millimeter for miles
+            Assert.True(LengthUnitExtensionMethods.TryParse(out unit, out meters, "5 mi", null));
+            Assert.Equal(LengthUnit.Miles, unit);
+            Assert.True(LengthUnitExtensionMethods.TryParse(out unit, out meters, "5 millimeter", null));
+            Assert.Equal(0.005, meters, 12);
         }
 
         [Fact]
@@ -113,6 +118,11 @@ namespace lordaNor.Tests.Support
                 Key(Keys.Space, ' ');
                 Key(Keys.S, 's');
                 Assert.Equal("90 s", box.Text);
+                Key(Keys.Return, '\0');
+                Assert.Equal(TimeSpan.FromSeconds(90).Ticks, box.Ticks);
+                // a text that is no time leaves the time as it was
+                box.SelectAll();
+                Key(Keys.A, 'a');
                 Key(Keys.Return, '\0');
                 Assert.Equal(TimeSpan.FromSeconds(90).Ticks, box.Ticks);
             }
