@@ -7,7 +7,7 @@ using System.ComponentModel;
 
 namespace Calsaria.Support.Extensions
 {
-    public static partial class EnumExtensions
+    public static class EnumExtensions
     {
 
         public static string Description(this Enum enumValue)

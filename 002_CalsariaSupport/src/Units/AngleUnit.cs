@@ -1,118 +1,82 @@
-using System;
-using System.ComponentModel;
+#region Imports
 
-namespace Calsaria.Support.Units {
-	#region ### AngleUnitAttribute ###
 
-	public class AngleUnitAttribute : UnitAttribute {
-		public AngleUnitType AngleUnitType { get; private set; }
-		public double ConversionFactor { get; private set; }
-		public double BaseStep { get; private set; }
+#endregion
 
-		public AngleUnitAttribute(string postFix, string regex, string humanFriendlyResourceName, AngleUnitType angleUnitType, double conversionFactor, double baseStep) 
-			: base(postFix, regex, humanFriendlyResourceName) {
-			AngleUnitType = angleUnitType;
-			ConversionFactor = conversionFactor;
-			BaseStep = baseStep;
-		}
-	}
-	#endregion
+namespace Calsaria.Support.Units
+{
+    /// <summary>
+    /// Available angle units
+    /// For the units type the attribute AngleUnitAttribute
+    /// needs to be set.
+    /// </summary>
+    public enum AngleUnit
+    {
+        /// <summary>
+        /// Angle unit radian.
+        /// </summary>
+        [AngleUnitAttribute("rad", @"[+-]?(\d|[.])+\s*[[]?(?<!u|µ|micro|m|milli|g)(\s*(radian|rad))[]]?", "Angle_Radian", AngleUnitType.Linear, 1, 1)]
+        Radian = 0,
 
-	#region ### AngleUnitExtenstionsMethods ###
+        /// <summary>
+        /// Angle unit milliradian ( 0.001rad ).
+        /// </summary>
+        [AngleUnitAttribute("mRad", @"[+-]?(\d|[.])+\s*[[]?(milli|m)\s*(radian|rad)[]]?", "Angle_MilliRadian", AngleUnitType.Linear, 1000, 0.001)]
+        MilliRadian = 1,
 
-	[EditorBrowsable(EditorBrowsableState.Never)]
-	public static class AngleUnitExtensionMethods {
-		public static AngleUnitAttribute GetAngleUnitAttribute(this AngleUnit angleUnit) {
-			return (AngleUnitAttribute)angleUnit.GetUnitAttribute();
-		}
+        /// <summary>
+        /// Angle unit microradian ( 0.001µRad ).
+        /// </summary>
+        [AngleUnitAttribute("μRad", @"[+-]?(\d|[.])+\s*[[]?(micro|u|µ)\s*(radian|rad)[]]?", "Angle_MicroRadian", AngleUnitType.Linear, 1000000, 0.000001)]
+        MicroRadian = 2,
 
-		public static AngleUnitType GetAngleUnitType(this AngleUnit angleUnit) {
-			return angleUnit.GetAngleUnitAttribute().AngleUnitType;
-		}
+        /// <summary>
+        /// Angle unit degrees
+        /// </summary>
+        [AngleUnitAttribute("deg", @"(\d|[.]|\s)*[[]?^((?!\d°(\d'(\d[""])?)?).)*(degree|deg)[]]?", "Angle_Degree", AngleUnitType.Linear, 57.2957795130823209, 0.017453292519943295)]
+        Degree = 3,
 
-		public static string GetPostfix(this AngleUnit angleUnit) {
-			return angleUnit.GetAngleUnitAttribute().PostFix;
-		}
+        [AngleUnitAttribute("d°m′s″", @"[+-]?((\d|\d[.])+\s*°\s*|\d+\s*[']\s*|(\d|\d[.])+\s*[""]\s*){1,3}[[]?(?<!gon|gradian)(degree|deg|)[]]?$", "Angle_DegreeMinutesSeconds", AngleUnitType.Linear, 57.2957795130823209, 4.84813681109536e-06)]
+        Degree_dms = 4,
 
-		public static AngleUnit Parse(string valueString) {
-			foreach (var unit in Enum.GetValues(typeof(AngleUnit))) {
-				if (((AngleUnit)unit).GetAngleUnitAttribute().Regex.Matches(valueString).Count > 0) {
-					if ((AngleUnit)unit == AngleUnit.Degree_dms && !valueString.Contains("°") && !valueString.Contains("'")) {
-						return AngleUnit.Degree_seconds;
-					}
-					return (AngleUnit)unit;
-				}
-			}
+        [AngleUnitAttribute("arcsec", null, "Angle_DegreeSeconds", AngleUnitType.Linear, 206264.80624709636, 4.84813681109536e-06)]
+        Degree_seconds = 5,
 
-			throw new UnitParseException("Could not find a reference to a display unit in: " + valueString);
-		}
+        [AngleUnitAttribute("mm/m", @"(\d|[.]|\s)*[[]?(mm[/\\]?m?|milli[ ]?(?:meter|metre))[]]?", "Angle_MilliMeterPerMeter", AngleUnitType.NonLinear, 1000, double.NaN)]
+        MilliMeterPerMeter = 6,
 
-		public static double GetConversionFactor(this AngleUnit angleUnit) {
-			return angleUnit.GetAngleUnitAttribute().ConversionFactor;
-		}
+        [AngleUnitAttribute("μm/m", @"(\d|[.]|\s)*[[]?([uµ]m[/\\]?m?|(µ|micro)[ ]?(?:meter|metre))[]]?", "Angle_MicroMeterPerMeter", AngleUnitType.NonLinear, 1000000, double.NaN)]
+        MicroMeterPerMeter = 7,
 
-		public static double GetBaseStep(this AngleUnit angleUnit) {
-			return angleUnit.GetAngleUnitAttribute().BaseStep;
-		}
+        [AngleUnitAttribute(@"""/10""", @"(\d|[.]|\s)*[[]?(([""]|inch|in)\s?[/\\]?\s?(10|ten)\s?([""]|inch|in))[]]?", "Angle_InchPerTenInch", AngleUnitType.NonLinear, 10, double.NaN)]
+        InchPerTenInch = 8,
 
-		public static bool IsLinear(this AngleUnit angleUnit) {
-			return angleUnit.GetAngleUnitAttribute().AngleUnitType == AngleUnitType.Linear;
-		}
+        [AngleUnitAttribute(@"""/12""", @"(\d|[.]|\s)*[[]?(([""]|inch|in)\s?[/\\]?\s?(12|twelve)\s?([""]|inch|in))[]]?", "Angle_InchPerTwelveInch", AngleUnitType.NonLinear, 12, double.NaN)]
+        InchPerTwelveInch = 9,
 
-		public static bool IsDecimalFormattedNumber(this AngleUnit angleUnit) {
-			return angleUnit != AngleUnit.Degree_dms;
-		}
+        [AngleUnitAttribute("‰", @"(\d|[.])+\s*[[]?(promille|‰)[]]?", "Angle_Promille", AngleUnitType.NonLinear, 1000, double.NaN)]
+        Promille = 10,
 
-		public static UnitFormatSettings GetDefaultFormatSettings(this AngleUnit angleUnit) {
-			switch (angleUnit) {
-				case AngleUnit.Radian: return new UnitFormatSettings(1, 3);
-				case AngleUnit.Degree: return new UnitFormatSettings(1, 2);
-				case AngleUnit.Degree_dms: return new UnitFormatSettings(2, 0);
-				case AngleUnit.Gradian: return new UnitFormatSettings(1, 2);
-				case AngleUnit.Degree_seconds: return new UnitFormatSettings(1, 0);
-				case AngleUnit.InchPerTenInch: return new UnitFormatSettings(1, 3);
-				case AngleUnit.InchPerTwelveInch: return new UnitFormatSettings(1, 3);
-				case AngleUnit.MicroMeterPerMeter: return new UnitFormatSettings(1, 1);
-				case AngleUnit.MicroRadian: return new UnitFormatSettings(1, 1);
-				case AngleUnit.MilliMeterPerMeter: return new UnitFormatSettings(1, 3);
-				case AngleUnit.Promille: return new UnitFormatSettings(1, 1);
-				case AngleUnit.ArtilleryPromille: return new UnitFormatSettings(1, 1);
-				case AngleUnit.MilliRadian: return new UnitFormatSettings(4, 1);
-			}
-			throw new UnitParseException("Default format settings for unit " + angleUnit.ToString() + " missing");
-		}
+        /// <summary>
+        /// Artillery Promille
+        /// </summary>
+        [AngleUnitAttribute("mil", @"(\d|[.])+\s*[[]?(A *promille|(angular *)?mil\b|A *‰)[]]?", "Angle_ArtilleryPromille", AngleUnitType.Linear, 1018.5916357881301, 0.0009817477042468104)]
+        ArtilleryPromille = 11,
 
-		public static double ConvertTo(this AngleUnit angleUnit, double valueInRad) {
-			if (angleUnit.IsLinear()) {
-				return valueInRad * angleUnit.GetConversionFactor();
-			} else {
-				return Math.Tan(valueInRad) * angleUnit.GetConversionFactor();
-			}
-		}
+        /// <summary>
+        /// Angle unit gradian
+        /// </summary>
+        [AngleUnitAttribute("gon", @"(\d|[.]|\s)*[[]?^((?!\d°(\d'(\d[""])?)?).)*(gradian|gon)[]]?", "Angle_Gradian", AngleUnitType.Linear, 63.661977236758138, 0.015707963267948967)]
+        Gradian = 12
+    };
+    
+    /// <summary>
+    /// Angle unit type
+    /// </summary>
+    public enum AngleUnitType
+    {
+        Linear = 0,
 
-		public static double ConvertFrom(this AngleUnit displayUnit, double value) {
-			if (displayUnit.IsLinear()) {
-				return value / displayUnit.GetConversionFactor();
-			} else {
-				return Math.Atan2(value, displayUnit.GetConversionFactor());
-			}
-		}
-
-		public static string GetHumanFriendlyName(this AngleUnit angleUnit) {
-			return angleUnit.GetAngleUnitAttribute().HumanFriendlyName;
-		}
-
-		public static string GetHumanFriendlyNameNoPostFix(this AngleUnit angleUnit) {
-			return angleUnit.GetAngleUnitAttribute().HumanFriendlyNameNoPostFix;
-		}
-
-		public static string ToString(this AngleUnit angleUnit) {
-			return angleUnit.GetHumanFriendlyName();
-		}
-
-		public static string GetDescription(this AngleUnit angleUnit) {
-			return angleUnit.GetHumanFriendlyName();
-		}
-	}
-	#endregion
+        NonLinear = 1
+    }
 }
