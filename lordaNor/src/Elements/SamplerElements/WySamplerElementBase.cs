@@ -307,7 +307,7 @@ namespace lordaNor.Elements.SamplerElements
 			WyConst.ParseXmlAttribute( out _samplingIntervall, samplerElementNode, XmlAttributeSamplingIntervall, DefaultSamplingIntervall );
             if (dypVersion < DynamProjectFileVersion.V7)
 		    {
-		        _samplingIntervall = TimeSpan.FromTicks( _samplingIntervall.Ticks * 10000 );
+		        _samplingIntervall = TimeSpan.FromTicks( _samplingIntervall.Ticks * TimeSpan.TicksPerMillisecond );
 		    }
 			var inputElementNodes = samplerElementNode.SelectNodes( XmlNodeInputElement );
 			
