@@ -332,9 +332,12 @@ namespace lordaNor.Elements
         private bool GetScalarBool(SQLiteConnection sqliteConnection, bool defaultValue, string queryFormat, params object[] args)
         {
             bool aBool;
+            long aLong;
             object retobj = GetScalar(sqliteConnection, queryFormat, args);
             if (Boolean.TryParse(retobj as string, out aBool))
                 return aBool;
+            else if (Int64.TryParse(retobj as string, out aLong))
+                return aLong != 0;
             else
             {
                 warning("Error parsing bool scalar from query '{0}' with result '{1}'", String.Format(queryFormat, args), retobj);
@@ -406,8 +409,8 @@ namespace lordaNor.Elements
             if(null == _sqliteConnection)
             {
                 SQLiteConnection sqliteConnection = GetDisposableConnection();
-                //Warning, the caller of this routine HAS TO close  the connection            
-                return GetDataReader(sqliteConnection, queryFormat, args);
+                //closing the reader closes this connection too
+                return new SQLiteCommand(String.Format(queryFormat, args), sqliteConnection).ExecuteReader(System.Data.CommandBehavior.CloseConnection);
             }
             else
                 return GetDataReader(_sqliteConnection, queryFormat, args);
@@ -725,6 +728,7 @@ namespace lordaNor.Elements
                             {
                                 #region **** V0 -> V1 ****                                    
                                 case 0:
+                                    bool hasValueCount = false;
                                     command.CommandText = "PRAGMA table_info([tElements]);";
                                     reader = command.ExecuteReader();
                                     while (reader.Read())
@@ -732,12 +736,13 @@ namespace lordaNor.Elements
                                         string columnName = reader.GetString(reader.GetOrdinal("name"));
                                         if (columnName.Equals("valueCount", StringComparison.InvariantCultureIgnoreCase))
                                         {
-                                            UserVersion = 1;
+                                            hasValueCount = true;
                                             break;
                                         }
                                     }
                                     reader.Close();
 
+                                    if (!hasValueCount)
                                     {
                                         command.CommandText = "ALTER TABLE [tElements] RENAME TO [tElementsOldV0]"; //V0->V0.5
                                         command.ExecuteNonQuery();
@@ -868,6 +873,7 @@ namespace lordaNor.Elements
                                     catch (Exception e)
                                     {
                                         WyDal.LogError("WyVsdbDatabase", e.ToString());
+                                        throw;
                                     }
                                     break;
                                 #endregion
@@ -882,6 +888,7 @@ namespace lordaNor.Elements
                 catch (Exception e)
                 {
                     error("Could not upgrade database: {0}", e.Message);
+                    return false;
                 }
                 finally
                 {

@@ -89,6 +89,43 @@ namespace lordaNor.Tests.StoredValues
             }
         }
 
+        [Theory]
+        // version 3: the values of one element in tValues, cConstant as an integer
+        [InlineData(3, "CREATE TABLE [tElements] ( cElementId INTEGER PRIMARY KEY, cElementName STRING, cMode INTEGER, cValueCount INTEGER, cValueType STRING DEFAULT 'Angle' );" +
+                       "CREATE TABLE [tValues] ( [cValueId] INTEGER PRIMARY KEY, [cRemoteId] INTEGER, [cStartTime] INTEGER, [cStopTime] INTEGER, [cConstant] INTEGER, [cValue] DOUBLE );" +
+                       "CREATE TABLE [tSensors] ( [cSensor] STRING ); INSERT INTO [tElements] VALUES (7, 'Incl', 0, 2, 'Angle');")]
+        // version 0 whose elements already have the valueCount column of version 1
+        [InlineData(0, "CREATE TABLE [tElements] ( elementId INTEGER PRIMARY KEY, elementName STRING, mode INTEGER, valueCount INTEGER );" +
+                       "CREATE TABLE [tValues] ( remoteId INTEGER, startTime INTEGER, stopTime INTEGER, constant INTEGER, value DOUBLE );" +
+                       "INSERT INTO [tElements] VALUES (7, 'Incl', 0, 2);")]
+        public void AnOldFileIsUpgradedAndItsConstantValuesOpenTheTable(int version, string schema)
+        {
+            string path = Path.Combine(ProgramRun.NewFolder(), "old.vsdb");
+            System.Data.SQLite.SQLiteConnection.CreateFile(path);
+            using (var connection = new System.Data.SQLite.SQLiteConnection("Data Source=" + path).OpenAndReturn())
+            {
+                new System.Data.SQLite.SQLiteCommand(schema + $"PRAGMA user_version = {version};", connection).ExecuteNonQuery();
+                foreach (double value in new[] { 0.5, -0.25 })
+                    new System.Data.SQLite.SQLiteCommand($"INSERT INTO [tValues] VALUES ({(version == 3 ? "NULL, " : "")}7, {MeasurementStart.Ticks}, {MeasurementStart.Ticks}, 1, {value.ToString(System.Globalization.CultureInfo.InvariantCulture)});", connection).ExecuteNonQuery();
+            }
+            using (var run = new ProgramRun())
+            {
+                WyMainForm.ShowStoredValues(run, new List<string> { path });
+                WyShowStoredValuesForm form = OpenForms<WyShowStoredValuesForm>().Single();
+                try
+                {
+                    Application.DoEvents();
+                    DataGridView grid = FindControls<DataGridView>(form).Single();
+                    Assert.Equal(new object[] { "# 1", "# 2" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.HeaderCell.Value));
+                    Assert.Contains("-0.25", (string)grid[0, 1].Value);
+                }
+                finally
+                {
+                    form.Close();
+                }
+            }
+        }
+
         [Fact]
         public void ContinuousMeasurementIsReplayedIntoTheChart()
         {
