@@ -19,7 +19,7 @@ namespace Calsaria.Support.Maths
 		/// The X value of the first point is equivalent to x[0]
 		/// The Y value of the first point is equivalent to y[0]
 		/// </summary>
-		private List<Point> _points;
+		private List<PointF> _points;
 
 		public double[] A { get { return _a; } }
 		public double[] B { get { return _b; } }
@@ -43,7 +43,7 @@ namespace Calsaria.Support.Maths
 
 		public Spline(double[] x, double[] y) : this(Spline2.GetPointsListFromArrays(x, y)) { }
 
-		public Spline(List<Point> points)
+		public Spline(List<PointF> points)
 		{
 			_points = points;
 			_a = new double[_points.Count];

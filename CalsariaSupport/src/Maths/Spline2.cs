@@ -10,7 +10,7 @@ namespace Calsaria.Support.Maths
 	/// </summary>
 	public class Spline2 : ISpline
 	{
-		private readonly IList<Point> _points;
+		private readonly IList<PointF> _points;
 		public double[] Derivations { get; private set; }
 
 		/// <summary>
@@ -92,7 +92,7 @@ namespace Calsaria.Support.Maths
 		/// Initialisation of the Spline calculator
 		/// </summary>
 		/// <param name="points">Values to derive the spline. Beside the boundary point pairs all values must be unique. The values must be increasing</param>
-		public Spline2(IList<Point> points, BoundaryCondition boundaryCondition) : this(points, boundaryCondition, double.NaN, double.NaN)
+		public Spline2(IList<PointF> points, BoundaryCondition boundaryCondition) : this(points, boundaryCondition, double.NaN, double.NaN)
 		{
 			if (boundaryCondition == BoundaryCondition.Clamped)
 				throw new ArgumentException("Parameters first derivation and last derivation must be provided when using clamped as boundary condition.");
@@ -110,7 +110,7 @@ namespace Calsaria.Support.Maths
 		/// Use this constructor to define the first derivation when using the clamped boundary condition
 		/// </summary>
 		/// <param name="points">Value to derive the spline.</param>
-		public Spline2(IList<Point> points, BoundaryCondition boundaryCondition, double firstDerivation, double lastDerivation)
+		public Spline2(IList<PointF> points, BoundaryCondition boundaryCondition, double firstDerivation, double lastDerivation)
 		{
 			if (points == null)
 				throw new ArgumentNullException("Points list may not be null");
@@ -144,17 +144,17 @@ namespace Calsaria.Support.Maths
 			CalculateSpline(boundaryCondition);
 		}
 
-		public static List<Point> GetPointsListFromArrays(double[] x, double[] y)
+		public static List<PointF> GetPointsListFromArrays(double[] x, double[] y)
 		{
 			if (x.Length != y.Length)
 				throw new ArgumentException("Size of x and y arrays must be equal.");
 
-			List<Point> points = new List<Point>();
+			List<PointF> points = new List<PointF>();
 			for (int i = 0; i < x.Length; i++)
-				points.Add(new Point((int)x[i], (int)y[i]));
+				points.Add(new PointF((float)x[i], (float)y[i]));
 			return points;
 		}
-		public XValuesTestResult CheckXValuesArray(IList<Point> points)
+		public XValuesTestResult CheckXValuesArray(IList<PointF> points)
 		{
 			bool increasing = false, falling = false;
 			for (int i = 0; i < points.Count - 1; i++)
@@ -493,7 +493,7 @@ namespace Calsaria.Support.Maths
 		/// </summary>
 		/// <param name="points"></param>
 		/// <returns></returns>
-		public static List<Point> SortByX(List<Point> points)
+		public static List<PointF> SortByX(List<PointF> points)
 		{
 			return points.OrderBy(p => p.X).ToList();
 		}

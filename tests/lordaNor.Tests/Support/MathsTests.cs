@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Calsaria.Support.Maths;
 using Xunit;
 
@@ -81,6 +82,11 @@ namespace lordaNor.Tests.Support
             Assert.Equal(43.0 / 56, spline.Interpolate(0.5), 9);
             Assert.Equal(spline2.Interpolate(2.7), spline.Interpolate(2.7), 9);
             Assert.Equal(1.0, spline.Interpolate(3.0), 9);
+
+            // the same points at half the scale: fractional x and y are kept
+            double[] halfX = X.Select(x => x / 2).ToArray(), halfY = Y.Select(y => y / 2).ToArray();
+            Assert.Equal(43.0 / 112, new Spline2(halfX, halfY, Spline2.BoundaryCondition.Natural).Interpolate(0.25), 6);
+            Assert.Equal(43.0 / 112, new Spline(halfX, halfY).Interpolate(0.25), 6);
         }
 
         [Fact]
