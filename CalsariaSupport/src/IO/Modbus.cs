@@ -187,13 +187,13 @@ namespace Calsaria.Support.IO
         private void SendAsciiMessage( Byte deviceAddress, Byte function, params Byte[] data )
         {
             StringBuilder sendMessage = new StringBuilder();
-            Byte[] message = new Byte[ data.Length + 0x04 ];
+            Byte[] message = new Byte[ data.Length + 0x03 ];
 
             sendMessage.Append( AsciiStart );
             message[ 0 ] = deviceAddress;
             message[ 1 ] = function;
             Array.Copy( data, 0, message, 2, data.Length );
-            Array.Copy( BigEndianBitConverter.GetBytes( _crc16.CalculateChecksum( message, message.Length - 2 ) ), 0, message, message.Length - 2, 2 );
+            message[ message.Length - 1 ] = CalculateLrc( message, message.Length - 1 );
             foreach ( byte b in message )
                 sendMessage.Append( b.ToString( "X2" ) );
             sendMessage.Append( AsciiStop );
@@ -201,6 +201,17 @@ namespace Calsaria.Support.IO
             _serialPort.Write( sendMessage.ToString() );
         }
 
+
+        /// <summary>
+        /// Longitudinal redundancy check of ASCII frames: the two's complement of the byte sum
+        /// </summary>
+        private static Byte CalculateLrc( Byte[] message, int length )
+        {
+            Byte sum = 0;
+            for ( int i = 0; i < length; i++ )
+                sum += message[ i ];
+            return ( Byte )( -sum );
+        }
 
         /// <summary>
         /// Reads ASCII message from serial port. Reads until pending
@@ -218,7 +229,7 @@ namespace Calsaria.Support.IO
                     return null;
                 for ( int i = 0; i < byteResult.Length; i++ )
                     byteResult[ i ] = Byte.Parse( stringResult.Substring( 2 * i, 2 ), System.Globalization.NumberStyles.HexNumber );
-                if ( _crc16.CalculateChecksum( byteResult, byteResult.Length - 2 ) == BigEndianBitConverter.ToUInt16( byteResult, byteResult.Length - 2 ) )
+                if ( CalculateLrc( byteResult, byteResult.Length - 1 ) == byteResult[ byteResult.Length - 1 ] )
                     return byteResult;
             }
             catch ( TimeoutException )
@@ -355,7 +366,7 @@ namespace Calsaria.Support.IO
                 case FrameFormat.TCP:
                     break;
             }
-            if ( responseRaw != null && responseRaw.Length >= 8 )
+            if ( responseRaw != null && responseRaw.Length >= 7 )
             {
                 var respRegisterAddress = BigEndianBitConverter.ToUInt16( responseRaw, 2 );
                 var respRegisterValue = BigEndianBitConverter.ToInt16( responseRaw, 4 );
