@@ -194,6 +194,8 @@ namespace lordaNor.Tests.Export
             exporter.AddInputElement(importer);
             program.AddElement(exporter);
             Run(program, 1500);
+            // a second run at the same path replaces the files of the first
+            Run(program, 1500);
 
             DateTime hourAfterStart = new DateTime(program.StartTime.Ticks / TimeSpan.TicksPerHour * TimeSpan.TicksPerHour, DateTimeKind.Utc).AddHours(1);
             string[] files = { "export.vsdb", "export #1.vsdb", "export #2.vsdb" };

@@ -53,6 +53,11 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
         newPath = _databaseFilePath.GetExpandedFilePath( " #" + fileIndex + ".vsdb" );
       }
 
+      // a file left at this path by an earlier run of the export is replaced
+      if ( File.Exists( newPath ) )
+      {
+        File.Delete( newPath );
+      }
       WyVsdbDatabase newFile = WyVsdbDatabase.CreateNewDatabase( newPath );
 
       // The connection stays open until Close, which closes every file in _databaseFiles.

@@ -108,6 +108,7 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
             {
                 WriteValueLine(currLine.Value.StartTime, currLine.Value.AngleData);
             }
+            _valueLines.Clear();
             base.Close();
         }
     }
@@ -165,7 +166,7 @@ namespace lordaNor.Elements.OutputElements.UnifiedDataExport
             var directory = System.IO.Path.GetDirectoryName(filePath);
             System.IO.Directory.CreateDirectory(directory);
 
-            FileStream csvFileStream = new FileStream(filePath, FileMode.CreateNew, FileAccess.Write, FileShare.Read, 512);
+            FileStream csvFileStream = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.Read, 512);
             StreamWriter csvFile = new StreamWriter(csvFileStream, Encoding.UTF8);
             
             //Write Header
