@@ -248,6 +248,8 @@ namespace lordaNor.Tests.Devices
                 BusIni.SearchKnown("sim://run-a", "sim://run-t");
                 var angle = new WySensorAngle(program) { Device = program.SensorMapper.AddSensor("Bow") };
                 angle.Device.AssignNewDevice("Run A");
+                // a clone reads the same device
+                Assert.Same(angle.Device, ((WySensorAngle)angle.Clone()).Device);
                 var temperature = new WySensorTemperature(program) { Device = program.SensorMapper.AddSensor("Air") };
                 temperature.Device.AssignNewDevice("Run T");
                 var sampler = new WyStartStopSampler(program) { SamplingInterval = TimeSpan.FromMilliseconds(100) };

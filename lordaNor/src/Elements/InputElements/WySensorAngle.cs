@@ -53,6 +53,7 @@ namespace lordaNor.Elements.InputElements
         public WySensorAngle(WySensorAngle original) : base(original)
         {
             ElementName = string.Format(Strings.DefaultName_AngleSensor, Program.GetNextItemNumber(typeof(WySensorAngle)));
+            _sensorDeviceId = original._sensorDeviceId;
             _doReversal = original._doReversal;
         }
 
