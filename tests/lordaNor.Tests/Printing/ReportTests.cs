@@ -123,10 +123,12 @@ namespace lordaNor.Tests.Printing
         public void CustomReportPreviewsAndRendersItsPages()
         {
             WyProgram program = MakeProgram(out WyConstant constant, out WyStartStopSampler sampler);
-            var report = new WyCustomReport(program) { ShowPreview = true };
-            for (int i = 0; i < 2; i++)
+            var titleFont = new Font("Arial", 20);
+            var report = new WyCustomReport(program) { ShowPreview = true, TitleFont = titleFont };
+            for (int i = 0; i < 3; i++)
             {
-                var page = new WyCustomPage(program) { Title = "Page " + i };
+                // the last page is not to be printed: its frame comes out without its items
+                var page = new WyCustomPage(program) { Title = "Page " + i, PrintEnabled = i < 2 };
                 new WyNumericDisplay(page) { SamplerElement = sampler, InputElement = constant };
                 report.CustomPages.AddLast(page);
             }
@@ -146,14 +148,16 @@ namespace lordaNor.Tests.Printing
                 report.PrintController = controller;
                 report.PrintPage += (s, e) => e.HasMorePages &= controller.Pages.Count < 10;
                 report.Print();
-                Assert.Equal(3, controller.Pages.Count); // the front page and two custom pages
+                Assert.Equal(4, controller.Pages.Count); // the front page and three custom pages
+                Assert.Same(titleFont, report.TitleFont);
 
-                Bitmap printed = controller.Pages[1];
-                int dark = 0;
-                for (int x = 0; x < printed.Width; x += 2)
-                    for (int y = 0; y < printed.Height; y += 2)
-                        if (printed.GetPixel(x, y).GetBrightness() < 0.5f) dark++;
-                Assert.True(dark > 100, "dark pixels " + dark);
+                int[] dark = new int[4];
+                for (int page = 1; page < 4; page++)
+                    for (int x = 0; x < controller.Pages[page].Width; x += 2)
+                        for (int y = 0; y < controller.Pages[page].Height; y += 2)
+                            if (controller.Pages[page].GetPixel(x, y).GetBrightness() < 0.5f) dark[page]++;
+                Assert.True(dark[1] > 100, "dark pixels " + dark[1]);
+                Assert.True(dark[3] < dark[1] - 50, "dark pixels " + dark[3] + " of " + dark[1]);
             });
         }
 

@@ -87,10 +87,11 @@ namespace lordaNor.Elements.OutputElements.Printing
 
 			WyCustomPage currentCustomPage = customPageNode.Value;
 
-			foreach( IWyDisplayElement displayElemen in currentCustomPage.DisplayElements )
-			{
-				displayElemen.Print( g, drawableRectangle );				
-			}
+			if( currentCustomPage.PrintEnabled )
+				foreach( IWyDisplayElement displayElemen in currentCustomPage.DisplayElements )
+				{
+					displayElemen.Print( g, drawableRectangle );				
+				}
 
 			return customPageNode.Next != null;
 		}

@@ -159,7 +159,7 @@ namespace lordaNor.Elements.OutputElements.Printing
         {
             this._penThin = new Pen(Color.Black, 0.1f);
             this._penNormal = new Pen(Color.Black, 0.5f);
-            this.TitleFont = new Font("Arial", 16);
+            this.TitleFont = this.TitleFont ?? new Font("Arial", 16);
             this._titleBrush = new SolidBrush(Color.Black);
             this._pageNumber = 0;
             this.ShowHelpLines = false;
@@ -235,7 +235,7 @@ namespace lordaNor.Elements.OutputElements.Printing
             p.Y += (this._titleArea.Height - g.MeasureString(this.ElementName, this.TitleFont).Height) / 2f;
             g.DrawString(this.ElementName, this.TitleFont, this._titleBrush, p);
 
-            if (this.ReportLogo != null)
+            if (this.ReportLogo != null && this.ReportLogo.Image != null)
             {
                 float factorLogoToMarginSpaceVertical = Math.Min((float)(this._logoArea.Height / ReportLogo.Image.Size.Height), (float)(this._logoArea.Width / ReportLogo.Image.Size.Width));
                 var logoDrawRect = new RectangleF(this._logoArea.Location, new SizeF(ReportLogo.Image.Size.Width * factorLogoToMarginSpaceVertical,
