@@ -127,6 +127,12 @@ namespace lordaNor.Tests.Running
                 Assert.Equal(3, panes.Count);
                 Assert.All(panes, a => Assert.DoesNotContain(panes, b => a != b && a.Rect.IntersectsWith(b.Rect)));
             }
+            // with every line hidden there is no pane
+            using (var run = new RunningWindow("", Constant, RunningWindow.Sampler("2"), chart.Replace("<lineItem inputElementId=\"2\" /><lineItem inputElementId=\"3\" /><lineItem inputElementId=\"4\" />", "<lineItem inputElementId=\"2\" visible=\"false\" />")))
+            {
+                Assert.True(run.Start(), string.Join("|", run.Messages));
+                Assert.Empty(Application.OpenForms.OfType<Forms.Chart.WyChartDockContent>().Single(f => f.Visible).ZedGraph.MasterPane.PaneList);
+            }
         }
 
         [Fact]

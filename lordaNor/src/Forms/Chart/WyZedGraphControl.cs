@@ -930,7 +930,8 @@ namespace lordaNor.Forms.Chart
                             }
                         }
 
-                        MasterPane.PaneList[MasterPane.PaneList.Count - 1].Title.IsVisible = true;
+                        if (MasterPane.PaneList.Count > 0)
+                            MasterPane.PaneList[MasterPane.PaneList.Count - 1].Title.IsVisible = true;
                     }
                     break;
             }
