@@ -161,6 +161,32 @@ namespace lordaNor.Tests.Printing
             });
         }
 
+        [Fact]
+        public void ABarGraphShowsTheColourOfTheLimitItsValueBreachesInBothOrientations()
+        {
+            var bar = new WyBarGraphDisplay(new WyCustomPage(MakeProgram(out _, out _))) { Range = 10, DisplayElementSize = new Size(200, 200) };
+            bar.Limit.Enabled = true;
+            bar.Limit.UpperLimit = 2;
+            bar.Limit.LowerLimit = -1;
+            bar.Limit.UpperLimitBreachedColour = Color.Red;
+            bar.Limit.LowerLimitBreachedColour = Color.Blue;
+            foreach (Orientation orientation in new[] { Orientation.Horizontal, Orientation.Vertical })
+                foreach (var (value, colour) in new[] { (3.0, Color.Red), (1.5, bar.BarColor), (-2.0, Color.Blue) })
+                {
+                    bar.Orientation = orientation;
+                    bar.SetValue(value);
+                    using (var image = new Bitmap(100, 100))
+                    using (Graphics graphics = Graphics.FromImage(image))
+                    {
+                        bar.Print(graphics, RectangleF.Empty);
+                        // a point of the bar just off the centre line, on the value's side (up is positive)
+                        int offset = Math.Sign(value) * 3;
+                        Color printed = orientation == Orientation.Horizontal ? image.GetPixel(50 + offset, 50) : image.GetPixel(50, 50 - offset);
+                        Assert.Equal(colour.ToArgb(), printed.ToArgb());
+                    }
+                }
+        }
+
         /// <summary>Draws each printed page on a white bitmap, one pixel per 1/100 inch, instead of on the printer.</summary>
         private sealed class BitmapPrintController : PrintController
         {

@@ -284,7 +284,7 @@ namespace lordaNor.Elements.OutputElements.DisplayElements
             {
                 var halfHeight = this.DisplayElementSize.Height / 2f;
 
-                var y = halfHeight + halfHeight / this.Range * this.Limit.LowerLimit;
+                var y = halfHeight - halfHeight / this.Range * this.Limit.UpperLimit;
                 var h = this.DisplayElementSize.Height / (2d * this.Range) * (this.Limit.UpperLimit - this.Limit.LowerLimit);
 
                 return new RectangleF(0, (float)y, this.DisplayElementSize.Width, (float)h);
@@ -341,7 +341,7 @@ namespace lordaNor.Elements.OutputElements.DisplayElements
 
             var graphBrush = new SolidBrush(this.BarColor);
 
-            switch (this.Limit.CheckLimit(flipXY?-this._currentValue: this._currentValue))
+            switch (this.Limit.CheckLimit(this._currentValue))
             {
                 case WyAngleLimitBreach.LowerLimitBreached:
                     graphBrush.Color = Limit.LowerLimitBreachedColour;
