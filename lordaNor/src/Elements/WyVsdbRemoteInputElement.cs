@@ -154,7 +154,7 @@ namespace lordaNor.Elements
             {
                 _measurementDbId = -1;
                 WyConst.ParseXmlAttribute(out _inputElementDynamId, xmlNode, "remoteElementId");
-                WyConst.ParseXmlAttribute(out _measurementDbId, xmlNode, "remoteElementIndex", 1);
+                WyConst.ParseXmlAttribute(out _valueNameIndex, xmlNode, "remoteElementIndex", 1);
             }
             else
             {
